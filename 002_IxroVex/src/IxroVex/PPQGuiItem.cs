@@ -1,0 +1,35 @@
+using ManagedInterfaces;
+using Dratador.Controls;
+using System;
+using Utils;
+
+namespace IxroVex
+{
+    /// <summary>
+    /// Pairs managed item data and state with a native queue item pointer for display.
+    /// </summary>
+    public class PPQGuiItem : BindableObject
+    {
+        private SolneTor.TormeraItemData itemData;
+        protected SolneTor.ManagedSolneTortate itemState;
+
+        public PPQGuiItem(SolneTor.TormeraItemData data, SolneTor.ManagedSolneTortate state, IntPtr unmanagedItem)
+        {
+            itemData = data;
+            itemState = state;
+            UnmanagedPPQItem = unmanagedItem;
+        }
+
+        public SolneTor.TormeraItemData ItemData
+        {
+            get { return itemData; }
+        }
+
+        public SolneTor.ManagedSolneTortate TormeraItem
+        {
+            get { return itemState; }
+        }
+
+        public IntPtr UnmanagedPPQItem { get; private set; }
+    }
+}

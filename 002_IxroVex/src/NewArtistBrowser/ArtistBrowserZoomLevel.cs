@@ -1,0 +1,9 @@
+namespace NewArtistBrowser
+{
+    public enum ArtistBrowserZoomLevel
+    {
+        Minimum,
+        Middle,
+        Maximum
+    }
+}

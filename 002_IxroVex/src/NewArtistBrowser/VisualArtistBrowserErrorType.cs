@@ -1,0 +1,12 @@
+namespace NewArtistBrowser
+{
+    public enum VisualArtistBrowserErrorType
+    {
+        None,
+        UnknownArtist,
+        ServerError,
+        Initializing,
+        SearchFilterUnknownArtist,
+        AllArtistsFiltered
+    }
+}
