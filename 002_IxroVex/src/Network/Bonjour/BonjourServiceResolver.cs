@@ -116,7 +116,8 @@ namespace Network.Bonjour
         }
 
         /// <summary>
-        /// Sends a query with the given questions; nothing when there are none.
+        /// Sends a query with the given questions; nothing when there are none. A send that fails
+        /// (closed socket, no route) is left to the next browse.
         /// </summary>
         internal void Query(IList<Question> questions)
         {
@@ -131,7 +132,13 @@ namespace Network.Bonjour
                 message.Questions.Add(question);
             }
             var bytes = message.GetBytes();
-            udp.Send(bytes, bytes.Length, endPoint);
+            try
+            {
+                udp.Send(bytes, bytes.Length, endPoint);
+            }
+            catch (Exception e) when (e is SocketException || e is ObjectDisposedException)
+            {
+            }
         }
 
         /// <summary>
@@ -139,14 +146,7 @@ namespace Network.Bonjour
         /// </summary>
         private void Browse()
         {
-            try
-            {
-                Query(new[] { new Question(browsed, Dns.Type.PTR) });
-            }
-            catch (ObjectDisposedException)
-            {
-                return;
-            }
+            Query(new[] { new Question(browsed, Dns.Type.PTR) });
             List<Service> expired;
             lock (services)
             {
