@@ -49,7 +49,7 @@ namespace ServerStandIn
             public List<string> Path;
             public System.Collections.Specialized.NameValueCollection Query, Form;
             public JToken Body;
-            public string Raw;
+            public string Raw, RawQuery;
             public string P(string name)
             {
                 var v = Query[name] ?? (Form != null ? Form[name] : null);
@@ -145,7 +145,7 @@ namespace ServerStandIn
 
         Req Parse(HttpListenerRequest r)
         {
-            var req = new Req { Method = r.HttpMethod, Query = r.QueryString, Path = r.Url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(HttpUtility.UrlDecode).ToList() };
+            var req = new Req { Method = r.HttpMethod, RawQuery = r.Url.Query, Query = r.QueryString, Path = r.Url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(HttpUtility.UrlDecode).ToList() };
             using (var sr = new StreamReader(r.InputStream, Encoding.UTF8)) req.Raw = sr.ReadToEnd();
             var t = req.Raw.TrimStart();
             if (t.StartsWith("{") || t.StartsWith("[")) req.Body = JToken.Parse(t);
@@ -351,7 +351,7 @@ namespace ServerStandIn
         string NewWishlist(string name, IEnumerable<string> content)
         {
             if (string.IsNullOrEmpty(name) || wishlists.Any(w => (string)w["name"] == name)) throw new Fail(400, 1, "The name " + name + " is already in use");
-            if (wishlists.Count >= 20) throw new Fail(400, 0, "At most 20 wishlists") { };
+            if (wishlists.Count >= 20) throw new Fail(400, 0, "At most 20 wishlists");
             foreach (var u in content) Wish(u, 0);
             string uid = "wl" + Guid.NewGuid().ToString("N").Substring(0, 8);
             wishlists.Add(J(null, "wishlistUID", uid, "itemID", nextItemId++, "name", name));

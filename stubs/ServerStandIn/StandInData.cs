@@ -249,7 +249,7 @@ namespace ServerStandIn
                 }
             }
             if (p.Count == 2 && (p[1] == "pause" || p[1] == "resume")) { if (p[1] == "pause") paused.Add(res); else paused.Remove(res); return null; }
-            string url = "/" + string.Join("/", p) + "/" + (q.Query.Count > 0 ? "?" + q.Query : string.Empty);
+            string url = "/" + string.Join("/", p) + "/" + q.RawQuery;
             if (p.Contains("refresh")) return Render(res, Current(res));
             var hist = History(res);
             if (hist.Count == 0 || hist[hist.Count - 1] != url) hist.Add(url);
