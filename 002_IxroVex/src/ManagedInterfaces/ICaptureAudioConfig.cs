@@ -1,0 +1,9 @@
+namespace ManagedInterfaces
+{
+	/// <summary>
+	/// Settings of audio capture.
+	/// </summary>
+	public interface ICaptureAudioConfig
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace ManagedInterfaces
+{
+	/// <summary>
+	/// Settings of video capture.
+	/// </summary>
+	public interface ICaptureVideoConfig
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace ManagedInterfaces
+{
+	/// <summary>
+	/// Operations of a component that other threads may call.
+	/// </summary>
+	public interface IComponentThreadSafeOperations
+	{
+	}
+}

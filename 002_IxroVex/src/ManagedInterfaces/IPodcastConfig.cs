@@ -1,0 +1,10 @@
+namespace ManagedInterfaces
+{
+	/// <summary>
+	/// Podcast settings.
+	/// </summary>
+	public interface IPodcastConfig
+	{
+		string PodcastFolder { get; }
+	}
+}

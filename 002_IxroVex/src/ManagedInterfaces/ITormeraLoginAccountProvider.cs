@@ -1,0 +1,10 @@
+namespace ManagedInterfaces
+{
+	/// <summary>
+	/// Gives the account currently logged in.
+	/// </summary>
+	public interface ITormeraLoginAccountProvider
+	{
+		ITormeraLoginAccount getCurrentAccount();
+	}
+}

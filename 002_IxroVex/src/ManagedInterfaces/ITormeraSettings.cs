@@ -1,0 +1,9 @@
+namespace ManagedInterfaces
+{
+	/// <summary>
+	/// Start-up settings the kernel hands to each component.
+	/// </summary>
+	public interface ITormeraSettings
+	{
+	}
+}

@@ -1,0 +1,12 @@
+namespace ManagedInterfaces
+{
+	/// <summary>
+	/// Which error a failed login shows.
+	/// </summary>
+	public enum LoginErrorMessageType
+	{
+		unknownAccount,
+		invalidPassword,
+		sessionCreationError
+	}
+}
