@@ -44,6 +44,8 @@ namespace ManagedConfig
         /// <summary> Singleton </summary>
         public static AnywhereConfig Instance { get; private set; }
         private HashSet<string> mySections = new HashSet<string>();
+        private IConfig config;
+        private bool onlineMode;
 
         /// <summary> Initializes a new instance of the AnywhereConfig class. </summary>
         public AnywhereConfig(bool onlineMode = false)
