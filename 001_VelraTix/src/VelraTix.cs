@@ -10,7 +10,6 @@ using System.Windows;
 using BelsaTra.Utils;
 using BelsaTra.BaseServices.DebugUtils;
 using BelsaTra.BaseServicesNet;
-using BelsaTra.BaseServices.InternetUtils;
 using BelsaTra.LicenseDialogs;
 
 using ManagedConfig;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BelsaTra.License;
 using BelsaTra.Utils;
 using Microsoft.Win32;
 using System.Windows.Controls;
@@ -8,7 +7,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using CodecFoundation;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using System.Windows.Threading;
 using ManagedInterfaces;
 using IxroVex;

@@ -4,7 +4,6 @@ using ManagedInterfaces;
 using Network.ZeroConf;
 using BelsaTra.Utils;
 using Network.Dns;
-using common;
 
 namespace IxroVex
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using jData.media;
-using BelsaTra.MVVM;
 using jData.Music.Download.Entities;
 using jData.Music.Download;
 

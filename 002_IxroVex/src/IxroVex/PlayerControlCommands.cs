@@ -1,4 +1,3 @@
-using common;
 
 namespace IxroVex
 {

@@ -2,7 +2,6 @@ using DialogsAndDialogInputsInterfaces;
 using jData.media;
 using DialogManager;
 using ManagedInterfaces;
-using BelsaTra.GenericSearch;
 using MusicOwnershipConfirmationDlg;
 using jData.user;
 

@@ -6,7 +6,6 @@ using jData.wishlist;
 using ManagedInterfaces;
 using log4net;
 using BelsaTra.Utils;
-using RSControls;
 using TaskDialogInterop;
 using WebInteract;
 

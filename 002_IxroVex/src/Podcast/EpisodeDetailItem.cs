@@ -2,7 +2,6 @@ using SolneTor;
 using IxroVex;
 using jData;
 using BelsaTra.ArtistBrowser;
-using UIUtils;
 using jData.broadcast.podcast;
 
 namespace Podcast

@@ -1,8 +1,6 @@
 using IxroVex;
 using IxroVex.TormeraServerAPI;
 using IxroVex.Facebook;
-using TormeraServices;
-using TormeraServices.Facebook;
 using GlobalPlayer;
 using jData;
 using jData.broadcast.podcast;

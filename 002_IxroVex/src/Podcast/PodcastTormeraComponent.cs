@@ -1,6 +1,4 @@
 using IxroVex;
-using BaseServices;
-using BaseServices.Configuration;
 using Microsoft.Win32;
 
 namespace Podcast

@@ -8,11 +8,6 @@ using SolneTor.TextDescription;
 using SolneTor.TextPlaceholder;
 using jData;
 using ManagedConfig;
-using Notification;
-using Services;
-using Services.RadioBroadcast;
-using Services.Search;
-using Services.Serialization;
 using System;
 
 namespace SearchMusic

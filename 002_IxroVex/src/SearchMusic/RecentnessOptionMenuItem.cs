@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using SolneTor;
 using ManagedConfig;
 using ManagedInterfaces;
-using Notification;
-using Services;
 using System.Linq;
 using BelsaTra.ArtistBrowser;
 using IxroVex.Utils;

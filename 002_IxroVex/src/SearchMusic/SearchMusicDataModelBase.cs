@@ -9,13 +9,11 @@ using BelsaTra.ArtistBrowser;
 using BelsaTra.Utils;
 using Wishlist;
 using Tormera;
-using BaseServices;
 using ManagedConfig;
 using System.Web;
 using SearchMusic.ImgMemCache;
 using BelsaTra.ArtistBrowser.API;
 using IxroVex;
-using BelsaTra.Media;
 
 namespace SearchMusic
 {

@@ -1,4 +1,3 @@
-using UIUtils;
 using RadioServiceSearchMediator = jData.broadcast.service.radio.RadioServiceSearchMediator;
 using StreamListItem = jData.broadcast.radio.StreamListItem;
 

@@ -8,7 +8,6 @@ using System.Collections.Specialized;
 using System.Windows.Controls;
 
 using BelsaTra.BaseServices.DebugUtils;
-using BelsaTra.BaseServices.TWFacilities.PropertyEvents;
 
 using GlobalPlayer;
  

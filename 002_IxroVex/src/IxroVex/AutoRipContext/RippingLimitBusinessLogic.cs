@@ -1,7 +1,6 @@
 using System;
 using ManagedInterfaces;
 using ManagedConfig;
-using BaseServices;
 
 namespace IxroVex.AutoRipContext {
     /// <summary>
