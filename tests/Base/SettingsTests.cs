@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using BelsaTra.BaseServicesNet;
+using ManagedConfig;
+using Xunit;
+
+namespace VelraTix.Tests.Base
+{
+    public class SettingsTests : IDisposable
+    {
+        // An absolute "company" puts the store's file in that folder instead of under application data.
+        readonly string folder = Path.Combine(Path.GetTempPath(), "cfg-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void SectionChangeIsReadBackAfterRestart()
+        {
+            Config.Instance.Init(folder, "Tormera_test", true);
+            CSearchMusicConfig.Instance.RegisterConfigValues();
+            CSearchMusicConfig.Instance.MaxDownloadRetryCount = 7;
+            CSearchMusicConfig.Instance.Target = "video";
+
+            Config restarted = new Config();
+            restarted.Init(folder, "Tormera_test", true);
+            restarted.Register(CSearchMusicConfig.key_MaxDownloadRetryCount, 3);
+            restarted.Register(CSearchMusicConfig.key_Target, "audio");
+            restarted.Register(CSearchMusicConfig.key_IsBestOnly, true);
+            Assert.Equal(7, restarted.GetInt(CSearchMusicConfig.key_MaxDownloadRetryCount));
+            Assert.Equal("video", restarted.GetString(CSearchMusicConfig.key_Target));
+            Assert.True(restarted.Is(CSearchMusicConfig.key_IsBestOnly));
+        }
+
+        [Fact]
+        public void GroupResetClearsEveryTabFlag()
+        {
+            Config.Instance.Init(folder, "Tormera_test", true);
+            VisibleTabsConfig tabs = new VisibleTabsConfig(true);
+            tabs.SetTabHidden("Radio", true);
+            tabs.SetTabHidden("Podcast", true);
+            Assert.True(tabs.GetTabHidden("Radio"));
+            Assert.False(tabs.GetTabHidden("Wishes"));
+
+            tabs.ResetToDefaults();
+            Assert.False(tabs.GetTabHidden("Radio"));
+            Assert.False(tabs.GetTabHidden("Podcast"));
+        }
+
+        [Fact]
+        public void DefaultFixesTypeAndUnknownKeyIsRefused()
+        {
+            Config config = new Config();
+            config.Register("USER.Test.Rate", 5.0);
+            config.Set("USER.Test.Rate", 2);
+            config.Set("USER.Test.Rate", 2.5);
+            Assert.Equal(2.5, config.GetDouble("USER.Test.Rate"));
+            Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => config.GetInt("USER.Test.Missing"));
+            Assert.False(ConfigChangeEventArgs.SplitKey("NoSection", out _, out _));
+        }
+    }
+}
