@@ -4,7 +4,7 @@ using log4net;
 using log4net.Appender;
 using log4net.Config;
 using log4net.Core;
-using log4net.Repository.Hierarchy;
+using Hierarchy = log4net.Repository.Hierarchy.Hierarchy;
 using Xunit;
 
 namespace VelraTix.Tests.Base
