@@ -1,0 +1,9 @@
+namespace jData.broadcast
+{
+    /// <summary>
+    /// An artist label.
+    /// </summary>
+    public class Artist : Label
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace jData.broadcast
+{
+    /// <summary>
+    /// A country label.
+    /// </summary>
+    public class Country : Label
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace jData.broadcast
+{
+    /// <summary>
+    /// A genre label.
+    /// </summary>
+    public class Genre : Label
+    {
+        public string genreUID;
+    }
+}

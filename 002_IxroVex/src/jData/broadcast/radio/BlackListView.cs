@@ -1,0 +1,9 @@
+namespace jData.broadcast.radio
+{
+    /// <summary>
+    /// Banned stations.
+    /// </summary>
+    public class BlackListView : BrowseListView
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace jData.broadcast.radio
+{
+    /// <summary>
+    /// One favorites list.
+    /// </summary>
+    public class FavoriteListView : BrowseListView
+    {
+    }
+}

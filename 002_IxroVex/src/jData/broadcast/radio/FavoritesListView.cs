@@ -1,0 +1,9 @@
+namespace jData.broadcast.radio
+{
+    /// <summary>
+    /// The favorites lists manager.
+    /// </summary>
+    public class FavoritesListView : BrowseListView
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace jData.broadcast.radio
+{
+    /// <summary>
+    /// The radio home view.
+    /// </summary>
+    public class HomeListView : BrowseListView
+    {
+    }
+}

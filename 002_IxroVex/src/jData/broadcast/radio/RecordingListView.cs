@@ -1,0 +1,9 @@
+namespace jData.broadcast.radio
+{
+    /// <summary>
+    /// Stations recording now.
+    /// </summary>
+    public class RecordingListView : BrowseListView
+    {
+    }
+}

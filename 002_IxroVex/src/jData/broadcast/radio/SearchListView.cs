@@ -1,0 +1,9 @@
+namespace jData.broadcast.radio
+{
+    /// <summary>
+    /// Radio search results.
+    /// </summary>
+    public class SearchListView : BrowseListView
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace jData.broadcast.radio
+{
+    /// <summary>
+    /// The detail view of one station.
+    /// </summary>
+    public class SingleStationView : BrowseListView
+    {
+        public StreamListItem stationDetails;
+    }
+}
