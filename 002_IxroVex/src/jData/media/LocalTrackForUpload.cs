@@ -1,0 +1,9 @@
+namespace jData.media
+{
+    /// <summary>
+    /// A local track reported to the server.
+    /// </summary>
+    public class LocalTrackForUpload
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace jData.media
+{
+    /// <summary>
+    /// How a search result was resolved.
+    /// </summary>
+    public class ResolvingInformation
+    {
+    }
+}
