@@ -1,0 +1,9 @@
+namespace jData.events.mediaload
+{
+    /// <summary>
+    /// A media load entry.
+    /// </summary>
+    public class MedialoadItem
+    {
+    }
+}
