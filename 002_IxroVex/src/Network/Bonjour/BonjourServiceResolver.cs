@@ -1,47 +1,42 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
+using System.Net.NetworkInformation;
 using System.Threading;
-using Network.Dns;
 using Network.ZeroConf;
+using Mdns = Makaretu.Dns;
 
 namespace Network.Bonjour
 {
     /// <summary>
-    /// Browses a service type over multicast DNS: asks the group for the PTR records of the type,
-    /// reads the PTR, SRV, TXT and A/AAAA records of the answers and raises ServiceFound for each
-    /// instance that has an address, and ServiceRemoved when it says goodbye or expires.
+    /// Browses a service type over multicast DNS through Makaretu's MulticastService: asks for the
+    /// PTR records of the type, reads the PTR, SRV, TXT and A/AAAA records of the answers and raises
+    /// ServiceFound for each instance that has an address, and ServiceRemoved when it says goodbye
+    /// or expires.
     /// </summary>
     public class BonjourServiceResolver : IServiceResolver
     {
-        /// <summary>
-        /// The multicast DNS group and port.
-        /// </summary>
-        public static readonly IPEndPoint MulticastEndPoint = new IPEndPoint(IPAddress.Parse("224.0.0.251"), 5353);
-
         /// <summary>
         /// Browsing asks again this often, so that live services are renewed.
         /// </summary>
         private static readonly TimeSpan QueryInterval = TimeSpan.FromMinutes(1);
 
-        private readonly IPEndPoint endPoint;
-        private readonly Dictionary<string, Service> services = new Dictionary<string, Service>();
-        private UdpClient client;
+        private readonly Func<IEnumerable<NetworkInterface>, IEnumerable<NetworkInterface>> networkInterfaces;
+        private readonly Dictionary<Mdns.DomainName, Service> services = new Dictionary<Mdns.DomainName, Service>();
+        private Mdns.MulticastService mdns;
         private Timer timer;
         private string protocol;
-        private DomainName browsed;
+        private Mdns.DomainName browsed;
 
         public event ObjectEvent<IService> ServiceFound;
         public event ObjectEvent<IService> ServiceRemoved;
 
         /// <summary>
-        /// Queries and listens on the given end point, the multicast DNS group when none is given.
+        /// Browses on the network interfaces the filter picks, on all multicast ones when none is given.
         /// </summary>
-        public BonjourServiceResolver(IPEndPoint endPoint = null)
+        public BonjourServiceResolver(Func<IEnumerable<NetworkInterface>, IEnumerable<NetworkInterface>> networkInterfaces = null)
         {
-            this.endPoint = endPoint ?? MulticastEndPoint;
+            this.networkInterfaces = networkInterfaces;
         }
 
         /// <summary>
@@ -51,15 +46,10 @@ namespace Network.Bonjour
         public void Resolve(string protocol)
         {
             this.protocol = protocol;
-            browsed = new DomainName(protocol + ".local");
-            client = new UdpClient();
-            client.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-            client.Client.Bind(new IPEndPoint(IPAddress.Any, endPoint.Port));
-            if (endPoint.Address.GetAddressBytes()[0] >= 224)
-            {
-                client.JoinMulticastGroup(endPoint.Address);
-            }
-            new Thread(Receive) { IsBackground = true, Name = "mDNS " + protocol }.Start(client);
+            browsed = new Mdns.DomainName(protocol + ".local");
+            mdns = new Mdns.MulticastService(networkInterfaces);
+            mdns.AnswerReceived += (sender, e) => Update(Read(e.Message));
+            mdns.Start();
             timer = new Timer(state => Browse(), null, TimeSpan.Zero, QueryInterval);
         }
 
@@ -108,35 +98,29 @@ namespace Network.Bonjour
                 timer.Dispose();
                 timer = null;
             }
-            if (client != null)
+            if (mdns != null)
             {
-                client.Close();
-                client = null;
+                mdns.Dispose();
+                mdns = null;
             }
         }
 
         /// <summary>
         /// Sends a query with the given questions; nothing when there are none. A send that fails
-        /// (closed socket, no route) is left to the next browse.
+        /// (stopped service, no route) is left to the next browse.
         /// </summary>
-        internal void Query(IList<Question> questions)
+        internal void Query(Mdns.Message query)
         {
-            var udp = client;
-            if (udp == null || questions.Count == 0)
+            var service = mdns;
+            if (service == null || query.Questions.Count == 0)
             {
                 return;
             }
-            var message = new Message();
-            foreach (var question in questions)
-            {
-                message.Questions.Add(question);
-            }
-            var bytes = message.GetBytes();
             try
             {
-                udp.Send(bytes, bytes.Length, endPoint);
+                service.SendQuery(query);
             }
-            catch (Exception e) when (e is SocketException || e is ObjectDisposedException)
+            catch (Exception)
             {
             }
         }
@@ -146,7 +130,9 @@ namespace Network.Bonjour
         /// </summary>
         private void Browse()
         {
-            Query(new[] { new Question(browsed, Dns.Type.PTR) });
+            var query = new Mdns.Message();
+            query.Questions.Add(new Mdns.Question { Name = browsed, Type = Mdns.DnsType.PTR });
+            Query(query);
             List<Service> expired;
             lock (services)
             {
@@ -155,83 +141,47 @@ namespace Network.Bonjour
             Update(expired);
         }
 
-        private void Receive(object state)
-        {
-            var udp = (UdpClient)state;
-            while (true)
-            {
-                byte[] data;
-                try
-                {
-                    var from = new IPEndPoint(IPAddress.Any, 0);
-                    data = udp.Receive(ref from);
-                }
-                catch (Exception)
-                {
-                    // The socket was closed by Dispose.
-                    return;
-                }
-                Message message;
-                try
-                {
-                    message = Message.FromBytes(data);
-                }
-                catch (Exception)
-                {
-                    // Not a DNS message we can read: skip it.
-                    continue;
-                }
-                if (message.QR == Qr.Answer)
-                {
-                    Update(Read(message));
-                }
-            }
-        }
-
         /// <summary>
         /// Applies the records of an answer to the services and returns the services they touch.
         /// </summary>
-        private List<Service> Read(Message message)
+        private List<Service> Read(Mdns.Message message)
         {
-            var records = message.Answers.Concat(message.Authorities).Concat(message.Additionals).ToList();
+            var records = message.Answers.Concat(message.AuthorityRecords).Concat(message.AdditionalRecords).ToList();
             var touched = new List<Service>();
             lock (services)
             {
-                foreach (var ptr in records.Where(r => r.Type == Dns.Type.PTR && Service.Same(r.Name, browsed)))
+                foreach (var ptr in records.OfType<Mdns.PTRRecord>().Where(r => r.Name == browsed))
                 {
-                    var key = ptr.Target.ToString().ToLowerInvariant();
                     Service service;
-                    if (!services.TryGetValue(key, out service))
+                    if (!services.TryGetValue(ptr.DomainName, out service))
                     {
-                        service = new Service(this, protocol, ptr.Target);
-                        services[key] = service;
+                        service = new Service(this, protocol, ptr.DomainName);
+                        services[ptr.DomainName] = service;
                     }
-                    service.Renew(ptr.Ttl);
+                    service.Renew((uint)ptr.TTL.TotalSeconds);
                     touched.Add(service);
                 }
                 foreach (var service in services.Values)
                 {
-                    foreach (var record in records.Where(r => Service.Same(r.Name, service.FullName)))
+                    foreach (var record in records.Where(r => r.Name == service.FullName))
                     {
-                        if (record.Type == Dns.Type.SRV
-                            && !service.Addresses.Any(ep => Service.Same(ep.DomainName, record.Target) && ep.Port == record.Port))
+                        var srv = record as Mdns.SRVRecord;
+                        var txt = record as Mdns.TXTRecord;
+                        if (srv != null && !service.Addresses.Any(ep => Same(ep.DomainName, srv.Target) && ep.Port == srv.Port))
                         {
-                            service.AddAddress(new Dns.EndPoint { DomainName = record.Target, Port = record.Port });
+                            service.AddAddress(new Dns.EndPoint { DomainName = new Dns.DomainName(srv.Target.Labels), Port = srv.Port });
                         }
-                        else if (record.Type == Dns.Type.TXT)
+                        foreach (var text in txt == null ? new List<string>() : txt.Strings)
                         {
-                            foreach (var text in record.Texts)
-                            {
-                                int equals = text.IndexOf('=');
-                                service[equals < 0 ? text : text.Substring(0, equals)] = equals < 0 ? string.Empty : text.Substring(equals + 1);
-                            }
+                            int equals = text.IndexOf('=');
+                            service[equals < 0 ? text : text.Substring(0, equals)] = equals < 0 ? string.Empty : text.Substring(equals + 1);
                         }
                         touched.Add(service);
                     }
                     foreach (var ep in service.Addresses)
                     {
-                        foreach (var record in records.Where(r => (r.Type == Dns.Type.A || r.Type == Dns.Type.AAAA)
-                            && Service.Same(r.Name, ep.DomainName) && !ep.Addresses.Contains(r.Address)))
+                        foreach (var record in records.OfType<Mdns.AddressRecord>()
+                            .Where(r => Same(ep.DomainName, r.Name) && !ep.Addresses.Contains(r.Address)))
                         {
                             ep.Addresses.Add(record.Address);
                             touched.Add(service);
@@ -254,7 +204,7 @@ namespace Network.Bonjour
                 {
                     lock (services)
                     {
-                        services.Remove(service.FullName.ToString().ToLowerInvariant());
+                        services.Remove(service.FullName);
                     }
                     bool announced = service.State != State.Added;
                     service.State = State.Removed;
@@ -280,6 +230,11 @@ namespace Network.Bonjour
                     service.Resolve();
                 }
             }
+        }
+
+        private static bool Same(Dns.DomainName host, Mdns.DomainName name)
+        {
+            return host.SequenceEqual(name.Labels, StringComparer.OrdinalIgnoreCase);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Network.Dns;
 using Network.ZeroConf;
+using Mdns = Makaretu.Dns;
 
 namespace Network.Bonjour
 {
@@ -17,19 +18,19 @@ namespace Network.Bonjour
         private readonly Dictionary<string, string> properties = new Dictionary<string, string>();
         private DateTime renewed;
 
-        internal Service(BonjourServiceResolver resolver, string protocol, DomainName fullName)
+        internal Service(BonjourServiceResolver resolver, string protocol, Mdns.DomainName fullName)
         {
             this.resolver = resolver;
             Protocol = protocol;
             FullName = fullName;
-            Name = fullName[0];
+            Name = fullName.Labels[0];
             State = State.Added;
         }
 
         /// <summary>
         /// The instance name with the service type and domain, e.g. "Room._raop._tcp.local".
         /// </summary>
-        internal DomainName FullName { get; private set; }
+        internal Mdns.DomainName FullName { get; private set; }
 
         public string Protocol { get; set; }
 
@@ -98,7 +99,7 @@ namespace Network.Bonjour
         {
             foreach (var ep in service.Addresses)
             {
-                var known = addresses.FirstOrDefault(a => Same(a.DomainName, ep.DomainName) && a.Port == ep.Port);
+                var known = addresses.FirstOrDefault(a => a.DomainName.SequenceEqual(ep.DomainName, StringComparer.OrdinalIgnoreCase) && a.Port == ep.Port);
                 if (known == null)
                 {
                     AddAddress(ep);
@@ -121,22 +122,17 @@ namespace Network.Bonjour
         /// </summary>
         public void Resolve()
         {
-            var questions = new List<Question>();
+            var query = new Mdns.Message();
             if (addresses.Count == 0)
             {
-                questions.Add(new Question(FullName, Dns.Type.SRV));
-                questions.Add(new Question(FullName, Dns.Type.TXT));
+                query.Questions.Add(new Mdns.Question { Name = FullName, Type = Mdns.DnsType.SRV });
+                query.Questions.Add(new Mdns.Question { Name = FullName, Type = Mdns.DnsType.TXT });
             }
             foreach (var ep in addresses.Where(a => a.Addresses.Count == 0))
             {
-                questions.Add(new Question(ep.DomainName, Dns.Type.A));
+                query.Questions.Add(new Mdns.Question { Name = new Mdns.DomainName(ep.DomainName.ToArray()), Type = Mdns.DnsType.A });
             }
-            resolver.Query(questions);
-        }
-
-        internal static bool Same(DomainName a, DomainName b)
-        {
-            return string.Equals(a.ToString(), b.ToString(), StringComparison.OrdinalIgnoreCase);
+            resolver.Query(query);
         }
     }
 }

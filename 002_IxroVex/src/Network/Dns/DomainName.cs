@@ -7,15 +7,8 @@ namespace Network.Dns
     /// </summary>
     public class DomainName : List<string>
     {
-        public DomainName()
-        {
-        }
-
-        /// <summary>
-        /// Splits a dotted name into its labels.
-        /// </summary>
-        public DomainName(string name)
-            : base(name.Split(new[] { '.' }, System.StringSplitOptions.RemoveEmptyEntries))
+        public DomainName(IEnumerable<string> labels)
+            : base(labels)
         {
         }
 
