@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using MOP;
+using MOPComponent;
+using Xunit;
+
+namespace VelraTix.Tests.Organizer
+{
+    public class MusicCollectionTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "mo-test-" + Guid.NewGuid().ToString("N"));
+
+        public MusicCollectionTests()
+        {
+            Directory.CreateDirectory(Path.Combine(dir, "music", "sub"));
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        /// <summary>
+        /// A short MP3 (MPEG-1 layer III frames of silence) at the given bitrate, tagged through the collection.
+        /// </summary>
+        private string makeTrack(MusicCollection mo, string name, string artist, string title, int kbps)
+        {
+            string path = Path.Combine(dir, "music", name);
+            byte bitrateIndex = (byte)(kbps == 128 ? 9 : 11);
+            int frameLength = 144 * kbps * 1000 / 44100;
+            byte[] frame = new byte[frameLength];
+            frame[0] = 0xFF; frame[1] = 0xFB; frame[2] = (byte)(bitrateIndex << 4); frame[3] = 0x00;
+            using (FileStream fs = File.Create(path))
+                for (int i = 0; i < 40; i++) fs.Write(frame, 0, frame.Length);
+            Assert.True(mo.saveTags(path, artist, title));
+            return path;
+        }
+
+        [Fact]
+        public void ScanListsTaggedFilesWithArtistAndTitle()
+        {
+            MusicCollection mo = new MusicCollection(Path.Combine(dir, "store.json"));
+            makeTrack(mo, "a.mp3", "Artist One", "First Song", 128);
+            makeTrack(mo, "sub/b.mp3", "Artist Two", "Second Song", 192);
+            File.WriteAllText(Path.Combine(dir, "music", "notes.txt"), "not music");
+            mo.MusicFolders = new List<string> { Path.Combine(dir, "music") };
+
+            Assert.True(mo.scan());
+
+            List<MoTrack> tracks = new MusicCollection(Path.Combine(dir, "store.json")).getTracks().OrderBy(t => t.Artist).ToList();
+            Assert.Equal(2, tracks.Count);
+            Assert.Equal("Artist One", tracks[0].Artist);
+            Assert.Equal("First Song", tracks[0].Title);
+            Assert.Equal("Artist Two", tracks[1].Artist);
+            Assert.Equal("Second Song", tracks[1].Title);
+        }
+
+        [Fact]
+        public void PlaylistIsCreatedFilledAndReadBack()
+        {
+            string store = Path.Combine(dir, "store.json");
+            MusicCollection mo = new MusicCollection(store);
+            Assert.NotNull(mo.createPlaylist("Road"));
+            Assert.Null(mo.createPlaylist("road"));
+            Assert.True(mo.addToPlaylist("Road", new[] { "x.mp3", "z.mp3" }, -1));
+            Assert.True(mo.addToPlaylist("Road", new[] { "y.mp3" }, 1));
+            Assert.False(mo.addToPlaylist("Missing", new[] { "y.mp3" }, 0));
+
+            Assert.Equal(new[] { "x.mp3", "y.mp3", "z.mp3" }, new MusicCollection(store).getPlaylist("Road").Files);
+        }
+
+        [Fact]
+        public void DuplicatesAreSameArtistAndTitleBestFirst()
+        {
+            MusicCollection mo = new MusicCollection(Path.Combine(dir, "store.json"));
+            string low = makeTrack(mo, "low.mp3", "Band", "Song", 128);
+            string high = makeTrack(mo, "high.mp3", "band", "song ", 192);
+            makeTrack(mo, "other.mp3", "Band", "Other Song", 128);
+            File.SetLastWriteTime(low, new DateTime(2001, 1, 1));
+            mo.MusicFolders = new List<string> { Path.Combine(dir, "music") };
+            mo.scan();
+
+            List<List<MoTrack>> best = mo.getDuplicates(DuplicatesRecodingDate.RecordingDateBest);
+            Assert.Single(best);
+            Assert.Equal(new[] { high, low }, best[0].Select(t => t.FilePath));
+            Assert.Equal(low, mo.getDuplicates(DuplicatesRecodingDate.RecordingDateOldest)[0][0].FilePath);
+        }
+    }
+}
