@@ -120,7 +120,7 @@ namespace MOP
 		/// <summary>
 		/// Each default below is the state the view shows before any setter runs.
 		/// </summary>
-		PlaylistItemTypes currentPlaylistType = PlaylistItemTypes.PLAYLISTITEM_TYPE_DEFAULT;
+		PlaylistItemTypes currentPlaylistType = PlaylistItemTypes.GroupPL;
 		public PlaylistItemTypes CurrentPlaylistType
 		{
 			get

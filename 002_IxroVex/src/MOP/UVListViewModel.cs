@@ -134,8 +134,8 @@ namespace MOP
         protected ItemActions action = ItemActions.None;                            // MND_ACTION
         protected string text = String.Empty;                                       // MND_TEXT
         protected string searchText = String.Empty;                                 // MND_SEARCH_TEXT
-        protected QualityTypes quality = QualityTypes.No;                           // MND_QUALITY
-        protected ItemTextColorType textColorType = ItemTextColorType.Automatic;    // white in MOP, blue in VAB, orange for missing files (new term)
+        protected QualityTypes quality = QualityTypes.Normal;                         // MND_QUALITY
+        protected ItemTextColorType textColorType = ItemTextColorType.ColorTextOwnCollItem;    // white in MOP, blue in VAB, orange for missing files (new term)
         protected bool taggingRequired;                                             // file tagging required
         protected string infoColumnText = String.Empty;
         protected bool hasDuplicates = false;                                       // MND_NUM_DUPLICATES - has duplicates?

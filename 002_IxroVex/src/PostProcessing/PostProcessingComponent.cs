@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using BelsaTra.Utils;
+using IxroVex;
+using ManagedInterfaces;
+using MOPComponent;
+using SolneTor;
+
+namespace PostProcessing
+{
+    /// <summary>
+    /// The post-processing queue: jobs (downloads, joins, recordings) run one after another on a
+    /// worker thread; each has a row in the queue view while it is queued. A job that ends Done
+    /// writes its result into its item data and the file made goes into the music collection.
+    /// </summary>
+    public class PostProcessingComponent : ITormeraComponent, IPostProcessing
+    {
+        private const int pollMilliseconds = 250;
+
+        private class QueueEntry
+        {
+            public PPQJob job;
+            public TormeraItemData data;
+            public PPQGuiItem row;
+        }
+
+        private readonly MusicCollection mo;
+        private readonly object sync = new object();
+        private readonly List<QueueEntry> queue = new List<QueueEntry>();
+        private Thread worker;
+        private volatile bool shuttingDown;
+
+        public PostProcessingComponent(MusicCollection mo)
+        {
+            this.mo = mo;
+        }
+
+        void ITormeraComponent.initializeComponent(ITormeraSettings tormeraSettings)
+        {
+        }
+
+        void ITormeraComponent.getInterfaces(InterfacesCollector collector)
+        {
+        }
+
+        bool ITormeraComponent.initializeBussinessLogic(ITormeraInterfaces tormeraInterfaces, bool appWasStartedByICE)
+        {
+            AllSubscribedPodcasts.Instance.postProcessing = this;
+            return true;
+        }
+
+        void ITormeraComponent.onNotificationFromKernel(ETormeraNotifications notification)
+        {
+        }
+
+        /// <summary>
+        /// Stops the running job; queued jobs stay unstarted.
+        /// </summary>
+        void ITormeraComponent.uninitializeComponent()
+        {
+            shuttingDown = true;
+            AllSubscribedPodcasts.Instance.postProcessing = null;
+            Thread running = worker;
+            if (running != null)
+                running.Join(5000);
+        }
+
+        IComponentThreadSafeOperations ITormeraComponent.getComponentThreadSafeOperations()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Episodes go into the first music folder (the user's music folder when none is set).
+        /// </summary>
+        public void AddPodcastItem(PodcastSolneTortate state, IPodcastItem4PPQ item)
+        {
+            string folder = mo.MusicFolders.FirstOrDefault() ?? Environment.GetFolderPath(Environment.SpecialFolder.MyMusic);
+            TormeraItemData data = new TormeraItemData(SourceType.Unknown);
+            data.DescriptionInPPQ = item.getDescription();
+            addJob(new PodcastDownload_PPQJob(item, folder), data, state);
+        }
+
+        /// <summary>
+        /// Queues the job behind the others and shows its row.
+        /// </summary>
+        public void addJob(PPQJob job, TormeraItemData data, ManagedSolneTortate state)
+        {
+            QueueEntry entry = new QueueEntry() { job = job, data = data, row = new PPQGuiItem(data, state, IntPtr.Zero) };
+            PPQDataModel.Instance.AddItemsToGui(new List<PPQGuiItem>() { entry.row });
+            lock (sync)
+            {
+                queue.Add(entry);
+                if (worker == null)
+                {
+                    worker = new Thread(runQueue) { IsBackground = true, Name = "PostProcessingQueue" };
+                    worker.Start();
+                }
+            }
+        }
+
+        private void runQueue()
+        {
+            while (!shuttingDown)
+            {
+                QueueEntry entry;
+                lock (sync)
+                {
+                    if (queue.Count == 0)
+                    {
+                        worker = null;
+                        return;
+                    }
+                    entry = queue[0];
+                }
+                runJob(entry);
+                lock (sync)
+                {
+                    queue.Remove(entry);
+                }
+                PPQDataModel.Instance.RemoveItemsFromGui(new List<PPQGuiItem>() { entry.row });
+            }
+            lock (sync)
+                worker = null;
+        }
+
+        /// <summary>
+        /// A job that cannot start ends here; others are polled until they end (or the program
+        /// closes, which stops them).
+        /// </summary>
+        private void runJob(QueueEntry entry)
+        {
+            PPQJobProgressInfo progress = new PPQJobProgressInfo();
+            try
+            {
+                if (entry.job.getState() == JobStateType.waitingToDo && !entry.job.startJob())
+                {
+                    Logger.Instance().WriteLog(LogLevels.ERROR, "PostProcessing: job could not start: " + entry.data.DescriptionInPPQ);
+                }
+                else
+                {
+                    while (!isFinished(entry.job.getState()))
+                    {
+                        if (shuttingDown)
+                        {
+                            entry.job.stopJob();
+                            break;
+                        }
+                        Thread.Sleep(pollMilliseconds);
+                        entry.job.getJobProgress(progress);
+                    }
+                    if (entry.job.getState() == JobStateType.Done)
+                    {
+                        entry.job.writeJobResultTo(entry.data);
+                        if (!string.IsNullOrEmpty(entry.data.currentFilePath) && File.Exists(entry.data.currentFilePath))
+                            mo.addFile(entry.data.currentFilePath);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance().WriteLog(LogLevels.ERROR, "PostProcessing: job failed: " + ex.Message);
+            }
+            finally
+            {
+                entry.job.releaseJob();
+            }
+        }
+
+        private static bool isFinished(JobStateType state)
+        {
+            return state == JobStateType.Done || state == JobStateType.DoneWithErrors || state == JobStateType.Interupted;
+        }
+    }
+}
