@@ -1,0 +1,36 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace IxroVex
+{
+    /// <summary>
+    /// Who this program is to the servers: version and language (set at start), kind and machine id.
+    /// </summary>
+    public class TormeraInfo
+    {
+        public static TormeraInfo Instance { get; } = new TormeraInfo();
+
+        public string AppVersion { get; set; } = string.Empty;
+
+        public string Language { get; set; } = string.Empty;
+
+        public string JabberId { get; set; } = string.Empty;
+
+        public string TormeraKind
+        {
+            get { return "VelraTix"; }
+        }
+
+        /// <summary>
+        /// Stable id of this machine: the MD5 of its name, written as a Guid.
+        /// </summary>
+        public string GetUUID()
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName))).ToString();
+            }
+        }
+    }
+}
