@@ -367,7 +367,7 @@ namespace IxroVex
 		/// Create a new wishlist item from downloaded server data
 		/// </summary>
 		/// <param name="serverData"></param>
-		public WishlistItem(Wishlist serverData, string clientUID)
+		public WishlistItem(jData.wishlist.Wishlist serverData, string clientUID)
 		{
 			updateWishlistItem(serverData, clientUID);
 		}
@@ -646,7 +646,7 @@ namespace IxroVex
 		/// Update this wishlist object from a server Wishlist object
 		/// </summary>
 		/// <param name="newData">Server Wishlist object</param>
-		public void updateWishlistItem(Wishlist newData, string clientUID)
+		public void updateWishlistItem(jData.wishlist.Wishlist newData, string clientUID)
 		{
 			//Name
 			WishlistName = newData.name;

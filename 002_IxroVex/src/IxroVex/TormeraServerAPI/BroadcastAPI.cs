@@ -215,7 +215,7 @@ namespace IxroVex.TormeraServerAPI
         /// Runs synchronously and reports success only as "no error"; the server response is
         /// discarded.
         /// </summary>
-        public static bool setFavoriteStatus(TormeraServerBaseAPI.ResourceType resourceType, IEnumerable<int> itemIDList, bool favorState, bool? subscribeState)
+        public static bool setFavoriteStatus(TormeraServerBaseAPI.ResourceType resourceType, IEnumerable<int> itemIDList, bool favorState, bool? subscribeState = null)
         {
             string actionUrl = favorState ? "/broadcast/common/favor" : "/broadcast/common/unfavor";
 
