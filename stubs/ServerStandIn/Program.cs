@@ -68,7 +68,11 @@ namespace ServerStandIn
         readonly Dictionary<string, string> accounts = new Dictionary<string, string>();
         readonly Dictionary<string, JObject> sessions = new Dictionary<string, JObject>();
         readonly Dictionary<string, string> captchas = new Dictionary<string, string>();
-        readonly HashSet<int> favorites = new HashSet<int>(), subscribed = new HashSet<int>(), blacklist = new HashSet<int>(), pinned = new HashSet<int>();
+        readonly Dictionary<string, HashSet<int>> favLists = new Dictionary<string, HashSet<int>> { { "Favorites", new HashSet<int>() } };
+        string activeFavList = "Favorites";
+        /// <summary>The active favorite list, which favor/unfavor change.</summary>
+        HashSet<int> favorites { get { return favLists[activeFavList]; } }
+        readonly HashSet<int> subscribed = new HashSet<int>(), blacklist = new HashSet<int>(), pinned = new HashSet<int>();
         readonly List<string> recent = new List<string>();
         readonly Dictionary<string, List<string>> history = new Dictionary<string, List<string>>();
         readonly Dictionary<string, string> displayed = new Dictionary<string, string>();
@@ -167,7 +171,10 @@ namespace ServerStandIn
             {
                 case "discovery": return J(null, "server", new JArray(BaseUrl.Substring(7).TrimEnd('/'))).ToString();
                 case "session": return Session(q, p[1]);
-                case "user": return User(q, p[1]);
+                case "user":
+                    // Facebook tokens cannot be checked here: linking always fails as an invalid token (400:5); no link means disconnect succeeds.
+                    if (p.Count > 2 && p[1] == "facebook") { if (p[2] == "disconnect") return string.Empty; throw new Fail(400, 5, "The Facebook token is not valid"); }
+                    return User(q, p[1]);
                 case "media": return Media(q, p.Skip(3).ToList()).ToString();
                 case "wishlist": return Wishlist(q, p.Skip(1).ToList());
                 case "license": case "licence": case "activation": throw new Fail(403, 403, "licence not valid");
@@ -182,7 +189,7 @@ namespace ServerStandIn
             {
                 case "new":
                     string user = q.P("username") ?? string.Empty;
-                    if (user.Length > 0 && (!accounts.ContainsKey(user) || accounts[user] != (q.P("password") ?? string.Empty))) throw new Fail(401, 7, "authentication failed");
+                    if (user.Length > 0 && user != q.P("user_uuid") && (!accounts.ContainsKey(user) || accounts[user] != (q.P("password") ?? string.Empty))) throw new Fail(401, 7, "authentication failed");
                     if (string.IsNullOrEmpty(q.P("user_uuid")) && string.IsNullOrEmpty(q.P("machine_uuid"))) throw new Fail(400, 11, "neither user_uuid nor machine_uuid is set");
                     if (q.P("keep_data") == "True" || q.P("keep_data") == "true") sessions.Remove(q.P("old_session_id") ?? string.Empty);
                     string sid = Guid.NewGuid().ToString("N");
@@ -245,6 +252,7 @@ namespace ServerStandIn
             string last = p.Count > 0 ? p[p.Count - 1] : string.Empty;
             int limit = Limit(q, 50);
             Func<Artist, bool> byName = a => Has(a.name, q.Text("artistname")) || string.IsNullOrEmpty(q.Text("artistname"));
+            if (p.Count == 2 && p[0] == "search") return Set(M + "TrackResultSet", Search(q, p[1]).Take(limit).Select(MediaTrack));
             switch (p.Count == 1 ? last : p.Count == 0 ? string.Empty : "*" + last)
             {
                 case "proposalsbyname":
@@ -284,6 +292,29 @@ namespace ServerStandIn
                 case "*tracks": return Set(M + "TrackResultSet", TracksFor(p.Take(p.Count - 1).ToList(), q).Take(limit).Select(MediaTrack));
             }
             throw new Fail(404, 404, "unknown media resource");
+        }
+
+        /// <summary>Tracks a music search finds: by artist (and album), track, genre, similar to a compilation, station or compilation; filter.text narrows them.</summary>
+        IEnumerable<Track> Search(Req q, string by)
+        {
+            var body = q.Body as JObject ?? new JObject();
+            Func<string, string> v = n => (string)body[n];
+            IEnumerable<Track> res;
+            switch (by)
+            {
+                case "artist": res = tracks.Where(t => t.artist == v("artistUID") && (v("albumUID") == null || t.album == v("albumUID"))); break;
+                case "track": res = tracks.Where(t => t.uid == v("trackUID") && (v("artistUID") == null || t.artist == v("artistUID"))); break;
+                case "genre": res = tracks.Where(t => ArtistOf(t).genre == v("genreUID")); break;
+                case "similar":
+                    string g = compilations.Where(c => c.uid == v("uid")).Select(c => c.genre).FirstOrDefault() ?? GenreOf(v("uid"));
+                    res = tracks.Where(t => ArtistOf(t).genre == g && t.uid != v("uid"));
+                    break;
+                case "station": res = StationPlaylist(stations.FirstOrDefault(s => s.uid == v("stationUID")) ?? throw new Fail(404, 404, "station unknown")); break;
+                case "compilation": res = (compilations.FirstOrDefault(c => c.uid == v("compilationUID")) ?? throw new Fail(404, 404, "compilation unknown")).tracks.Select(u => tracks.First(t => t.uid == u)); break;
+                default: throw new Fail(404, 404, "unknown search");
+            }
+            string text = (string)body.SelectToken("search.filter.text");
+            return string.IsNullOrEmpty(text) ? res : res.Where(t => Has(t.title, text) || Has(ArtistOf(t).name, text));
         }
 
         string GenreOf(string uid)

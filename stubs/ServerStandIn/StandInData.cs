@@ -214,6 +214,7 @@ namespace ServerStandIn
                     Favor(((body["dragSourceItems"] as JArray) ?? new JArray()).Select(x => (int)x["itemId"]), true, null);
                     return Render(tres, Current(tres));
             }
+            if (p.Count > 2 && p[1] == "radio" && (p[2] == "favlists" || p[2] == "addstation")) return RadioLists(q, p);
             if (p.Count > 2 && p[1] == "common")
             {
                 switch (p[2])
@@ -254,6 +255,44 @@ namespace ServerStandIn
             var hist = History(res);
             if (hist.Count == 0 || hist[hist.Count - 1] != url) hist.Add(url);
             return Render(res, url);
+        }
+
+        /// <summary>Named favorite lists (new, rename, activate, delete; the last one stays) and stations added by hand to the active list.</summary>
+        JObject RadioLists(Req q, List<string> p)
+        {
+            string name = q.P("name") ?? string.Empty;
+            if (p[2] == "addstation")
+            {
+                var s = new Station { id = nextItemId++, uid = "st" + (stations.Count + 1), name = name.Length > 0 ? name : q.P("url") ?? "Station",
+                    genre = Genres.Where(g => g[1] == q.P("genre")).Select(g => g[0]).FirstOrDefault() ?? Genres[0][0],
+                    country = Countries.Any(c => c[0] == q.P("country")) ? q.P("country") : Countries[0][0], bitrate = 128 };
+                stations.Add(s);
+                favorites.Add(s.id);
+                revision++;
+                return J(null, "streamUID", s.uid);
+            }
+            string call = p.Count > 3 ? p[3] : string.Empty;
+            if (call == "new" ? favLists.ContainsKey(name) || name.Length == 0 : !favLists.ContainsKey(name)) throw new Fail(400, 110, "Favorite list \"" + name + "\" " + (call == "new" ? "exists" : "not found"));
+            switch (call)
+            {
+                case "new": favLists[name] = new HashSet<int>(); break;
+                case "activate": activeFavList = name; break;
+                case "rename":
+                    string to = q.P("newName") ?? string.Empty;
+                    if (to.Length == 0 || favLists.ContainsKey(to)) throw new Fail(400, 110, "Favorite list \"" + to + "\" exists");
+                    favLists[to] = favLists[name];
+                    favLists.Remove(name);
+                    if (activeFavList == name) activeFavList = to;
+                    break;
+                case "delete":
+                    if (favLists.Count == 1) throw new Fail(400, 110, "The last favorite list stays");
+                    favLists.Remove(name);
+                    if (activeFavList == name) activeFavList = favLists.Keys.First();
+                    break;
+                default: throw new Fail(404, 404, "unknown favorite list call");
+            }
+            revision++;
+            return Render("radio", "/broadcast/radio/browse/HomeView/favorites/");
         }
 
         List<string> History(string res) { List<string> h; if (!history.TryGetValue(res, out h)) history[res] = h = new List<string>(); return h; }
@@ -340,7 +379,8 @@ namespace ServerStandIn
                 case null:
                     var home = Genres.Select((g, i) => Label(B + "Genre", 1000 + i, g[1], list.Count(s => s.genre == g[0]), "genre/" + g[0] + "/", "genreUID", g[0]))
                         .Concat(Countries.Select((c, i) => Label(B + "Country", 1100 + i, c[1], list.Count(s => s.country == c[0]), "country/" + c[0] + "/", "countryCode", c[0])))
-                        .Concat(new[] { Label(B + "FavList", 1200, "Favorites", favorites.Count(id => stations.Any(s => s.id == id)), "favorites/", "favListUID", "fav"),
+                        .Concat(favLists.Select((f, i) => Label(B + "FavList", 1210 + i, f.Key, f.Value.Count(id => stations.Any(s => s.id == id)), "favorites/", "favListUID", f.Key)))
+                        .Concat(new[] {
                             Label(B + "Label", 1201, "Recently played", recent.Count, "recent/"), Label(B + "Label", 1202, "Banned", blacklist.Count, "blacklist/") })
                         .Concat(stations.Where(s => pinned.Contains(s.id)).Select(s => Label(B + "PinnedItem", s.id, s.name, 1, "station/" + s.uid + "/")));
                     return J(R + "HomeListView", "data", A(home), "allStationsCount", stations.Count, "filteredStationsCount", list.Count());
@@ -349,7 +389,7 @@ namespace ServerStandIn
                     return J(R + "SingleStationView", "stationDetails", StationItem(st), "isPinned", pinned.Contains(st.id) ? 1 : 0, "allStationsCount", stations.Count, "filteredStationsCount", 1);
                 case "genre": list = list.Where(s => s.genre == val); head["Genre"] = GenreName(val); head["leftSideMode"] = "genre"; head["leftSideSelectedItems"] = new JArray(val); break;
                 case "country": list = list.Where(s => s.country == val); head["leftSideMode"] = "country"; head["leftSideSelectedItems"] = new JArray(val); break;
-                case "favorites": type = R + "FavoriteListView"; list = list.Where(s => favorites.Contains(s.id)); head["favListName"] = "Favorites"; break;
+                case "favorites": type = R + "FavoriteListView"; list = list.Where(s => favorites.Contains(s.id)); head["favListName"] = activeFavList; break;
                 case "blacklist": type = R + "BlackListView"; list = stations.Where(s => blacklist.Contains(s.id)); break;
                 case "recent": list = recent.Select(u => stations.First(s => s.uid == u)).Where(s => !blacklist.Contains(s.id)); break;
                 case "SearchView":
@@ -359,7 +399,7 @@ namespace ServerStandIn
                     break;
             }
             var items = list.ToList();
-            return J(type, "data", A(items.Select(StationItem)), "allStationsCount", stations.Count, "filteredStationsCount", items.Count, "activeFavList", "Favorites",
+            return J(type, "data", A(items.Select(StationItem)), "allStationsCount", stations.Count, "filteredStationsCount", items.Count, "activeFavList", activeFavList,
                 "isDeleteFavListEnabled", false, "suitableForMassripping", items.Count > 1, "massrippingTitle", "Record all", "massrippingNavigationURL", null,
                 "recordingStationsNavigationURL", null, "leftSideItems", A(Genres.Select((g, i) => Label(B + "Genre", 1000 + i, g[1], 0, "genre/" + g[0] + "/", "genreUID", g[0]))));
         }
