@@ -387,8 +387,8 @@ namespace ServerStandIn
                 case "station":
                     var st = stations.FirstOrDefault(s => s.uid == val) ?? throw new Fail(404, 404, "station unknown");
                     return J(R + "SingleStationView", "stationDetails", StationItem(st), "isPinned", pinned.Contains(st.id) ? 1 : 0, "allStationsCount", stations.Count, "filteredStationsCount", 1);
-                case "genre": list = list.Where(s => s.genre == val); head["Genre"] = GenreName(val); head["leftSideMode"] = "genre"; head["leftSideSelectedItems"] = new JArray(val); break;
-                case "country": list = list.Where(s => s.country == val); head["leftSideMode"] = "country"; head["leftSideSelectedItems"] = new JArray(val); break;
+                case "genre": list = list.Where(s => s.genre == val); head["Genre"] = GenreName(val); head["leftSideMode"] = "genre"; head["leftSideSelectedItems"] = new JArray(1000 + Array.FindIndex(Genres, g => g[0] == val)); break;
+                case "country": list = list.Where(s => s.country == val); head["leftSideMode"] = "country"; head["leftSideSelectedItems"] = new JArray(1100 + Array.FindIndex(Countries, c => c[0] == val)); break;
                 case "favorites": type = R + "FavoriteListView"; list = list.Where(s => favorites.Contains(s.id)); head["favListName"] = activeFavList; break;
                 case "blacklist": type = R + "BlackListView"; list = stations.Where(s => blacklist.Contains(s.id)); break;
                 case "recent": list = recent.Select(u => stations.First(s => s.uid == u)).Where(s => !blacklist.Contains(s.id)); break;
@@ -439,8 +439,10 @@ namespace ServerStandIn
                 && (key != "SearchView" || Has(s.name, query) || Has(s.description, query)));
             list = qs["orderBy"] == "NAME" ? list.OrderBy(s => s.name) : qs["orderBy"] == "DATE" ? list.OrderByDescending(s => s.episodes.Max(e => e.date)) : list.OrderBy(s => s.id);
             string labelType = mode == "genreName" ? T + "Genre" : mode == "date" ? T + "Date" : T + "Channel";
-            var left = tv.SelectMany(keys).Distinct().OrderBy(x => x).Select((k, i) => Label(labelType, 1300 + i, k, tv.Count(s => keys(s).Contains(k)), null));
-            return J(T + "BrowseListView", "data", A(list.Select(ProgramItem)), "leftSideMode", mode, "leftSideItems", A(left), "leftSideSelectedItems", new JArray(sel));
+            var leftKeys = tv.SelectMany(keys).Distinct().OrderBy(x => x).ToList();
+            var left = leftKeys.Select((k, i) => Label(labelType, 1300 + i, k, tv.Count(s => keys(s).Contains(k)), null));
+            return J(T + "BrowseListView", "data", A(list.Select(ProgramItem)), "leftSideMode", mode, "leftSideItems", A(left),
+                "leftSideSelectedItems", new JArray(sel.Where(leftKeys.Contains).Select(k => 1300 + leftKeys.IndexOf(k))));
         }
     }
 }
