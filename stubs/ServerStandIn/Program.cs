@@ -29,6 +29,8 @@ namespace ServerStandIn
             var server = new StandInServer();
             server.Start(port, args.Length > 2 ? args[1] : null, args.Length > 2 ? args[2] : null);
             Console.WriteLine("Server stand-in listening on " + server.BaseUrl);
+            server.StartEvents(port + 1);
+            Console.WriteLine("XMPP events stand-in listening on 127.0.0.1:" + (port + 1));
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }

@@ -36,7 +36,7 @@ namespace jabber.client
 
         /// <summary>The XMPP domain (the "to" of the stream).</summary>
         public string Server { get; set; }
-        /// <summary>Host to connect to when it differs from Server.</summary>
+        /// <summary>Host to connect to when it differs from Server; "host:port" gives the port too.</summary>
         public string NetworkHost { get; set; }
         public int Port { get; set; } = 5222;
         public string User { get; set; }
@@ -110,7 +110,14 @@ namespace jabber.client
             try
             {
                 tcp = new TcpClient();
-                tcp.Connect(string.IsNullOrEmpty(NetworkHost) ? Server : NetworkHost, Port);
+                // A network host written "host:port" also names the port (callers can only set a host).
+                string host = string.IsNullOrEmpty(NetworkHost) ? Server : NetworkHost;
+                int colon = host.LastIndexOf(':'), port;
+                if (colon > 0 && int.TryParse(host.Substring(colon + 1), out port))
+                    host = host.Substring(0, colon);
+                else
+                    port = Port;
+                tcp.Connect(host, port);
                 stream = tcp.GetStream();
                 if (SSL)
                     StartTls();

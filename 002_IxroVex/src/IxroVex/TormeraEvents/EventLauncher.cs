@@ -4,9 +4,7 @@ using System.Windows;
 using Microsoft.Win32;
 
 using jData.events.mediaload;
-using Dialog.ASDialogs;
 using Dialog_API;
-using Dialog.Envelop.Interface.Dialogs;
 using IxroVex;
 using jData.events;
 
