@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using ManagedInterfaces;
+
+namespace Dialog_API
+{
+	/// <summary>
+	/// The licence state and the BuyNow entry points. A licence counts only once an activation has
+	/// validated it; the activation server refuses every activation and nothing here makes a key, so
+	/// the list stays empty: the program is unlicensed, every feature is at level 0 and BuyNow stays
+	/// offered as the dialog server says.
+	/// </summary>
+	public class LicenseManager : ILicenseManager
+	{
+		private readonly List<LicenseDetailedInfo> licenses = new List<LicenseDetailedInfo>();
+		/// <summary>Opens the BuyNow dialog for a feature (DialogAPI.ShowBuyNowDialog).</summary>
+		private readonly Action<int> showBuyNowDialog;
+		private int buyNowAtStartup;
+		private int buyNowAtEnd;
+
+		public LicenseManager(Action<int> showBuyNowDialog)
+		{
+			this.showBuyNowDialog = showBuyNowDialog;
+		}
+
+		/// <summary>A licence with a subscription would hide the button; without one the state stays.</summary>
+		public EnumBuyNowButtonStateType AdjustBuyNowStateByLicense(EnumBuyNowButtonStateType state)
+		{
+			return IsLicenseContainingAbo() ? EnumBuyNowButtonStateType.BNB_NONE : state;
+		}
+
+		public void ChangeView(int view)
+		{
+			DialogAPIStatics.ActiveTormeraView = (eTormeraView)view;
+		}
+
+		/// <summary>The level a licence gives the feature (0..3); no licence gives 0.</summary>
+		public int GetBestFeatureLevel(int feature)
+		{
+			return 0;
+		}
+
+		public List<LicenseDetailedInfo> getLicensesDetailedListSorted()
+		{
+			return new List<LicenseDetailedInfo>(licenses);
+		}
+
+		public bool IsLicenseContainingAbo()
+		{
+			return false;
+		}
+
+		public void openBuyNowDialog()
+		{
+			showBuyNowDialog((int)eTormeraFeatures.BuyButton);
+		}
+
+		/// <summary>The dialog server's BuynowAtStartup / BuynowAtEnd (non-zero: show BuyNow then).</summary>
+		public void OverrideStartupAndExitFlags(int buyNowAtStartup, int buyNowAtEnd)
+		{
+			this.buyNowAtStartup = buyNowAtStartup;
+			this.buyNowAtEnd = buyNowAtEnd;
+		}
+
+		public void ShowBuyNowAppStart()
+		{
+			if (buyNowAtStartup != 0)
+			{
+				showBuyNowDialog((int)eTormeraFeatures.AppStart);
+			}
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using Dialog_API;
+using ManagedInterfaces;
+using Xunit;
+
+namespace VelraTix.Tests.Events
+{
+    public class LicenseTests
+    {
+        [Fact]
+        public void UnlicensedRefusesLicensedFeatureAndOffersBuyNow()
+        {
+            var offered = new List<int>();
+            var licenses = new LicenseManager(offered.Add);
+            var features = new FeaturesValidator(licenses, offered.Add);
+
+            Assert.Empty(licenses.getLicensesDetailedListSorted());
+            Assert.False(licenses.IsLicenseContainingAbo());
+            Assert.Equal(EnumBuyNowButtonStateType.NothingFound, licenses.AdjustBuyNowStateByLicense(EnumBuyNowButtonStateType.NothingFound));
+            Assert.False(features.isFeatureAllowed(EnumTormeraFeatures.SERVERSIDE_WISHLIST_FULLFILLMENT, false));
+            Assert.Empty(offered);
+            Assert.False(features.isFeatureAllowed(EnumTormeraFeatures.AF_BITRATELIMIT_NOLIMIT, true));
+            Assert.Equal(new List<int> { (int)eTormeraFeatures.RadioRipping }, offered);
+            Assert.False(features.doMusicRocketStandardCheck());
+        }
+    }
+}
