@@ -1,6 +1,6 @@
 using DialogsAndDialogInputsInterfaces;
 using jData.media;
-using DialogManager;
+using Dialog_API;
 using ManagedInterfaces;
 using MusicOwnershipConfirmationDlg;
 using jData.user;

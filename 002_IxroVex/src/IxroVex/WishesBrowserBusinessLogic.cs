@@ -18,7 +18,7 @@ using BelsaTra.ArtistBrowser;
 using BelsaTra.Utils;
 using MOP;
 using jDataDownloadErrorMessages;
-using DialogManager;
+using Dialog_API;
 
 namespace IxroVex
 {
