@@ -2,8 +2,6 @@ namespace Capture
 {
     using System.Collections.ObjectModel;
 
-    using CaptureConfig;
-    using Jajah.Resources;
     using BelsaTra.Utils;
 
     /// <summary>

@@ -10,11 +10,11 @@ namespace Capture
     public abstract class IRecordScreenVideoSession : VideoSession
     {
         /// <summary>
-        /// autoDetectVideo picks AutoRecord versus ManualRecord, and a manual session is exactly
+        /// autoDetectVideo picks RecordScreenAuto versus RecordScreenManual, and a manual session is exactly
         /// one that does not auto-detect.
         /// </summary>
         public IRecordScreenVideoSession(ICaptureDataModel dataModel, bool autoDetectVideo)
-            : base(dataModel, autoDetectVideo ? CaptureSessionMethod.AutoRecord : CaptureSessionMethod.ManualRecord, CaptureFeature.Video)
+            : base(dataModel, autoDetectVideo ? CaptureSessionMethod.RecordScreenAuto : CaptureSessionMethod.RecordScreenManual, CaptureFeature.Video)
         {
             Sticker = null;
             IsManualRecordingSession = !autoDetectVideo;

@@ -1,7 +1,5 @@
 namespace Capture
 {
-    using Jajah.Resources;
-    using ShowActions;
 
     using System.Runtime.CompilerServices;
 

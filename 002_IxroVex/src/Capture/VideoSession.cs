@@ -5,10 +5,7 @@ namespace Capture
     using System.Linq;
     using System.Windows.Threading;
 
-    using CaptureConfig;
     using CaptureCore;
-
-    using Jajah.Resources;
 
     using ManagedInterfaces;
 

@@ -1,0 +1,11 @@
+namespace Capture
+{
+    /// <summary>
+    /// What a session captures: the sound card's audio or video.
+    /// </summary>
+    public enum CaptureFeature
+    {
+        Audio,
+        Video
+    }
+}

@@ -1,0 +1,9 @@
+namespace Capture
+{
+    /// <summary>
+    /// The header part of a video sticker.
+    /// </summary>
+    public interface IVideoStickerHeader
+    {
+    }
+}
