@@ -58,6 +58,19 @@ namespace Capture
             statusTimer.Tick += (s, e) => updateStatus();
         }
 
+        /// <summary>
+        /// Makes the item model of a stream the backend captures.
+        /// </summary>
+        public Func<CapturedStream, ICaptureCoreItem> CreateCoreItem { get; set; } = stream => new CaptureCoreItem(stream.Id)
+        {
+            FilePath = stream.FilePath,
+            FileName = Path.GetFileName(stream.FilePath),
+            Name = stream.Source,
+            IsVideo = stream.IsVideo,
+            IsWebCaptured = true,
+            RecTime = stream.StartTime
+        };
+
         public ICaptureDataModel getDataModel()
         {
             return this;
@@ -174,7 +187,7 @@ namespace Capture
 
         private void onStreamCreated(CapturedStream stream)
         {
-            CapturedItem item = new CapturedItem(createCoreItem(stream));
+            CapturedItem item = new CapturedItem(CreateCoreItem(stream));
             items[stream] = item;
             recentItems.Insert(0, item);
             if (stream == activeStreams[(int)CaptureFeature.Audio] && audioSession != null)
@@ -186,18 +199,6 @@ namespace Capture
                 videoSession.OnStreamCreated(item);
             }
             statusTimer.Start();
-        }
-
-        private ICaptureCoreItem createCoreItem(CapturedStream stream)
-        {
-            CaptureCoreItem coreItem = new CaptureCoreItem(stream.Id);
-            coreItem.FilePath = stream.FilePath;
-            coreItem.FileName = Path.GetFileName(stream.FilePath);
-            coreItem.Name = stream.Source;
-            coreItem.IsVideo = stream.IsVideo;
-            coreItem.IsWebCaptured = true;
-            coreItem.RecTime = stream.StartTime;
-            return coreItem;
         }
 
         private void onStreamStarted(CapturedStream stream)

@@ -14,7 +14,6 @@ namespace CaptureCore
         ManagedInterfaces.MovieNameQuality MovieNameQuality { get; set; }
         IVideoRecordingFeedback VideoRecordingFeedback { get; }
         string FilePath { get; set; }
-        bool IsVideo { get; set; }
         bool HasRecordedDuration { get; set; }
         long RecordedDuration { get; set; }
         bool IsNoMoreAvailable { get; set; }

@@ -19,7 +19,7 @@ namespace BelsaTra.Utils
         /// <summary> Queues the action on the UI thread and returns at once. </summary>
         public static void BeginInvoke(Action action)
         {
-            Dispatcher.BeginInvoke(action);
+            Dispatcher.BeginInvoke(DispatcherPriority.Normal, action);
         }
 
         /// <summary> Runs the action on the UI thread and waits; inline when already there. </summary>
