@@ -24,6 +24,7 @@ namespace VelraTix.Tests.Capture
             public string SiteHintName { get; set; }
             public MovieNameQuality MovieNameQuality { get; set; }
             public IVideoRecordingFeedback VideoRecordingFeedback { get; } = new VideoRecordingFeedback();
+            public ICaptureCoreItemTags Tags { get; set; }
             public string FilePath { get; set; }
             public bool HasRecordedDuration { get; set; }
             public long RecordedDuration { get; set; }

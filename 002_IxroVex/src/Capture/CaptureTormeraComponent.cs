@@ -188,6 +188,7 @@ namespace Capture
         private void onStreamCreated(CapturedStream stream)
         {
             CapturedItem item = new CapturedItem(CreateCoreItem(stream));
+            item.TormeraItem.ActivityState = SolneTor.ActivityStateType.Running;
             items[stream] = item;
             recentItems.Insert(0, item);
             if (stream == activeStreams[(int)CaptureFeature.Audio] && audioSession != null)
@@ -219,10 +220,8 @@ namespace Capture
             }
             updateItem(stream, item);
             item.CoreItem.IsNoMoreAvailable = true;
-            if (stream.Error == null && stream.BytesRead > 0)
-            {
-                item.TormeraItem.ActivityState = SolneTor.ActivityStateType.TormeraFinishedOk;
-            }
+            item.TormeraItem.ActivityState = stream.Error == null && stream.BytesRead > 0
+                ? SolneTor.ActivityStateType.TormeraFinishedOk : SolneTor.ActivityStateType.Failed;
             for (int i = 0; i < activeStreams.Length; i++)
             {
                 if (activeStreams[i] == stream)
@@ -380,9 +379,19 @@ namespace Capture
 
         public bool SetItemTags(CapturedItem item, SolneTor.TagsInformation tags)
         {
-            return false;
+            if (tags == null || item.CoreItem.Tags == null)
+            {
+                return false;
+            }
+            int trackNumber;
+            int.TryParse(tags.TrackNumber, out trackNumber);
+            item.CoreItem.Tags.set(tags.Artist, tags.Title, tags.Album, trackNumber, tags.Genre, tags.Year);
+            return true;
         }
 
+        /// <summary>
+        /// The movie tags view model carries no fields to take over yet, so nothing is set.
+        /// </summary>
         public bool SetMovieTags(CapturedItem item, TagsViewModel movieTags)
         {
             return false;

@@ -13,6 +13,7 @@ namespace CaptureCore
         string SiteHintName { get; set; }
         ManagedInterfaces.MovieNameQuality MovieNameQuality { get; set; }
         IVideoRecordingFeedback VideoRecordingFeedback { get; }
+        ICaptureCoreItemTags Tags { get; }
         string FilePath { get; set; }
         bool HasRecordedDuration { get; set; }
         long RecordedDuration { get; set; }

@@ -5,5 +5,6 @@ namespace CaptureCore
     /// </summary>
     public interface ICaptureCoreItemTags
     {
+        void set(string artist, string title, string album, int trackNumber, string genre, int year);
     }
 }
