@@ -199,7 +199,7 @@ namespace SolneTor
         /// </summary>
         private bool WillIncreaseItemDisplayHeight()
         {
-            if (MainWndStatus.Instance.ItemDisplayPosition == MainWndStatus.eItemDisplayPosition.Embedded || MainWndStatus.Instance.ItemDisplayPosition == MainWndStatus.eItemDisplayPosition.Tab)
+            if (MainWndStatus.Instance.ItemDisplayPosition == MainWndStatus.eItemDisplayPosition.Miniplayer || MainWndStatus.Instance.ItemDisplayPosition == MainWndStatus.eItemDisplayPosition.Tab)
             {
                 double increasedHeight = MainWndStatus.Instance.MaxHeightAvailableForEmbeddedItemDisplay;
                 if (increasedHeight >= MinHeightEditing && this.actionIncreaseItemDisplayHeight != null)
