@@ -12,5 +12,14 @@ namespace ManagedInterfaces
 		ILicenseManager getLicenseManager();
 
 		ITormeraLogin getTormeraLogin();
+
+		/// <summary>
+		/// Null while no wishes tab is there.
+		/// </summary>
+		Wishlist.WishlistBusinessLogicInterface getWishlistBussinessLogic();
+
+		IAutoRipper4MusicFinder getAutoRipper4MusicFinder();
+
+		IAutoLoadManager getAutoLoadManager();
 	}
 }

@@ -12,6 +12,6 @@ namespace jData.wishlist
         public double importance;
         public string coverUrl;
         public string clientState;
-        public string fulfillmentState;
+        public FulfillmentState fulfillmentState;
     }
 }

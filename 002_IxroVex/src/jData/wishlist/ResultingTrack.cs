@@ -10,6 +10,6 @@ namespace jData.wishlist
         public string title;
         public string trackNr;
         public string clientState;
-        public string fulfillmentState;
+        public FulfillmentState fulfillmentState;
     }
 }
