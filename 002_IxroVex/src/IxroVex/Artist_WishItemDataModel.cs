@@ -112,7 +112,7 @@ namespace IxroVex
 			lock (allDownloadingTracks)
 			{
 				foreach (Track track in allDownloadingTracks.Keys)
-					trackTitles.Add(track.Title);
+					trackTitles.Add(track.title);
 			}
 
 			StringBuilder str = new StringBuilder();

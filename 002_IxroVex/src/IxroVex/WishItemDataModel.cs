@@ -123,11 +123,18 @@ namespace IxroVex
 			get { return ItemType == WishItemType.Compilation; }
 		}
 
+		/// <summary>
+		/// A top hit of an artist has a limit of its own.
+		/// </summary>
 		private bool isTopHit;
 		public bool IsTopHit
 		{
 			get { return isTopHit; }
-			set { SetAndNotify(ref isTopHit, value); }
+			set
+			{
+				if (SetAndNotify(ref isTopHit, value))
+					InitLimit();
+			}
 		}
 
 		private int limit;
@@ -174,6 +181,7 @@ namespace IxroVex
 		public void AddWishItemChild(WishItemDataModel child)
 		{
 			child.ParentWishItem = this;
+			child.InitLimit();
 			Tracks.Add(child);
 			onStateChanged();
 		}

@@ -18,7 +18,6 @@ using BelsaTra.ArtistBrowser;
 using BelsaTra.Utils;
 using MOP;
 using jDataDownloadErrorMessages;
-using DialogManager;
 
 namespace IxroVex
 {
@@ -155,7 +154,7 @@ namespace IxroVex
                     }
                     else
                     {
-                        trs = ArtistBrowserAPI.getTracksOfCompilationAlbum(cProposal.Compilation.compilationUID);
+                        trs = ArtistBrowserAPI.getTracksOfCompilationAlbum(cProposal.Compilation.compilationUID, null, null);
                     }
                 }
             }

@@ -1,10 +1,8 @@
-using jInternetChecks;
 using ManagedConfig;
 using ManagedInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using webCodecInfo;
 
 namespace IxroVex
 {

@@ -7,7 +7,6 @@ using ManagedInterfaces;
 using log4net;
 using BelsaTra.Utils;
 using TaskDialogInterop;
-using WebInteract;
 
 namespace IxroVex
 {
@@ -367,7 +366,7 @@ namespace IxroVex
 		/// Create a new wishlist item from downloaded server data
 		/// </summary>
 		/// <param name="serverData"></param>
-		public WishlistItem(Wishlist serverData, string clientUID)
+		public WishlistItem(jData.wishlist.Wishlist serverData, string clientUID)
 		{
 			updateWishlistItem(serverData, clientUID);
 		}
@@ -646,7 +645,7 @@ namespace IxroVex
 		/// Update this wishlist object from a server Wishlist object
 		/// </summary>
 		/// <param name="newData">Server Wishlist object</param>
-		public void updateWishlistItem(Wishlist newData, string clientUID)
+		public void updateWishlistItem(jData.wishlist.Wishlist newData, string clientUID)
 		{
 			//Name
 			WishlistName = newData.name;

@@ -5,5 +5,14 @@ namespace ManagedInterfaces
 	/// </summary>
 	public class InterfacesCollector
 	{
+		/// <summary>
+		/// The wishes component's logic for the other tabs' "put on wishlist".
+		/// </summary>
+		public Wishlist.WishlistBusinessLogicInterface WishlistBussinessLogic { get; set; }
+
+		/// <summary>
+		/// What the radio and web engines report the fulfilment of the current wishlist to.
+		/// </summary>
+		public Wishlist.IWishFulfillingBusinessLogic WishFulfillingBusinessLogic { get; set; }
 	}
 }
