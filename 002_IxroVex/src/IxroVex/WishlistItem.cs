@@ -7,7 +7,6 @@ using ManagedInterfaces;
 using log4net;
 using BelsaTra.Utils;
 using TaskDialogInterop;
-using WebInteract;
 
 namespace IxroVex
 {
