@@ -17,6 +17,21 @@ namespace IxroVex
 
         public string JabberId { get; set; } = string.Empty;
 
+        /// <summary>
+        /// File version of the installed capture backend; empty when none is installed.
+        /// </summary>
+        public string CaptureBackendVersion { get; set; } = string.Empty;
+
+        /// <summary>
+        /// The StashPC edition (set at start from the configuration); a change raises no notification.
+        /// </summary>
+        public bool IsStashPC { get; set; }
+
+        /// <summary>
+        /// The StashPC edition rips radio without the server limit.
+        /// </summary>
+        public bool IsStashUnlimitedRipping { get; set; }
+
         public string TormeraKind
         {
             get { return "VelraTix"; }

@@ -1,9 +1,11 @@
 namespace ManagedInterfaces
 {
 	/// <summary>
-	/// Operations of a component that other threads may call.
+	/// Work of a component that may run on any thread; the kernel runs it off the UI thread once
+	/// all business logics are up.
 	/// </summary>
 	public interface IComponentThreadSafeOperations
 	{
+		void execute();
 	}
 }

@@ -1,0 +1,40 @@
+using ManagedInterfaces;
+
+namespace IxroVex
+{
+	/// <summary>
+	/// The kernel's services as the components' business logic gets them: the configuration, and
+	/// whatever the kernel and the components put into the InterfacesCollector.
+	/// </summary>
+	public class TormeraInterfaces : ITormeraInterfaces
+	{
+		private readonly ITormeraConfig tormeraConfig;
+		private readonly InterfacesCollector collector;
+
+		public TormeraInterfaces(ITormeraConfig tormeraConfig, InterfacesCollector collector)
+		{
+			this.tormeraConfig = tormeraConfig;
+			this.collector = collector;
+		}
+
+		public ITormeraConfig getTormeraConfig()
+		{
+			return tormeraConfig;
+		}
+
+		public IFeaturesValidator getFeaturesValidator()
+		{
+			return collector.getInterface<IFeaturesValidator>();
+		}
+
+		public ILicenseManager getLicenseManager()
+		{
+			return collector.getInterface<ILicenseManager>();
+		}
+
+		public ITormeraLogin getTormeraLogin()
+		{
+			return collector.getInterface<ITormeraLogin>();
+		}
+	}
+}
