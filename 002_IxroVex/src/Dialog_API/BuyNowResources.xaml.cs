@@ -585,10 +585,10 @@ namespace Dialog_API
 				restrictionText = (string)Res["RestrInfoDefault"];
 			
 			// Jeden Eintrag aus dem Restriction-Text bearbeiten
-			if (MainWndStatus.Instance.IsDvdNextVersion)
+			if (MainWndStatus.Instance.IsVelmeDexVersion)
 			{
 				// Produktnamen für RemiX oder Oceans
-				if (MainWndStatus.Instance.IsDVDNextRemix)
+				if (MainWndStatus.Instance.IsVelmeDexRemix)
 					restrictionText = restrictionText.Replace("<product>", "DVD neXt COPY RemiX");
 				else
 					restrictionText = restrictionText.Replace("<product>", "DVD neXt COPY Oceans XStream");

@@ -301,7 +301,7 @@ namespace IxroVex {
                 }
             }
             if (TormeraInfo.Instance.IsStashPC) {
-                CytaRoCallbacks.Action_IxsavelLogoffFromWebsite();
+                CytaRoCallbacks.Action_StashimiLogoffFromWebsite();
             }
             this.loginAnonymously(keepData);
             // Listeners are notified after the switch, so they receive the anonymous account, with
