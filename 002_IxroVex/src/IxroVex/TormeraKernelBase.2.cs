@@ -1,0 +1,40 @@
+using System;
+using System.Windows;
+using BelsaTra.Utils;
+using Dialog_API;
+using IxroVex.TormeraServerAPI;
+using ManagedInterfaces;
+
+namespace IxroVex
+{
+	/// <summary>
+	/// The services around the components: the licence state (unlicensed until a licence validates),
+	/// the Dialog API, the login, the server discovery and the usage session.
+	/// </summary>
+	public abstract partial class TormeraKernelBase
+	{
+		/// <summary>
+		/// Phases 1 and 2 with the kernel's own services in the collector; the Dialog API, discovery,
+		/// login and usage session start before the business logics.
+		/// </summary>
+		public void initializeComponentsAndInterfaces(IDialogLauncher dialogLauncher)
+		{
+			ICommonConfig common = tormeraConfig.getCommonConfig();
+			LicenseManager licenseManager = new LicenseManager(DialogAPI.Instance.ShowBuyNowDialog);
+			TormeraLogin login = new TormeraLogin(common);
+			interfacesCollector.setInterface<ILicenseManager>(licenseManager);
+			interfacesCollector.setInterface<IFeaturesValidator>(new FeaturesValidator(licenseManager, DialogAPI.Instance.FeatureUnavailable));
+			interfacesCollector.setInterface<ITormeraLogin>(login);
+			initializeComponents();
+
+			int view = (int)eTormeraView.TormeraOne;
+			DialogAPI.Instance.InitializeDialogAPI(view, tormeraConfig, licenseManager, Environment.Is64BitOperatingSystem,
+				(int)SystemParameters.PrimaryScreenWidth + "x" + (int)SystemParameters.PrimaryScreenHeight,
+				GenUtils.CalculateMD5Hash(TormeraInfo.Instance.GetUUID()), dialogLauncher, TormeraInfo.Instance.TormeraKind);
+			DiscoveryAPI.Initialize(tormeraConfig, login);
+			UserDataEvents.StartSession(((TormeraConfig.CommonConfig)common).getUsageEventsServer(), TormeraInfo.Instance.AppVersion, TormeraInfo.Instance.GetUUID(),
+				common.getAnonymousLoginUsername(), 0, view, common.getCountryCodeFromServer());
+			login.firstLogin();
+		}
+	}
+}
