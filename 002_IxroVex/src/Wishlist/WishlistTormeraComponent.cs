@@ -62,8 +62,8 @@ namespace Wishlist
 
 		void ITormeraComponent.getInterfaces(InterfacesCollector collector)
 		{
-			collector.WishlistBussinessLogic = wishlistBusinessLogic;
-			collector.WishFulfillingBusinessLogic = wishFulfillingBusinessLogic;
+			collector.setInterface<WishlistBusinessLogicInterface>(wishlistBusinessLogic);
+			collector.setInterface<IWishFulfillingBusinessLogic>(wishFulfillingBusinessLogic);
 		}
 
 		bool ITormeraComponent.initializeBussinessLogic(ITormeraInterfaces tormeraInterfaces, bool appWasStartedByICE)
