@@ -36,6 +36,7 @@ namespace GlobalPlayer
 
             EqualizerDataModel.Instance.EqualizerBusinessLogic = new PlayerEqualizer(livePlayer, autoRipPlayer);
             GlobalPlayerControlsDataModel.Instance.startUpdateTimer();
+            AirplayBusinessLogic.Instance.StartAirplay();
             return true;
         }
 
@@ -44,10 +45,11 @@ namespace GlobalPlayer
         }
 
         /// <summary>
-        /// Playback stops when the program shuts down.
+        /// Playback and the AirPlay search stop when the program shuts down.
         /// </summary>
         void ITormeraComponent.uninitializeComponent()
         {
+            AirplayBusinessLogic.Instance.StopAirplay();
             if (PlayList.LivePlayerInstance != null)
             {
                 PlayList.LivePlayerInstance.stopPlaying();
