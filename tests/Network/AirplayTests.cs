@@ -3,7 +3,8 @@ using System.Net;
 using System.Net.Sockets;
 using IxroVex;
 using Network.Bonjour;
-using Network.Dns;
+using DomainName = Network.Dns.DomainName;
+using EndPoint = Network.Dns.EndPoint;
 using Xunit;
 
 namespace VelraTix.Tests.Network
