@@ -186,6 +186,14 @@ namespace TormeraKernel
 			Logger.Instance().WriteLog(LogLevels.INFO, "Kernel: exit after " + (int)(DateTime.Now - mainEnteredTime).TotalSeconds + " s");
 		}
 
+		/// <summary>
+		/// The kernel itself receives the main window's GUI events.
+		/// </summary>
+		public ITormeraKernel GetGuiEventsHandler()
+		{
+			return this;
+		}
+
 		public ITormeraInterfaces GetTormeraInterfaces()
 		{
 			return tormeraInterfaces;
