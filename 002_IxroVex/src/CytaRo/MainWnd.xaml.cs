@@ -55,10 +55,11 @@ namespace CytaRo
             tabs.Items.Clear();
             foreach (ETabButtonsSelection tab in Enum.GetValues(typeof(ETabButtonsSelection)).Cast<ETabButtonsSelection>().Distinct())
             {
-                if (tab != ETabButtonsSelection.MOBrowse && !(tab.ToString().StartsWith("TBS_") && tabSelectionModel.isValidTabSelection(tab)))
+                // TBS_WISHES to TBS_DVD are the tabs; TBS_WISHES prints as its alias WISHES.
+                if (tab != ETabButtonsSelection.MOBrowse && !(tab <= ETabButtonsSelection.TBS_DVD && tabSelectionModel.isValidTabSelection(tab)))
                     continue;
                 ItemsControl content = new ItemsControl() { ItemsSource = linkedTo(tab), Margin = new Thickness(8) };
-                tabs.Items.Add(new TabItem() { Header = tab == ETabButtonsSelection.MOBrowse ? "Music organizer" : tab.ToString().Substring(4), Tag = tab, Content = new ScrollViewer() { Content = content } });
+                tabs.Items.Add(new TabItem() { Header = tab == ETabButtonsSelection.MOBrowse ? "Music organizer" : tab.ToString().Replace("TBS_", string.Empty), Tag = tab, Content = new ScrollViewer() { Content = content } });
             }
         }
 

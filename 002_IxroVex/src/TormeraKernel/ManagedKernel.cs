@@ -109,12 +109,13 @@ namespace TormeraKernel
 		}
 
 		/// <summary>
-		/// The program's tabs (TBS_*) less those hidden in VisibleTabsConfig.
+		/// The program's tabs (TBS_WISHES to TBS_DVD; TBS_WISHES prints as its alias WISHES) less those
+		/// hidden in VisibleTabsConfig.
 		/// </summary>
 		public TabButtonSelectionModel GetTabSelectionModel()
 		{
 			return new TabButtonSelectionModel(Enum.GetValues(typeof(ETabButtonsSelection)).Cast<ETabButtonsSelection>()
-				.Where(tab => tab.ToString().StartsWith("TBS_") && !VisibleTabsConfig.Instance.GetTabHidden(tab.ToString())).Distinct());
+				.Where(tab => tab <= ETabButtonsSelection.TBS_DVD && !VisibleTabsConfig.Instance.GetTabHidden(tab.ToString())).Distinct());
 		}
 
 		/// <summary>
