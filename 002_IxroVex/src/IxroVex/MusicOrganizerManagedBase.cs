@@ -5,7 +5,6 @@ using jData.skins;
 using jData.events;
 using System;
 using System.Collections.Generic;
-using CrashHandlerNET;
 using IxroVex.TormeraEvents;
 using ManagedInterfaces;
 using System.ComponentModel;

@@ -1,8 +1,6 @@
 using SolneTor;
-using Localization;
 using ManagedConfig;
 using ManagedInterfaces;
-using MusicIndexBuilder;
 using PostProcessing;
 using BelsaTra.Utils;
 using System.Collections;

@@ -1,5 +1,4 @@
 using ManagedInterfaces;
-using Dratador.Controls;
 using System;
 using Utils;
 

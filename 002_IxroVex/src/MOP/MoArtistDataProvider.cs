@@ -5,6 +5,7 @@ using BelsaTra.Utils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using TormeraServerAPI = IxroVex.TormeraServerAPI;
 
 namespace MOP
 {

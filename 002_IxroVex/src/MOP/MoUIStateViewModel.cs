@@ -1,5 +1,4 @@
 using ManagedInterfaces;
-using MOP.Strings;
 using System.Windows;
 
 namespace MOP

@@ -3,11 +3,9 @@ using System.Linq;
 
 namespace MOP
 {
-    using VAB.StoresManagement;
     using IxroVex;
     using SolneTor;
     using ManagedInterfaces;
-    using VAB.VABGlobals;
 
     /// <summary>
     /// Handles showing radio stations in the ItemDisplay

@@ -28,6 +28,11 @@ namespace MOPComponent
             public List<MoPlaylist> Playlists = new List<MoPlaylist>();
         }
 
+        /// <summary>
+        /// The playlist the files added one by one (downloads, drops) go to, newest last.
+        /// </summary>
+        public const string Last1000PlaylistName = "Last 1000";
+
         private readonly object sync = new object();
         private readonly string storeFile;
         private Store store = new Store();
@@ -99,6 +104,11 @@ namespace MOPComponent
             {
                 store.Tracks.RemoveAll(t => samePath(t.FilePath, filePath));
                 store.Tracks.Add(track);
+                MoPlaylist last = getPlaylist(Last1000PlaylistName) ?? createPlaylist(Last1000PlaylistName);
+                last.Files.RemoveAll(f => samePath(f, filePath));
+                last.Files.Add(filePath);
+                if (last.Files.Count > 1000)
+                    last.Files.RemoveAt(0);
                 save();
             }
             return track;
@@ -192,7 +202,73 @@ namespace MOPComponent
             }
         }
 
+        public List<MoPlaylist> getPlaylists()
+        {
+            lock (sync) return new List<MoPlaylist>(store.Playlists);
+        }
+
+        /// <summary>
+        /// False when the playlist is missing or the new name is taken.
+        /// </summary>
+        public bool renamePlaylist(string name, string newName)
+        {
+            lock (sync)
+            {
+                MoPlaylist playlist = getPlaylist(name);
+                if (playlist == null || string.IsNullOrWhiteSpace(newName) || (getPlaylist(newName) != null && !sameText(name, newName)))
+                    return false;
+                playlist.Name = newName;
+                save();
+                return true;
+            }
+        }
+
+        public void deletePlaylist(string name)
+        {
+            lock (sync)
+            {
+                store.Playlists.RemoveAll(p => sameText(p.Name, name));
+                save();
+            }
+        }
+
+        public void removeFromPlaylist(string name, IEnumerable<string> files)
+        {
+            lock (sync)
+            {
+                MoPlaylist playlist = getPlaylist(name);
+                if (playlist == null)
+                    return;
+                HashSet<string> gone = new HashSet<string>(files, StringComparer.OrdinalIgnoreCase);
+                playlist.Files.RemoveAll(gone.Contains);
+                save();
+            }
+        }
+
         #endregion
+
+        /// <summary>
+        /// Deletes the file from disk and takes it out of the collection and its playlists.
+        /// </summary>
+        public void deleteFile(string filePath)
+        {
+            try
+            {
+                if (File.Exists(filePath))
+                    File.Delete(filePath);
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance().WriteLog(LogLevels.ERROR, "MusicCollection: cannot delete " + filePath + ": " + ex.Message);
+                return;
+            }
+            lock (sync)
+            {
+                store.Tracks.RemoveAll(t => samePath(t.FilePath, filePath));
+                store.Playlists.ForEach(p => p.Files.RemoveAll(f => samePath(f, filePath)));
+                save();
+            }
+        }
 
         /// <summary>
         /// Groups of tracks with the same artist and title (without case). The first track of

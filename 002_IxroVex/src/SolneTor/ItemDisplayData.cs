@@ -67,6 +67,16 @@ namespace SolneTor
         public bool DisplayAsFile { get { return displayAsFile; } set { SetAndNotify(ref displayAsFile, value, "DisplayAsFile"); } }
 
         /// <summary>
+        /// Who carries out the item's actions; each tab's items take their tab's executor.
+        /// </summary>
+        public object ActionsExecutor { get; set; }
+
+        /// <summary>
+        /// The organizer's executor (its tab logic), set by the organizer component.
+        /// </summary>
+        public static object MOP_ItemDisplayActionsExecutor { get; set; }
+
+        /// <summary>
         /// Play is offered for a valid, playable item that is not playing yet.
         /// </summary>
         public bool CanStartPlay

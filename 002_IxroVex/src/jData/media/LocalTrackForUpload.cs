@@ -5,5 +5,9 @@ namespace jData.media
     /// </summary>
     public class LocalTrackForUpload
     {
+        public string artist;
+        public string title;
+        /// <summary>Seconds.</summary>
+        public int duration;
     }
 }
