@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using BelsaTra.Utils;
+using IxroVex;
 using ManagedInterfaces;
 using MOP;
 using SolneTor;
@@ -18,6 +19,7 @@ namespace MOPComponent
         private readonly MusicOrganizerManaged organizer;
         private readonly MoTabBusinessLogic moTabBusinessLogic;
         private readonly MiniPlayerBusinessLogic miniPlayerBusinessLogic;
+        private readonly TormeraShareWrapper shareWrapper;
 
         public MOPTormeraComponent()
             : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BelsaTra", "Tormera_" + GenUtils.GetVelraTixGeneration()))
@@ -32,6 +34,7 @@ namespace MOPComponent
             Directory.CreateDirectory(dataFolder);
             musicCollection = new MusicCollection(Path.Combine(dataFolder, "MusicCollection.json"));
             organizer = new MusicOrganizerManaged(musicCollection);
+            shareWrapper = new TormeraShareWrapper(musicCollection);
             moTabBusinessLogic = new MoTabBusinessLogic(organizer, new MoConfig(Path.Combine(dataFolder, "MusicOrganizerViews.json")));
             miniPlayerBusinessLogic = new MiniPlayerBusinessLogic(organizer);
 
@@ -75,6 +78,7 @@ namespace MOPComponent
         {
             organizer.start(tormeraInterfaces);
             organizer.scanMusicCollection(null);
+            shareWrapper.startSharing();
             return true;
         }
 
@@ -85,6 +89,7 @@ namespace MOPComponent
         void ITormeraComponent.uninitializeComponent()
         {
             organizer.stop();
+            shareWrapper.stopSharing();
         }
 
         IComponentThreadSafeOperations ITormeraComponent.getComponentThreadSafeOperations()
