@@ -31,6 +31,7 @@ namespace GlobalPlayer
         public bool IsVideo
         {
             get { return hasVideoContent; }
+            set { SetAndNotify(ref hasVideoContent, value, "IsVideo"); }
         }
 
         /// <summary>

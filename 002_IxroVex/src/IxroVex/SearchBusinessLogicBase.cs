@@ -9,7 +9,6 @@ using jData.media;
 using log4net;
 using ManagedInterfaces;
 using NewArtistBrowser;
-using rsloadMP3ex;
 using BelsaTra.ArtistBrowser;
 using BelsaTra.Utils;
 using SearchMusic;

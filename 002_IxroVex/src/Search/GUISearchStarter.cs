@@ -1,5 +1,4 @@
 using ManagedConfig;
-using PlayBack;
 using System.Windows;
 
 namespace Search

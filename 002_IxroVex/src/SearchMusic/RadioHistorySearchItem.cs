@@ -1,11 +1,5 @@
 using IxroVex;
 using SolneTor;
-using SolneTor.InformationToDisplay;
-using SolneTor.ItemIcon;
-using SolneTor.ItemInfoButtons;
-using SolneTor.PrimaryAction;
-using SolneTor.TextDescription;
-using SolneTor.TextPlaceholder;
 using jData;
 using ManagedConfig;
 using System;

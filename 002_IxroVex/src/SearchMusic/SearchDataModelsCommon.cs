@@ -42,10 +42,10 @@ namespace SearchMusic
 		/// </summary>
 		public static Dictionary<SearchTabType, eResultType> TabsCompabilityList = new Dictionary<SearchTabType, eResultType>() 
 		{
-			{ SearchTabType.Search, eResultType.artist | eResultType.track | eResultType.album },
+			{ SearchTabType.Search, eResultType.artist | eResultType.track_of_one_artist | eResultType.track_of_many_artists | eResultType.compilation },
 			{ SearchTabType.TopArtists, eResultType.artist },
 			{ SearchTabType.OwnArtists, eResultType.artist },
-			{ SearchTabType.Charts, eResultType.artist | eResultType.track }
+			{ SearchTabType.Charts, eResultType.artist | eResultType.track_of_one_artist | eResultType.track_of_many_artists }
 		};
 	}
 }

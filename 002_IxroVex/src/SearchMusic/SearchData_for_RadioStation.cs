@@ -1,7 +1,6 @@
 using System.Linq;
 using jData.media;
 using System.Windows.Media.Imaging;
-using RoundButtonControl;
 using IxroVex;
 using BelsaTra.ArtistBrowser;
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using IxroVex;
 using System.Windows.Threading;
-using Communication;
 using IxroVex.TormeraServerAPI;
 using IxroVex.TormeraEvents;
 using BelsaTra.Utils;
@@ -13,7 +12,7 @@ using IxroVex.Utils;
 using jData.events;
 using jData.security;
 using Wishlist;
-using EAudioVideo = IxroVex.EAudioVideo;
+using EAudioVideo = SearchMusic.EAudioVideo;
 using BelsaTra.ArtistBrowser;
 using GlobalPlayer;
 

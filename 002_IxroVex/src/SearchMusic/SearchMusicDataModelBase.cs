@@ -8,11 +8,8 @@ using ManagedInterfaces;
 using BelsaTra.ArtistBrowser;
 using BelsaTra.Utils;
 using Wishlist;
-using Tormera;
 using ManagedConfig;
 using System.Web;
-using SearchMusic.ImgMemCache;
-using BelsaTra.ArtistBrowser.API;
 using IxroVex;
 
 namespace SearchMusic

@@ -127,7 +127,7 @@ namespace SearchMusic
         {
             if (IsPluginsManagerInitialized())
             {
-                SessionAPI.setTrackSearchCapabilities(canSearch: true, pluginsToUse: PluginsToSearch.ToList());
+                SessionAPI.setTrackSearchCapabilities(doSearch: true, plugins: PluginsToSearch.ToList());
             }
         }
 
@@ -227,7 +227,7 @@ namespace SearchMusic
                 onSearchPluginsInitialized = null;
             }
 
-            SessionAPI.setTrackSearchCapabilities(canSearch: true, pluginsToUse: PluginsToSearch.ToList());
+            SessionAPI.setTrackSearchCapabilities(doSearch: true, plugins: PluginsToSearch.ToList());
         }
 
         private void onPluginsRefreshTimer(object sender, EventArgs e)
@@ -239,7 +239,7 @@ namespace SearchMusic
                 {
                     UIDispatcher.BeginInvoke(onSearchPluginsChanged);
                 }
-                SessionAPI.setTrackSearchCapabilities(canSearch: true, pluginsToUse: PluginsToSearch.ToList());
+                SessionAPI.setTrackSearchCapabilities(doSearch: true, plugins: PluginsToSearch.ToList());
             }
         }
 

@@ -4,7 +4,6 @@ using jData.media;
 using BelsaTra;
 using BelsaTra.Utils;
 using jData;
-using GlobalPlayer.Controls.Playback;
 using Wishlist;
 
 namespace SearchMusic

@@ -1,5 +1,4 @@
 using System;
-using GlobalPlayer.Controls.Playback;
 using jData.media;
 using Wishlist;
 

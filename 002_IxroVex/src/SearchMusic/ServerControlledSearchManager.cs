@@ -421,9 +421,9 @@ namespace SearchMusic
 			foreach ( string pluginId in runningPlugins )
 			{
 				EPluginStatus pluginStatus = backgroundSearcher.GetPluginStatus( pluginId );
-				if ( EPluginStatus.UNKNOWN != pluginStatus )
+				if ( EPluginStatus.RUNNING != pluginStatus )
 				{
-					// Any known status other than UNKNOWN counts as finished. It is sent as the
+					// Any status other than RUNNING counts as finished. It is sent as the
 					// lowercase enum name.
 					pluginsFinished[ pluginId ] = Enum.GetName( typeof( EPluginStatus ), pluginStatus ).ToLower();
 				}
@@ -442,7 +442,7 @@ namespace SearchMusic
 			int cntNotFinished = 0;
 			foreach ( string pluginId in runningPlugins )
 			{
-				if ( EPluginStatus.UNKNOWN == backgroundSearcher.GetPluginStatus( pluginId ) )
+				if ( EPluginStatus.RUNNING == backgroundSearcher.GetPluginStatus( pluginId ) )
 				{
 					pluginIdsNotFinished.Append( " " ).Append( pluginId );
 					cntNotFinished++;

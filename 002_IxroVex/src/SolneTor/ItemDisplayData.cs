@@ -28,7 +28,7 @@ namespace SolneTor
         private Dictionary<RoutedEvent, Delegate> routedHandlers = new Dictionary<RoutedEvent, Delegate>();
 
         private string artist, title, album, genre, headline, lyrics, countryCode, trackNumber, playerDisplayName;
-        private int year;
+        private int year, bitrate;
         private ImageSource primaryPicture;
         private bool isPlayable = true, isEditable, isReviewed, displayAsFile;
 
@@ -41,6 +41,7 @@ namespace SolneTor
         public string CountryCode { get { return countryCode; } set { SetAndNotify(ref countryCode, value, "CountryCode"); } }
         public string TrackNumber { get { return trackNumber; } set { SetAndNotify(ref trackNumber, value, "TrackNumber"); } }
         public int Year { get { return year; } set { SetAndNotify(ref year, value, "Year"); } }
+        public int Bitrate { get { return bitrate; } set { SetAndNotify(ref bitrate, value, "Bitrate"); } }
 
         /// <summary>
         /// The name shown in the player: the one set, else "Artist - Title", else the headline.

@@ -54,5 +54,13 @@ namespace BelsaTra.ArtistBrowser
         {
             get { return StationLogoPath; }
         }
+
+        /// <summary>
+        /// A station cannot be put on the wishlist.
+        /// </summary>
+        protected override Wishlist.BaseWish createWishItem()
+        {
+            return null;
+        }
     }
 }

@@ -1,0 +1,11 @@
+using ManagedInterfaces;
+
+namespace NewArtistBrowser
+{
+    /// <summary>
+    /// State of an artist browser control.
+    /// </summary>
+    public class ArtistBrowserUserControlDataModel : BindableObject
+    {
+    }
+}
