@@ -87,6 +87,8 @@ namespace ServerStandIn
         readonly Dictionary<string, string> udeSessions = new Dictionary<string, string>();
         int revision = 1;
 
+        /// <summary>Reports of searches the server asked a client to run, one line each: "searchId results|status body".</summary>
+        public List<string> SearchReports { get; } = new List<string>();
         /// <summary>Usage events received, one line each: "ude-session command body".</summary>
         public List<string> UsageEvents { get; } = new List<string>();
         public string BaseUrl { get; private set; }
@@ -255,6 +257,7 @@ namespace ServerStandIn
             int limit = Limit(q, 50);
             Func<Artist, bool> byName = a => Has(a.name, q.Text("artistname")) || string.IsNullOrEmpty(q.Text("artistname"));
             if (p.Count == 2 && p[0] == "search") return Set(M + "TrackResultSet", Search(q, p[1]).Take(limit).Select(MediaTrack));
+            if (p.Count == 3 && p[0] == "search") { lock (SearchReports) SearchReports.Add(p[1] + " " + p[2] + " " + q.Raw); return new JObject(); }
             switch (p.Count == 1 ? last : p.Count == 0 ? string.Empty : "*" + last)
             {
                 case "proposalsbyname":
