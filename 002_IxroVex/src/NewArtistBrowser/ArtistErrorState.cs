@@ -1,7 +1,7 @@
 namespace NewArtistBrowser
 {
     /// <summary>
-    /// The error of the last artist lookup and the name it concerned, for the error message.
+    /// Why an artist lookup found nothing, and the name it was about.
     /// </summary>
     public class ArtistErrorState
     {
