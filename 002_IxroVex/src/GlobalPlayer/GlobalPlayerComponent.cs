@@ -16,6 +16,7 @@ namespace GlobalPlayer
 
         void ITormeraComponent.getInterfaces(InterfacesCollector collector)
         {
+            collector.setInterface<IGlobalPlayerCLIHelper>(new GlobalPlayerCLIHelper());
         }
 
         /// <summary>

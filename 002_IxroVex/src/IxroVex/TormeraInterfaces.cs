@@ -51,5 +51,15 @@ namespace IxroVex
 		{
 			return collector.getInterface<IAutoLoadManager>();
 		}
+
+		public PostProcessing.IPostProcessing getPostProcessing()
+		{
+			return collector.getInterface<PostProcessing.IPostProcessing>();
+		}
+
+		public GlobalPlayer.IGlobalPlayerCLIHelper getGlobalPlayerCLIHelper()
+		{
+			return collector.getInterface<GlobalPlayer.IGlobalPlayerCLIHelper>();
+		}
 	}
 }

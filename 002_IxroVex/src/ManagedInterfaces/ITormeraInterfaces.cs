@@ -21,5 +21,15 @@ namespace ManagedInterfaces
 		IAutoRipper4MusicFinder getAutoRipper4MusicFinder();
 
 		IAutoLoadManager getAutoLoadManager();
+
+		/// <summary>
+		/// The post-processing queue (downloads of podcast episodes).
+		/// </summary>
+		PostProcessing.IPostProcessing getPostProcessing();
+
+		/// <summary>
+		/// Plays items of tabs that have no player list of their own (music television).
+		/// </summary>
+		GlobalPlayer.IGlobalPlayerCLIHelper getGlobalPlayerCLIHelper();
 	}
 }

@@ -22,6 +22,7 @@ using PostProcessing;
 using BelsaTra.RSControls.ListBoxBehaviors;
 using BelsaTra.Utils;
 
+using IxroVex;
 using IxroVex.TormeraServerAPI;
 
 using SolneTor;

@@ -1,6 +1,5 @@
 using IxroVex;
 using IxroVex.TormeraServerAPI;
-using IxroVex.Facebook;
 using IxroVex.FavoriteAndProgramAdmin;
 using SolneTor;
 using jData;
@@ -9,14 +8,11 @@ using jData.broadcast.podcast.req.resp;
 using jData.resp;
 using jData.resp.podcast;
 using log4net;
-using PlaylistAndPlayerDesign;
 using GlobalPlayer;
 using ManagedInterfaces;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Controller;
-using GlobalDebugConsoleAccess;
 
 namespace Podcast
 {

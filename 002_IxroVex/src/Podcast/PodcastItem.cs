@@ -1,6 +1,6 @@
 using IxroVex;
 using IxroVex.TormeraServerAPI;
-using IxroVex.Facebook;
+using SolneTor;
 using GlobalPlayer;
 using jData;
 using jData.broadcast.podcast;

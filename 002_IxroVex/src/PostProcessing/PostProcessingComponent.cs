@@ -44,6 +44,7 @@ namespace PostProcessing
 
         void ITormeraComponent.getInterfaces(InterfacesCollector collector)
         {
+            collector.setInterface<IPostProcessing>(this);
         }
 
         bool ITormeraComponent.initializeBussinessLogic(ITormeraInterfaces tormeraInterfaces, bool appWasStartedByICE)

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 
 using Country = jData.broadcast.tv.Country;
-using ItemMainType = IxroVex.Utils.Enums.ItemMainType;
 
 namespace TVPrograms
 {
