@@ -369,6 +369,9 @@ public class VelraTix : Application
 			    if (componentMusicTelevision != null)
 			    {
 				    tormeraWnd.AddBusinessLogic(componentMusicTelevision.getBusinessLogic());
+				    tormeraWnd.AddBusinessLogic(componentMusicTelevision.getTVProgramsBusinessLogic());
+				    if (componentCapture != null)
+					    componentMusicTelevision.getTVProgramsBusinessLogic().DataModel.VideoCaptureDataModel = componentCapture.getDataModel().VideoDataModel;
 			    }
 			    if (componentConverter != null)
 			    {

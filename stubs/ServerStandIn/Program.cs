@@ -63,7 +63,7 @@ namespace ServerStandIn
         }
 
         static readonly HashSet<string> Roots = new HashSet<string> { "session", "user", "discovery", "media", "broadcast", "broadcastdisplay", "broadcastepisode",
-            "broadcaststream", "draganddrop", "staticinfo", "usermedia", "wishlist", "license", "licence", "activation" };
+            "broadcaststream", "draganddrop", "staticinfo", "usermedia", "wishlist", "license", "licence", "activation", "musictelevision" };
 
         HttpListener listener;
         readonly object sync = new object();
@@ -179,6 +179,7 @@ namespace ServerStandIn
                     return User(q, p[1]);
                 case "media": return Media(q, p.Skip(3).ToList()).ToString();
                 case "wishlist": return Wishlist(q, p.Skip(1).ToList());
+                case "musictelevision": return MusicTelevision(q).ToString();
                 case "license": case "licence": case "activation": throw new Fail(403, 403, "licence not valid");
                 default: var o = Broadcast(q, p); return o == null ? string.Empty : o.ToString();
             }

@@ -444,5 +444,17 @@ namespace ServerStandIn
             return J(T + "BrowseListView", "data", A(list.Select(ProgramItem)), "leftSideMode", mode, "leftSideItems", A(left),
                 "leftSideSelectedItems", new JArray(sel.Where(leftKeys.Contains).Select(k => 1300 + leftKeys.IndexOf(k))));
         }
+
+        // ---- music television: one video channel per music genre in the asked country (else the first) ----
+        JObject MusicTelevision(Req q)
+        {
+            string country = Countries.Any(c => c[0] == q.P("country")) ? q.P("country") : Countries[0][0];
+            var music = Genres.Where(g => g[0] != "g4").ToList();
+            return J(null, "country", country, "cdnIdentifier", "{cdn}", "cdnBaseURL", BaseUrl + "logo",
+                "countries", new JObject(Countries.Select(c => new JProperty(c[0], c[1]))), "genres", new JObject(music.Select(g => new JProperty(g[0], g[1]))),
+                "channels", A(music.Select((g, i) => J(null, "name", g[1] + " TV " + country.ToUpper(), "genre", g[0], "countryCode", country,
+                    "url", BaseUrl + "mtv/" + country + "/" + g[0], "rating", 3.0 + i, "description", g[1] + " videos", "logoURL", "{cdn}/mtv/" + g[0] + ".png",
+                    "channelSource", 1, "needsScroll", false, "xOffset", 0, "yOffset", 0, "xVideoSize", 640, "yVideoSize", 360, "xMinTotalSize", 640, "yMinTotalSize", 360))));
+        }
     }
 }

@@ -6,6 +6,7 @@ namespace MusicTelevision
 	public class MusicTelevisionTormeraComponent : ITormeraComponent
 	{
 		private MusicTelevisionBusinessLogic businessLogic;
+		private TVPrograms.TVProgramsBusinessLogic tvProgramsBusinessLogic;
 
 		public MusicTelevisionTormeraComponent()
 		{
@@ -15,6 +16,14 @@ namespace MusicTelevision
 		public MusicTelevisionBusinessLogic getBusinessLogic()
 		{
 			return businessLogic;
+		}
+
+		/// <summary>
+		/// The TV programs browser of the same tab; null until initializeBussinessLogic has run.
+		/// </summary>
+		public TVPrograms.TVProgramsBusinessLogic getTVProgramsBusinessLogic()
+		{
+			return tvProgramsBusinessLogic;
 		}
 
 		void ITormeraComponent.onNotificationFromKernel(ETormeraNotifications notification)
@@ -39,6 +48,7 @@ namespace MusicTelevision
 
 			// getBusinessLogic returns null until this method has succeeded.
 			businessLogic = new MusicTelevisionBusinessLogic(tormeraInterfaces.getGlobalPlayerCLIHelper());
+			tvProgramsBusinessLogic = new TVPrograms.TVProgramsBusinessLogic();
 
 			return true;
 		}

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using IxroVex;
+using IxroVex.TormeraServerAPI;
 using SolneTor;
 
 namespace PostProcessing

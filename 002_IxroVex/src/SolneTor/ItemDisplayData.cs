@@ -27,7 +27,8 @@ namespace SolneTor
 
         private Dictionary<RoutedEvent, Delegate> routedHandlers = new Dictionary<RoutedEvent, Delegate>();
 
-        private string artist, title, album, genre, headline, lyrics, countryCode, trackNumber, playerDisplayName;
+        protected string genre;
+        private string artist, title, album, headline, lyrics, countryCode, trackNumber, playerDisplayName;
         private int year;
         private ImageSource primaryPicture;
         private bool isPlayable = true, isEditable, isReviewed, displayAsFile;
