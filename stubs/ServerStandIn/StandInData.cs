@@ -183,7 +183,7 @@ namespace ServerStandIn
             {
                 case "broadcastepisode":
                     if (p[1] == "subscribedepisodes")
-                        return J(P + "SubscribedEpisodes", "episodes", A(shows.Where(s => !s.tv && subscribed.Contains(s.id)).SelectMany(s => s.episodes.Select(e => EpisodeDownload(s, e)))));
+                        return J(P + "SubscribedEpisodes", "episodes", A(shows.Where(s => !s.tv && subscribed.Contains(s.id)).SelectMany(s => s.episodes.AsEnumerable().Reverse().Select(e => EpisodeDownload(s, e)))));
                     show = shows.FirstOrDefault(s => s.episodes.Any(e => e.uid == p[1])) ?? throw new Fail(404, 404, "episode unknown");
                     return EpisodeDownload(show, show.episodes.First(e => e.uid == p[1]));
                 case "broadcaststream": return Stream(q, p[1], p[2]);
@@ -354,7 +354,7 @@ namespace ServerStandIn
             string query = qs["query"] != null && (qs["query"].Contains("%") || qs["query"].Contains("+")) ? HttpUtility.UrlDecode(qs["query"]) : qs["query"];
             string key = null, val = null;
             for (int i = 0; i < segs.Count; i++)
-                if (new[] { "genre", "country", "station", "podcast", "program", "favorites", "blacklist", "recent", "SearchView" }.Contains(segs[i]) && (i > 0 || segs[i] != "podcast"))
+                if (new[] { "genre", "country", "station", "podcast", "program", "favorites", "blacklist", "recent", "SearchView" }.Contains(segs[i]) && (i > 1 || segs[i] != "podcast"))
                 {
                     key = segs[i];
                     val = i + 1 < segs.Count ? segs[i + 1] : null;
@@ -411,13 +411,13 @@ namespace ServerStandIn
                 var sh = shows.FirstOrDefault(s => !s.tv && s.uid == (val ?? qs["podcastUID"])) ?? throw new Fail(404, 404, "podcast unknown");
                 if (key == "podcast") return J(P + "SinglePodcastView", "data", PodcastItem(sh));
                 return J(P + "EpisodeListView", "data", A(sh.episodes.AsEnumerable().Reverse().Select((e, i) =>
-                    J("jData.EpisodeDetailListItem", "itemID", sh.id * 100 + i, "navigationURL", "podcast/" + sh.uid + "/" + e.uid + "/", "episode", PodcastEpisode(sh, e)))));
+                    J(P + "EpisodeDetailListItem", "itemID", sh.id * 100 + i, "navigationURL", "podcast/" + sh.uid + "/" + e.uid + "/", "episode", PodcastEpisode(sh, e)))));
             }
             string media = qs["mediaType"] ?? "all";
             var list = shows.Where(s => !s.tv && (media == "all" || (media == "video") == s.video)
                 && (key != "SearchView" || Has(s.name, query) || Has(s.author, query) || Has(s.description, query))
                 && (key != "favorites" || favorites.Contains(s.id)));
-            return J(P + "BrowseListView", "data", A(list.Select(PodcastItem)));
+            return J(B + "BrowseListView", "data", A(list.Select(PodcastItem)));
         }
 
         JObject TvView(List<string> segs, string key, string val, System.Collections.Specialized.NameValueCollection qs, string query, JObject head)
@@ -427,8 +427,8 @@ namespace ServerStandIn
             {
                 var sh = tv.FirstOrDefault(s => s.uid == (val ?? qs["programUID"])) ?? throw new Fail(404, 404, "program unknown");
                 if (key == "program") return J(T + "SingleProgramView", "data", ProgramItem(sh));
-                return J("jData.broadcast.EpisodeListView", "data", A(sh.episodes.Select((e, i) =>
-                    J("jData.EpisodeDetailListItem", "itemID", sh.id * 100 + i, "navigationURL", "program/" + sh.uid + "/" + e.uid + "/", "episode", ProgramEpisode(sh, e)))));
+                return J(T + "EpisodeListView", "data", A(sh.episodes.Select((e, i) =>
+                    J(T + "EpisodeDetailListItem", "itemID", sh.id * 100 + i, "navigationURL", "program/" + sh.uid + "/" + e.uid + "/", "episode", ProgramEpisode(sh, e)))));
             }
             string mode = qs["leftSideMode"] ?? "channelName";
             var sel = (qs["leftSideItems"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IxroVex;
+using IxroVex.TormeraServerAPI;
+using jData.broadcast;
+using jData.broadcast.podcast;
+using Podcast;
+using PostProcessing;
+using VelraTix.Tests.Api;
+using Xunit;
+
+namespace VelraTix.Tests.Podcast
+{
+    [Collection("server stand-in")]
+    public class PodcastTests
+    {
+        private class Queue : IPostProcessing
+        {
+            public List<string> Episodes = new List<string>();
+            public void AddPodcastItem(PodcastSolneTortate state, IPodcastItem4PPQ item) { Episodes.Add(item.getEpisodeUID()); }
+        }
+
+        private readonly StandInFixture standIn;
+
+        public PodcastTests(StandInFixture standIn)
+        {
+            this.standIn = standIn;
+            standIn.NewAnonymousSession();
+        }
+
+        [Fact]
+        public void OpeningABrowsedPodcastListsItsEpisodes()
+        {
+            var home = (BrowseListView)PodcastAPI.navigateHome(new PodcastAPI_ParametersData()).Request();
+            PodcastListItem science = home.data.OfType<PodcastListItem>().Single(p => p.podcast.podcastName == "Science Minutes");
+
+            var single = (SinglePodcastView)PodcastAPI.navigate(science.navigationURL, new PodcastAPI_ParametersData { basePath = home.basePath }).Request();
+            var episodes = (EpisodeListView)PodcastAPI.podcastEpisodeList(single.data.podcast.podcastUID, new PodcastAPI_ParametersData()).Request();
+
+            Assert.Equal(new[] { "The speed of light", "Atoms in five minutes", "Why the sky is blue" }, episodes.data.Select(e => e.episode.episodeName));
+        }
+
+        [Fact]
+        public void SubscribingQueuesTheNewEpisodesAheadOfTheLastRecordedOne()
+        {
+            var home = (BrowseListView)PodcastAPI.navigateHome(new PodcastAPI_ParametersData()).Request();
+            PodcastListItem market = home.data.OfType<PodcastListItem>().Single(p => p.podcast.podcastName == "Market Morning");
+            PodcastListItem science = home.data.OfType<PodcastListItem>().Single(p => p.podcast.podcastName == "Science Minutes");
+            Queue queue = new Queue();
+            AllSubscribedPodcasts.Instance.postProcessing = queue;
+            PodcastRecordedEpisodes.Instance.onEpisodeRecorded("pc1", "pc1e1");
+            try
+            {
+                Assert.True(BroadcastAPI.setFavoriteStatus(TormeraServerBaseAPI.ResourceType.Podcast, new[] { market.itemID, science.itemID }, true, true));
+                var subscribed = (SubscribedEpisodes)BroadcastEpisodeAPI.getSubscribedEpisodes().Request();
+                AllSubscribedPodcasts.Instance.onNewSubscribedEpisodes(subscribed.episodes, true);
+
+                Assert.Equal(new[] { "pc1e2", "pc1e3", "pc3e2" }, queue.Episodes.OrderBy(e => e));
+            }
+            finally
+            {
+                BroadcastAPI.setFavoriteStatus(TormeraServerBaseAPI.ResourceType.Podcast, new[] { market.itemID, science.itemID }, false, false);
+                AllSubscribedPodcasts.Instance.unsubscribePodcasts(new List<string> { "pc1", "pc3" });
+                AllSubscribedPodcasts.Instance.postProcessing = null;
+            }
+        }
+
+        [Fact]
+        public void RecordedEpisodesCountSurvivesAReload()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+            try
+            {
+                var changes = new List<int>();
+                var recorded = new PodcastRecordedEpisodes();
+                recorded.Load(path, (podcast, count) => changes.Add(count));
+                recorded.onEpisodeRecorded("pc2", "pc2e1");
+                recorded.onEpisodeRecorded("pc2", "pc2e2");
+                recorded.onEpisodeRecorded("pc2", "pc2e2");
+                recorded.Save();
+
+                var reloaded = new PodcastRecordedEpisodes();
+                reloaded.Load(path, null);
+                Assert.Equal(new[] { 1, 2 }, changes);
+                Assert.Equal(2, reloaded.Count("pc2"));
+                Assert.True(reloaded.IsRecorded("pc2", "pc2e1"));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void ProgramSearchWithMinimalDurationDropsShortPrograms()
+        {
+            Func<int, IEnumerable<string>> search = minDuration => ((jData.broadcast.tv.BrowseListView)TVProgramsAPI
+                .search("e", new TVProgramsAPI_ParametersData { minDuration = minDuration, query = "e" }).Request())
+                .data.OfType<jData.broadcast.tv.ProgramListItem>().Select(p => p.program.programName);
+
+            Assert.Contains("Kitchen Duel", search(0));
+            Assert.Equal(new[] { "Evening News", "Wild Coasts" }, search(30));
+        }
+
+        [Fact]
+        public void MusicTelevisionChannelListLoads()
+        {
+            var reply = (Dictionary<string, object>)MusicTelevisionAPI.getChannels("uk").Request();
+
+            Assert.Equal("uk", reply["country"]);
+            Assert.Equal(new[] { "Rock TV UK", "Pop TV UK", "Jazz TV UK" },
+                ((System.Collections.ArrayList)reply["channels"]).Cast<Dictionary<string, object>>().Select(c => c["name"]));
+        }
+    }
+}
