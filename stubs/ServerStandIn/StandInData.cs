@@ -183,7 +183,7 @@ namespace ServerStandIn
             {
                 case "broadcastepisode":
                     if (p[1] == "subscribedepisodes")
-                        return J(P + "SubscribedEpisodes", "episodes", A(shows.Where(s => !s.tv && subscribed.Contains(s.id)).SelectMany(s => s.episodes.Select(e => EpisodeDownload(s, e)))));
+                        return J(P + "SubscribedEpisodes", "episodes", A(shows.Where(s => !s.tv && subscribed.Contains(s.id)).SelectMany(s => s.episodes.AsEnumerable().Reverse().Select(e => EpisodeDownload(s, e)))));
                     show = shows.FirstOrDefault(s => s.episodes.Any(e => e.uid == p[1])) ?? throw new Fail(404, 404, "episode unknown");
                     return EpisodeDownload(show, show.episodes.First(e => e.uid == p[1]));
                 case "broadcaststream": return Stream(q, p[1], p[2]);
@@ -354,7 +354,7 @@ namespace ServerStandIn
             string query = qs["query"] != null && (qs["query"].Contains("%") || qs["query"].Contains("+")) ? HttpUtility.UrlDecode(qs["query"]) : qs["query"];
             string key = null, val = null;
             for (int i = 0; i < segs.Count; i++)
-                if (new[] { "genre", "country", "station", "podcast", "program", "favorites", "blacklist", "recent", "SearchView" }.Contains(segs[i]) && (i > 0 || segs[i] != "podcast"))
+                if (new[] { "genre", "country", "station", "podcast", "program", "favorites", "blacklist", "recent", "SearchView" }.Contains(segs[i]) && (i > 1 || segs[i] != "podcast"))
                 {
                     key = segs[i];
                     val = i + 1 < segs.Count ? segs[i + 1] : null;
@@ -411,13 +411,13 @@ namespace ServerStandIn
                 var sh = shows.FirstOrDefault(s => !s.tv && s.uid == (val ?? qs["podcastUID"])) ?? throw new Fail(404, 404, "podcast unknown");
                 if (key == "podcast") return J(P + "SinglePodcastView", "data", PodcastItem(sh));
                 return J(P + "EpisodeListView", "data", A(sh.episodes.AsEnumerable().Reverse().Select((e, i) =>
-                    J("jData.EpisodeDetailListItem", "itemID", sh.id * 100 + i, "navigationURL", "podcast/" + sh.uid + "/" + e.uid + "/", "episode", PodcastEpisode(sh, e)))));
+                    J(P + "EpisodeDetailListItem", "itemID", sh.id * 100 + i, "navigationURL", "podcast/" + sh.uid + "/" + e.uid + "/", "episode", PodcastEpisode(sh, e)))));
             }
             string media = qs["mediaType"] ?? "all";
             var list = shows.Where(s => !s.tv && (media == "all" || (media == "video") == s.video)
                 && (key != "SearchView" || Has(s.name, query) || Has(s.author, query) || Has(s.description, query))
                 && (key != "favorites" || favorites.Contains(s.id)));
-            return J(P + "BrowseListView", "data", A(list.Select(PodcastItem)));
+            return J(B + "BrowseListView", "data", A(list.Select(PodcastItem)));
         }
 
         JObject TvView(List<string> segs, string key, string val, System.Collections.Specialized.NameValueCollection qs, string query, JObject head)
@@ -427,8 +427,8 @@ namespace ServerStandIn
             {
                 var sh = tv.FirstOrDefault(s => s.uid == (val ?? qs["programUID"])) ?? throw new Fail(404, 404, "program unknown");
                 if (key == "program") return J(T + "SingleProgramView", "data", ProgramItem(sh));
-                return J("jData.broadcast.EpisodeListView", "data", A(sh.episodes.Select((e, i) =>
-                    J("jData.EpisodeDetailListItem", "itemID", sh.id * 100 + i, "navigationURL", "program/" + sh.uid + "/" + e.uid + "/", "episode", ProgramEpisode(sh, e)))));
+                return J(T + "EpisodeListView", "data", A(sh.episodes.Select((e, i) =>
+                    J(T + "EpisodeDetailListItem", "itemID", sh.id * 100 + i, "navigationURL", "program/" + sh.uid + "/" + e.uid + "/", "episode", ProgramEpisode(sh, e)))));
             }
             string mode = qs["leftSideMode"] ?? "channelName";
             var sel = (qs["leftSideItems"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
@@ -443,6 +443,18 @@ namespace ServerStandIn
             var left = leftKeys.Select((k, i) => Label(labelType, 1300 + i, k, tv.Count(s => keys(s).Contains(k)), null));
             return J(T + "BrowseListView", "data", A(list.Select(ProgramItem)), "leftSideMode", mode, "leftSideItems", A(left),
                 "leftSideSelectedItems", new JArray(sel.Where(leftKeys.Contains).Select(k => 1300 + leftKeys.IndexOf(k))));
+        }
+
+        // ---- music television: one video channel per music genre in the asked country (else the first) ----
+        JObject MusicTelevision(Req q)
+        {
+            string country = Countries.Any(c => c[0] == q.P("country")) ? q.P("country") : Countries[0][0];
+            var music = Genres.Where(g => g[0] != "g4").ToList();
+            return J(null, "country", country, "cdnIdentifier", "{cdn}", "cdnBaseURL", BaseUrl + "logo",
+                "countries", new JObject(Countries.Select(c => new JProperty(c[0], c[1]))), "genres", new JObject(music.Select(g => new JProperty(g[0], g[1]))),
+                "channels", A(music.Select((g, i) => J(null, "name", g[1] + " TV " + country.ToUpper(), "genre", g[0], "countryCode", country,
+                    "url", BaseUrl + "mtv/" + country + "/" + g[0], "rating", 3.0 + i, "description", g[1] + " videos", "logoURL", "{cdn}/mtv/" + g[0] + ".png",
+                    "channelSource", 1, "needsScroll", false, "xOffset", 0, "yOffset", 0, "xVideoSize", 640, "yVideoSize", 360, "xMinTotalSize", 640, "yMinTotalSize", 360))));
         }
     }
 }
