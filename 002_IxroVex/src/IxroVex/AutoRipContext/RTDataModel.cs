@@ -1,10 +1,7 @@
 using System;
-using IxroVex.utils.Settings;
 using jData.broadcast;
 using ManagedInterfaces;
 using System.Collections.Generic;
-using AutoRip_Context;
-using TormeraLogger;
 using System.Linq;
 using AutoRip;
 

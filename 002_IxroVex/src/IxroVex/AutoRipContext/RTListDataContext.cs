@@ -12,7 +12,6 @@ using BelsaTra.BaseServices.DebugUtils;
 using GlobalPlayer;
  
 
-using TormeraServerAPI;
 using IxroVex.TormeraServerAPI;
  
  

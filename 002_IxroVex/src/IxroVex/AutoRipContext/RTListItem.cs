@@ -5,10 +5,8 @@ using GlobalPlayer;
 using jData;
 
 using jData.broadcast.radio;
-using StatsSURFLib;
 
 using AutoRip;
-using WPFCommon.StatsSURF;
 using IxroVex.AutoRipContext;
 
 namespace IxroVex.AutoRipContext

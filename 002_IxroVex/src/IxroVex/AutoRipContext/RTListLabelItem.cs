@@ -8,7 +8,6 @@ using IxroVex.TormeraServerAPI;
 using IxroVex.Utils;
 using SolneTor;
 using jData.broadcast;
-using WPFCommon.Controls;
 using IxroVex.AutoRipContext;
 
 namespace IxroVex.AutoRipContext

@@ -1,0 +1,8 @@
+namespace AutoRip
+{
+    public enum EnumAddRemoveFavoriteButtonState
+    {
+        STATE_ADD_FAV,
+        STATE_DEL_FAV
+    }
+}

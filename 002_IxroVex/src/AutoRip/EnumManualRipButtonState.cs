@@ -1,0 +1,8 @@
+namespace AutoRip
+{
+    public enum EnumManualRipButtonState
+    {
+        STATE_START,
+        STATE_STOP
+    }
+}

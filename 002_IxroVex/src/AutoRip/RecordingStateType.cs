@@ -1,0 +1,7 @@
+namespace AutoRip
+{
+    public enum RecordingStateType
+    {
+        noRecording
+    }
+}

@@ -1,0 +1,8 @@
+namespace AutoRip
+{
+    public enum ePinButtonState
+    {
+        Pin,
+        Unpin
+    }
+}

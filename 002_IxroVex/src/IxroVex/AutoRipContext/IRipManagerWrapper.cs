@@ -1,0 +1,10 @@
+namespace IxroVex.AutoRipContext
+{
+    /// <summary>
+    /// Makes the recorders of streams.
+    /// </summary>
+    public interface IRipManagerWrapper
+    {
+        IRippingWrapper CreateRippingWrapper(RTRippingItem item);
+    }
+}

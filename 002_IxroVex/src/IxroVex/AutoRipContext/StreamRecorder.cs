@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Threading;
+using AutoRip;
+using BelsaTra.Utils;
+using IxroVex.TormeraServerAPI;
+
+namespace IxroVex.AutoRipContext
+{
+    /// <summary>
+    /// A plain recorder standing in for the stream ripping engine: it reads the stream from the
+    /// first of its mirrors that answers and, while recording, writes what arrives to one file in
+    /// the recording folder. Tracks are not cut (no fingerprinting) and nothing is played out; a
+    /// file ends when recording is switched off or the stream stops.
+    /// </summary>
+    public class StreamRecorder : IRippingWrapper
+    {
+        private readonly RTBusinessLogic _businessLogic;
+        private readonly RTRippingItem _item;
+        private readonly object _fileLock = new object();
+        private WishTrackChange _wishTrack;
+        private volatile bool _record;
+        private bool _continuous;
+        private volatile bool _stop;
+        private int _stopCode;
+        private int _requestNumber;
+        private string _mirrorUrl;
+        private volatile Stream _stream;
+        private FileStream _file;
+        private string _filePath;
+        private DateTime _fileStart;
+
+        public StreamRecorder(RTBusinessLogic businessLogic, RTRippingItem item)
+        {
+            _businessLogic = businessLogic;
+            _item = item;
+        }
+
+        public string StreamUID
+        {
+            get { return _item.StreamItem.StreamUID; }
+        }
+
+        public void StartManual(bool continuous)
+        {
+            SetManual(continuous);
+            Start();
+        }
+
+        public void StartAutomatic()
+        {
+            SetManual(false);
+            Start();
+        }
+
+        public bool StartWishHunting(ManagedTrackChange trackChange)
+        {
+            _wishTrack = new WishTrackChange { artist = trackChange.Artist, title = trackChange.Title, tagschanged = trackChange.TagsChanged };
+            StartAutomatic();
+            return true;
+        }
+
+        public void Start_NEW_WishHunting(ExtendedStreamData streamData)
+        {
+            StartAutomatic();
+        }
+
+        public void StartRecordingTimer(string comment)
+        {
+            SetManual(true);
+            Start();
+        }
+
+        public void StartPlayOnly()
+        {
+            Start();
+        }
+
+        /// <summary>
+        /// Sound output is not part of this recorder.
+        /// </summary>
+        public void SetPlay(bool play)
+        {
+        }
+
+        public void SetManual(bool continuous)
+        {
+            _continuous = continuous;
+            _record = true;
+        }
+
+        public void SetRecordingTimer()
+        {
+            SetManual(true);
+        }
+
+        public void SwitchPlayOnly()
+        {
+            _record = false;
+            CloseFile();
+        }
+
+        public void Stop(int stopCode)
+        {
+            _stopCode = stopCode;
+            _stop = true;
+            Stream stream = _stream;
+            if (stream != null)
+            {
+                stream.Close();
+            }
+        }
+
+        public void ResetRequestNumber()
+        {
+            _requestNumber = 0;
+        }
+
+        private void Start()
+        {
+            new Thread(Run) { IsBackground = true, Name = "radio " + StreamUID }.Start();
+        }
+
+        private List<string> GetMirrors()
+        {
+            ExtendedStreamData data = _item.StreamItem.extendedStreamData;
+            if (data != null && data.mirrorUrlList.Count > 0)
+            {
+                return data.mirrorUrlList;
+            }
+            var mirrors = BroadcastStreamAPI.GetMirrors(StreamUID).Request() as jData.broadcaststream.radio.ExtendedStreambase;
+            return mirrors != null && mirrors.mirrors != null ? mirrors.mirrors : new List<string>();
+        }
+
+        private void Run()
+        {
+            string reason = "stopped";
+            try
+            {
+                foreach (string url in GetMirrors())
+                {
+                    _stream = Connect(url);
+                    if (_stream != null)
+                    {
+                        break;
+                    }
+                }
+
+                if (_stream == null)
+                {
+                    _businessLogic.FailedSrvManager.AddFailedServer(StreamUID);
+                    _businessLogic.OnServerStatus(StreamUID, eServerStatus.failed);
+                    return;
+                }
+
+                _businessLogic.OnServerStatus(StreamUID, eServerStatus.streaming);
+                byte[] buffer = new byte[16384];
+                while (!_stop)
+                {
+                    int read = _stream.Read(buffer, 0, buffer.Length);
+                    if (read <= 0)
+                    {
+                        reason = "stream ended";
+                        break;
+                    }
+                    Write(buffer, read);
+                    _businessLogic.OnDataReceived(StreamUID, read);
+                }
+            }
+            catch (Exception ex)
+            {
+                if (!_stop)
+                {
+                    reason = ex.Message;
+                    Logger.qaRadioLog.InfoFormat("Recording of {0} ended: {1}", StreamUID, ex.Message);
+                }
+            }
+            finally
+            {
+                if (_stream != null)
+                {
+                    _stream.Close();
+                    _businessLogic.Notifications.NotifyBroadcastStreamConnectionEnded(StreamUID, reason, _mirrorUrl, ++_requestNumber);
+                }
+                CloseFile();
+                _businessLogic.OnRecorderStopped(StreamUID, _stopCode);
+            }
+        }
+
+        private Stream Connect(string url)
+        {
+            try
+            {
+                var request = (HttpWebRequest)WebRequest.Create(url);
+                var response = request.GetResponse();
+                _mirrorUrl = url;
+                _businessLogic.Notifications.NotifyBroadcastStreamConnectionSucceeded(StreamUID, url, response.Headers.ToString(),
+                    (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds, _wishTrack, ++_requestNumber);
+                return response.GetResponseStream();
+            }
+            catch (WebException ex)
+            {
+                _businessLogic.Notifications.NotifyBroadcastStreamConnectionFailed(StreamUID, url, ex.Message, ++_requestNumber);
+                return null;
+            }
+        }
+
+        private void Write(byte[] buffer, int count)
+        {
+            lock (_fileLock)
+            {
+                if (!_record)
+                {
+                    return;
+                }
+                if (_file == null)
+                {
+                    Directory.CreateDirectory(_businessLogic.RecordingFolder);
+                    _fileStart = DateTime.UtcNow;
+                    _filePath = Path.Combine(_businessLogic.RecordingFolder, string.Format("{0}_{1:yyyyMMdd_HHmmss}.mp3", StreamUID, _fileStart));
+                    _file = new FileStream(_filePath, FileMode.Create, FileAccess.Write);
+                }
+                _file.Write(buffer, 0, count);
+            }
+        }
+
+        private void CloseFile()
+        {
+            lock (_fileLock)
+            {
+                if (_file == null)
+                {
+                    return;
+                }
+                _file.Close();
+                _file = null;
+                DateTime epoch = new DateTime(1970, 1, 1);
+                _businessLogic.OnFileDone(new ContinuousTrackEndInfo { streamuid = StreamUID, filePath = _filePath, name = _item.StreamItem.StreamName,
+                    category = _item.StreamItem.StreamName, startTime = (long)(_fileStart - epoch).TotalSeconds, endTime = (long)(DateTime.UtcNow - epoch).TotalSeconds }, _continuous);
+            }
+        }
+    }
+}
