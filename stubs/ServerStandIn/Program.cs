@@ -120,6 +120,7 @@ namespace ServerStandIn
 
         void Serve(HttpListenerContext ctx)
         {
+            if (ctx.Request.Url.AbsolutePath.StartsWith("/stream/")) { ServeStream(ctx, ctx.Request.Url.AbsolutePath.Substring(8)); return; }
             int status = 200;
             string reply;
             try
@@ -147,6 +148,35 @@ namespace ServerStandIn
                 ctx.Response.Close();
             }
             catch (Exception) { }
+        }
+
+        /// <summary>
+        /// A station's endless audio stream: silent MP3 frames (128 kbit/s, 44.1 kHz) at about real
+        /// time, with ICY headers, until the client hangs up.
+        /// </summary>
+        void ServeStream(HttpListenerContext ctx, string uid)
+        {
+            Station s;
+            lock (sync) s = stations.FirstOrDefault(x => x.uid == uid);
+            var res = ctx.Response;
+            try
+            {
+                if (s == null) { res.StatusCode = 404; return; }
+                res.ContentType = "audio/mpeg";
+                res.Headers["icy-name"] = s.name;
+                res.Headers["icy-br"] = s.bitrate.ToString();
+                res.SendChunked = true;
+                var frames = new byte[417 * 10];
+                for (int i = 0; i < frames.Length; i += 417) { frames[i] = 0xFF; frames[i + 1] = 0xFB; frames[i + 2] = 0x90; frames[i + 3] = 0x64; }
+                while (listener != null)
+                {
+                    res.OutputStream.Write(frames, 0, frames.Length);
+                    res.OutputStream.Flush();
+                    Thread.Sleep(260);
+                }
+            }
+            catch (Exception) { }
+            finally { try { res.Close(); } catch (Exception) { } }
         }
 
         Req Parse(HttpListenerRequest r)

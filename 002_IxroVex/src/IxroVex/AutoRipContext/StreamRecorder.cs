@@ -17,8 +17,11 @@ namespace IxroVex.AutoRipContext
     /// </summary>
     public class StreamRecorder : IRippingWrapper
     {
-        private readonly RTBusinessLogic _businessLogic;
-        private readonly RTRippingItem _item;
+        private readonly RTStreamItem _streamItem;
+        private readonly string _folder;
+        private readonly BroadcastAPINotificationThread _notifications;
+        private readonly FailedServerManager _failedServers;
+        private readonly IRippingEvents _events;
         private readonly object _fileLock = new object();
         private WishTrackChange _wishTrack;
         private volatile bool _record;
@@ -32,15 +35,18 @@ namespace IxroVex.AutoRipContext
         private string _filePath;
         private DateTime _fileStart;
 
-        public StreamRecorder(RTBusinessLogic businessLogic, RTRippingItem item)
+        public StreamRecorder(RTStreamItem streamItem, string folder, BroadcastAPINotificationThread notifications, FailedServerManager failedServers, IRippingEvents events)
         {
-            _businessLogic = businessLogic;
-            _item = item;
+            _streamItem = streamItem;
+            _folder = folder;
+            _notifications = notifications;
+            _failedServers = failedServers;
+            _events = events;
         }
 
         public string StreamUID
         {
-            get { return _item.StreamItem.StreamUID; }
+            get { return _streamItem.StreamUID; }
         }
 
         public void StartManual(bool continuous)
@@ -125,7 +131,7 @@ namespace IxroVex.AutoRipContext
 
         private List<string> GetMirrors()
         {
-            ExtendedStreamData data = _item.StreamItem.extendedStreamData;
+            ExtendedStreamData data = _streamItem.extendedStreamData;
             if (data != null && data.mirrorUrlList.Count > 0)
             {
                 return data.mirrorUrlList;
@@ -150,12 +156,12 @@ namespace IxroVex.AutoRipContext
 
                 if (_stream == null)
                 {
-                    _businessLogic.FailedSrvManager.AddFailedServer(StreamUID);
-                    _businessLogic.OnServerStatus(StreamUID, eServerStatus.failed);
+                    _failedServers.AddFailedServer(StreamUID);
+                    _events.OnServerStatus(StreamUID, eServerStatus.failed);
                     return;
                 }
 
-                _businessLogic.OnServerStatus(StreamUID, eServerStatus.streaming);
+                _events.OnServerStatus(StreamUID, eServerStatus.streaming);
                 byte[] buffer = new byte[16384];
                 while (!_stop)
                 {
@@ -166,7 +172,7 @@ namespace IxroVex.AutoRipContext
                         break;
                     }
                     Write(buffer, read);
-                    _businessLogic.OnDataReceived(StreamUID, read);
+                    _events.OnDataReceived(StreamUID, read);
                 }
             }
             catch (Exception ex)
@@ -182,10 +188,10 @@ namespace IxroVex.AutoRipContext
                 if (_stream != null)
                 {
                     _stream.Close();
-                    _businessLogic.Notifications.NotifyBroadcastStreamConnectionEnded(StreamUID, reason, _mirrorUrl, ++_requestNumber);
+                    _notifications.NotifyBroadcastStreamConnectionEnded(StreamUID, reason, _mirrorUrl, ++_requestNumber);
                 }
                 CloseFile();
-                _businessLogic.OnRecorderStopped(StreamUID, _stopCode);
+                _events.OnRecorderStopped(StreamUID, _stopCode);
             }
         }
 
@@ -196,13 +202,13 @@ namespace IxroVex.AutoRipContext
                 var request = (HttpWebRequest)WebRequest.Create(url);
                 var response = request.GetResponse();
                 _mirrorUrl = url;
-                _businessLogic.Notifications.NotifyBroadcastStreamConnectionSucceeded(StreamUID, url, response.Headers.ToString(),
+                _notifications.NotifyBroadcastStreamConnectionSucceeded(StreamUID, url, response.Headers.ToString(),
                     (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds, _wishTrack, ++_requestNumber);
                 return response.GetResponseStream();
             }
             catch (WebException ex)
             {
-                _businessLogic.Notifications.NotifyBroadcastStreamConnectionFailed(StreamUID, url, ex.Message, ++_requestNumber);
+                _notifications.NotifyBroadcastStreamConnectionFailed(StreamUID, url, ex.Message, ++_requestNumber);
                 return null;
             }
         }
@@ -217,9 +223,9 @@ namespace IxroVex.AutoRipContext
                 }
                 if (_file == null)
                 {
-                    Directory.CreateDirectory(_businessLogic.RecordingFolder);
+                    Directory.CreateDirectory(_folder);
                     _fileStart = DateTime.UtcNow;
-                    _filePath = Path.Combine(_businessLogic.RecordingFolder, string.Format("{0}_{1:yyyyMMdd_HHmmss}.mp3", StreamUID, _fileStart));
+                    _filePath = Path.Combine(_folder, string.Format("{0}_{1:yyyyMMdd_HHmmss}.mp3", StreamUID, _fileStart));
                     _file = new FileStream(_filePath, FileMode.Create, FileAccess.Write);
                 }
                 _file.Write(buffer, 0, count);
@@ -237,8 +243,8 @@ namespace IxroVex.AutoRipContext
                 _file.Close();
                 _file = null;
                 DateTime epoch = new DateTime(1970, 1, 1);
-                _businessLogic.OnFileDone(new ContinuousTrackEndInfo { streamuid = StreamUID, filePath = _filePath, name = _item.StreamItem.StreamName,
-                    category = _item.StreamItem.StreamName, startTime = (long)(_fileStart - epoch).TotalSeconds, endTime = (long)(DateTime.UtcNow - epoch).TotalSeconds }, _continuous);
+                _events.OnFileDone(new ContinuousTrackEndInfo { streamuid = StreamUID, filePath = _filePath, name = _streamItem.StreamName,
+                    category = _streamItem.StreamName, startTime = (long)(_fileStart - epoch).TotalSeconds, endTime = (long)(DateTime.UtcNow - epoch).TotalSeconds }, _continuous);
             }
         }
     }
