@@ -10,9 +10,14 @@ namespace CytaRo
     {
         public static bool getArtistAndTitle(AutoCompleteTags_ManualTagsSearchDialog_DataModel dm)
         {
-            PlainDialog dialog = new PlainDialog("Search tags", "Search the tags with this artist and title?");
-            dialog.Add(null, new System.Windows.Controls.ContentControl() { Content = dm });
-            return dialog.Ask("Search", "Cancel") == 0;
+            PlainDialog dialog = new PlainDialog("Search tags", dm.FileName);
+            System.Windows.Controls.TextBox artist = dialog.AddField("Artist", dm.Artist);
+            System.Windows.Controls.TextBox title = dialog.AddField("Title", dm.Title);
+            if (dialog.Ask("Search", "Cancel") != 0)
+                return false;
+            dm.Artist = artist.Text;
+            dm.Title = title.Text;
+            return true;
         }
     }
 }

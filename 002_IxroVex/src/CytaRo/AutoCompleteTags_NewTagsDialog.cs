@@ -9,7 +9,7 @@ namespace CytaRo
     {
         public static UseSingleFileResultType showNewTags(AutoCompleteTags_NewTagsDialog_DataModel dm)
         {
-            return EnumChoiceDialog.Choose<UseSingleFileResultType>("New tags", dm);
+            return EnumChoiceDialog.Choose<UseSingleFileResultType>("New tags", dm.FileName + "\n" + dm.Artist + " - " + dm.Title);
         }
     }
 }

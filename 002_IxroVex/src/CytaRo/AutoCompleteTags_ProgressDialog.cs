@@ -16,10 +16,11 @@ namespace CytaRo
             bool stopped = false;
             bool ended = false;
             PlainDialog dialog = new PlainDialog("Completing tags", null);
-            dialog.Add(null, new ContentControl() { Content = dm });
+            TextBlock file = dialog.Add(null, new TextBlock() { DataContext = dm });
+            file.SetBinding(TextBlock.TextProperty, "CurrentFile");
             dialog.Add(null, new ProgressBar() { IsIndeterminate = true, Height = 16 });
             Button stop = dialog.Add(null, new Button() { Content = "Stop", HorizontalAlignment = System.Windows.HorizontalAlignment.Right, MinWidth = 80, Margin = new System.Windows.Thickness(0, 8, 0, 0) });
-            stop.Click += (s, e) => { stopped = true; stop.IsEnabled = false; autotagger.cancelAutotagger(); };
+            stop.Click += (s, e) => { stopped = true; dm.setUserStoppedProcess(); stop.IsEnabled = false; autotagger.cancelAutotagger(); };
             // The window closes only when the worker has ended; closing it asks the worker to stop.
             dialog.Closing += (s, e) =>
             {

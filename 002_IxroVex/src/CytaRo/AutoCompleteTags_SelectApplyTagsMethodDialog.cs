@@ -9,7 +9,7 @@ namespace CytaRo
     {
         public static ApplyTagsMethodType selectMethod(AutoCompleteTags_SelectApplyTagsMethodDialog_DataModel dm)
         {
-            return EnumChoiceDialog.Choose<ApplyTagsMethodType>("Apply tags", dm);
+            return EnumChoiceDialog.Choose<ApplyTagsMethodType>("Apply tags", dm.FileName + "\n" + dm.Artist + " - " + dm.Title);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace CytaRo
     {
         public static TagsSearchMethodType selectMethod(AutoCompleteTags_SelectTagSearchMethodDialog_DataModel dm)
         {
-            return EnumChoiceDialog.Choose<TagsSearchMethodType>("Tags search", dm);
+            return EnumChoiceDialog.Choose<TagsSearchMethodType>("Tags search", dm.FileName);
         }
     }
 }

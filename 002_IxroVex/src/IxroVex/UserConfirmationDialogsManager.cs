@@ -1,8 +1,6 @@
-using DialogsAndDialogInputsInterfaces;
 using jData.media;
 using Dialog_API;
 using ManagedInterfaces;
-using MusicOwnershipConfirmationDlg;
 using jData.user;
 
 namespace IxroVex

@@ -1,0 +1,12 @@
+namespace AutoTagging
+{
+    /// <summary>
+    /// What the user does with the tags found online for one file.
+    /// </summary>
+    public enum UseSingleFileResultType
+    {
+        Use,
+        SearchManually,
+        Skip
+    }
+}
