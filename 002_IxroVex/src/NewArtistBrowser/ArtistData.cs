@@ -16,6 +16,7 @@ namespace NewArtistBrowser
             ImageUriString = imageUriString;
             TracksNavigationUrl = tracksNavigationUrl;
             OriginalWeight = originalWeight;
+            DisplayName = artistName;
         }
 
         public string ArtistName { get; private set; }
@@ -23,6 +24,12 @@ namespace NewArtistBrowser
         public string ImageUriString { get; private set; }
         public string TracksNavigationUrl { get; private set; }
         public double OriginalWeight { get; private set; }
+
+        /// <summary>
+        /// The name as the browser shows it and the resource key of its colour; the provider sets them.
+        /// </summary>
+        public string DisplayName { get; set; }
+        public string DisplayNameColorKey { get; set; }
 
         /// <summary>
         /// Loads the artist's image through the image cache; the callback gets it (null when there

@@ -76,9 +76,62 @@ namespace NewArtistBrowser
         /// </summary>
         public List<ArtistData> getArtistsForGenreUID(string genreUID, int maxCount)
         {
-            ArtistResultSet artists = ArtistBrowserAPI.getArtistsForGenreUID(genreUID, resource, maxCount);
-            if (artists == null || artists.data == null) return new List<ArtistData>();
-            return artists.data.Select((artist, index) => toArtistData(artist, index)).ToList();
+            List<ArtistData> artistsData = new List<ArtistData>();
+            extractSimilarArtistsListFromParsedJSONObjects(ArtistBrowserAPI.getArtistsForGenreUID(genreUID, resource, maxCount), artistsData, null);
+            return artistsData;
+        }
+
+        /// <summary>
+        /// Adds the artists of a server answer (none when it failed) to the list, in the server's
+        /// order, leaving out the artist the list is similar to when one is given.
+        /// </summary>
+        protected void extractSimilarArtistsListFromParsedJSONObjects(ArtistResultSet artists, List<ArtistData> artistsData, ArtistData similarTo)
+        {
+            if (artists == null || artists.data == null) return;
+            foreach (Artist artist in artists.data)
+            {
+                if (similarTo == null || artist.artistUID != similarTo.ArtistUID)
+                    artistsData.Add(toArtistData(artist, artistsData.Count));
+            }
+        }
+
+        /// <summary>
+        /// Forgets every cached artist, so the next look-ups ask the server again.
+        /// </summary>
+        protected void clearCachedData()
+        {
+            lock (artistsByName)
+            {
+                artistsByName.Clear();
+            }
+        }
+
+        /// <summary>
+        /// Sets how a cached artist is shown; null when the artist is not cached.
+        /// </summary>
+        protected ArtistData updateArtistDisplayData(string artistName, string displayName, string colorKey)
+        {
+            ArtistData artistData;
+            lock (artistsByName)
+            {
+                if (!artistsByName.TryGetValue(artistName, out artistData)) return null;
+            }
+            artistData.DisplayName = displayName;
+            artistData.DisplayNameColorKey = colorKey;
+            return artistData;
+        }
+
+        protected virtual string formatArtistDisplayName(Artist serverData)
+        {
+            return serverData.artist;
+        }
+
+        /// <summary>
+        /// "first" is the colour of an artist of the user's own collection, the plain one.
+        /// </summary>
+        protected virtual string getArtistDisplayNameColorKey(Artist serverData)
+        {
+            return "first";
         }
 
         /// <summary>
@@ -88,6 +141,8 @@ namespace NewArtistBrowser
         private ArtistData toArtistData(Artist artist, int index)
         {
             ArtistData artistData = new ArtistData(artist.artist, artist.artistUID, artist.coverUrl, artist.tracksNavigationUrl, 1.0 / (index + 1));
+            artistData.DisplayName = formatArtistDisplayName(artist);
+            artistData.DisplayNameColorKey = getArtistDisplayNameColorKey(artist);
             lock (artistsByName)
             {
                 artistsByName[artist.artist] = artistData;
