@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using DragDropManager;
+using IxroVex;
+using ManagedInterfaces;
+using Xunit;
+
+namespace VelraTix.Tests.Fill
+{
+    public class FillTests
+    {
+        [Fact]
+        public void TabIndicatorFollowsAnyOfItsActions()
+        {
+            var changes = new List<bool>();
+            TormeraActionsMaster.Instance.TabActivityChanged += (tab, active) => { if (tab == ETabButtonsSelection.TBS_DVD) changes.Add(active); };
+            ITormeraAction first = TormeraActionsMaster.Instance.registerPassiveAction(ETabButtonsSelection.TBS_DVD, "first");
+            ITormeraAction second = TormeraActionsMaster.Instance.registerPassiveAction(ETabButtonsSelection.TBS_DVD, "second");
+
+            first.setActionStatus(true);
+            second.setActionStatus(true);
+            first.setActionStatus(false);
+            second.unregisterAction();
+            first.unregisterAction();
+
+            Assert.Equal(new[] { true, false }, changes);
+        }
+
+        [Theory]
+        [InlineData(5, 2, 2)]
+        [InlineData(2, 6, 5)]
+        [InlineData(2, 3, 2)]
+        public void InsertPointTurnsIntoTheRowTheDraggedRowLandsBy(int dragged, int insertIndex, int expectedTarget)
+        {
+            int sourceIndex, targetIndex;
+            DropInfo.defaultTranslateDragAndDropItems(new DropInfo(new DragInfo(dragged), insertIndex), out sourceIndex, out targetIndex);
+
+            Assert.Equal(dragged, sourceIndex);
+            Assert.Equal(expectedTarget, targetIndex);
+        }
+    }
+}
