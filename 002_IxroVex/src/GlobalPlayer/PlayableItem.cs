@@ -25,7 +25,15 @@ namespace GlobalPlayer
         public virtual bool IsPlaying
         {
             get { return isPlaying; }
-            set { SetAndNotify(ref isPlaying, value, "IsPlaying"); }
+            set { SetAndNotify(ref isPlaying, value, "IsPlaying", "CanStartPlay"); }
+        }
+
+        /// <summary>
+        /// Play is offered while the item is not playing.
+        /// </summary>
+        public virtual bool CanStartPlay
+        {
+            get { return !IsPlaying; }
         }
 
         public bool IsVideo

@@ -81,7 +81,7 @@ namespace SolneTor
         /// <summary>
         /// Play is offered for a valid, playable item that is not playing yet.
         /// </summary>
-        public bool CanStartPlay
+        public override bool CanStartPlay
         {
             get { return isValidSelection && IsPlayable && !IsPlaying; }
         }
