@@ -11,7 +11,7 @@ namespace VelraTix.Tests.Events
         public void UnlicensedRefusesLicensedFeatureAndOffersBuyNow()
         {
             var offered = new List<int>();
-            var licenses = new LicenseManager(offered.Add);
+            var licenses = new LicenseManager(offered.Add, p => { });
             var features = new FeaturesValidator(licenses, offered.Add);
 
             Assert.Empty(licenses.getLicensesDetailedListSorted());

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using CodecFoundation;
 using System.Windows.Threading;
 using ManagedInterfaces;
 using IxroVex;

@@ -77,6 +77,8 @@ namespace Dialog_API
         AppExit = 2,
         BuyButton = 3,
         Advertising = 4,
+        Update = 5,
+        Upgrade = 6,
         RadioRipping = 100,
         RadioRipMoreThanSevenStations = 101,
         SearchDownloadAudio = 200,

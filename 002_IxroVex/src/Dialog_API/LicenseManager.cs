@@ -15,12 +15,15 @@ namespace Dialog_API
 		private readonly List<LicenseDetailedInfo> licenses = new List<LicenseDetailedInfo>();
 		/// <summary>Opens the BuyNow dialog for a feature (DialogAPI.ShowBuyNowDialog).</summary>
 		private readonly Action<int> showBuyNowDialog;
+		/// <summary>Opens the licence-entry dialog (the program's licence dialogs).</summary>
+		private readonly Action<LicenseEditDialogParams> openEditLicenseDialog;
 		private int buyNowAtStartup;
 		private int buyNowAtEnd;
 
-		public LicenseManager(Action<int> showBuyNowDialog)
+		public LicenseManager(Action<int> showBuyNowDialog, Action<LicenseEditDialogParams> openEditLicenseDialog)
 		{
 			this.showBuyNowDialog = showBuyNowDialog;
+			this.openEditLicenseDialog = openEditLicenseDialog;
 		}
 
 		/// <summary>A licence with a subscription would hide the button; without one the state stays.</summary>
@@ -53,6 +56,12 @@ namespace Dialog_API
 		public void openBuyNowDialog()
 		{
 			showBuyNowDialog((int)eTormeraFeatures.BuyButton);
+		}
+
+		/// <summary>A key entered there is checked by the activation, which refuses it.</summary>
+		public void openEditLicenseDlg(LicenseEditDialogParams dlgParams)
+		{
+			openEditLicenseDialog(dlgParams);
 		}
 
 		/// <summary>The dialog server's BuynowAtStartup / BuynowAtEnd (non-zero: show BuyNow then).</summary>

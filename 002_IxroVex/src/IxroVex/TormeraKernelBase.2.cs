@@ -20,7 +20,7 @@ namespace IxroVex
 		public void initializeComponentsAndInterfaces(IDialogLauncher dialogLauncher)
 		{
 			ICommonConfig common = tormeraConfig.getCommonConfig();
-			LicenseManager licenseManager = new LicenseManager(DialogAPI.Instance.ShowBuyNowDialog);
+			LicenseManager licenseManager = new LicenseManager(DialogAPI.Instance.ShowBuyNowDialog, p => CytaRoCallbacks.Action_ShowLicenseEditDialog(p));
 			TormeraLogin login = new TormeraLogin(common);
 			interfacesCollector.setInterface<ILicenseManager>(licenseManager);
 			interfacesCollector.setInterface<IFeaturesValidator>(new FeaturesValidator(licenseManager, DialogAPI.Instance.FeatureUnavailable));

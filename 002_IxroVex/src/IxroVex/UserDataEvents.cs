@@ -13,6 +13,7 @@ using fastJSON;
 
 using BelsaTra.Utils;
 using BelsaTra.BaseServices;
+using DebugUtils = BelsaTra.BaseServices.DebugUtils;
 
 using System.Windows.Threading;
 using BaseServicesNet;

@@ -19,6 +19,11 @@ namespace ManagedInterfaces
 
 		void openBuyNowDialog();
 
+		/// <summary>
+		/// Opens the licence-entry dialog; null params: the default dialog.
+		/// </summary>
+		void openEditLicenseDlg(LicenseEditDialogParams dlgParams);
+
 		void OverrideStartupAndExitFlags(int buyNowAtStartup, int buyNowAtEnd);
 
 		void ShowBuyNowAppStart();
