@@ -12,9 +12,10 @@ namespace Dialog_API
 		IGenericDialogAPIWnd LaunchGenericDialogAPIWnd(DialogSize size, DialogPos pos, bool isFrameless);
 
 		/// <summary>
-		/// Asks before the BuyNow dialog; true when the user chose to buy. Null texts leave their part out.
+		/// Asks before the BuyNow dialog, with the texts in FeatureTexts.GetPreBuyNowTexts' order;
+		/// true when the user chose to buy. Null texts leave their part out.
 		/// </summary>
-		bool LaunchPreBuyNowDialog(string title, string message, string btnBuy, string btnInfo, string btnCancel, string checkboxContent, string trialWarning);
+		bool LaunchPreBuyNowDialog(string caption, string mainInstruction, string description, string hyperlinkText, string hyperlinkUrl, string okText, string cancelText);
 
 		/// <summary>
 		/// A notification bubble; duration in seconds, 0 lets it stay the default time. A click runs

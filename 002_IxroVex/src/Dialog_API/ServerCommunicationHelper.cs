@@ -15,7 +15,7 @@ namespace Dialog_API
 
         private static string BuildAPICallURL(callTypes callType)
         {
-            string URL = "https://dialog.example";
+            string URL = new TormeraConfig.CommonConfig().getDialogServer();
             if (IxroVex.TormeraInfo.Instance.IsStashPC) URL = "https://dialog-stash.example";
             while (URL.EndsWith("/")) URL = URL.Substring(0, URL.Length - 1);
             URL += "/";
