@@ -14,7 +14,6 @@ namespace TormeraKernel
 	public partial class ManagedKernel
 	{
 		private IRSSplashScreen splashScreen;
-		private MainWndBase mainWnd;
 
 		/// <summary>
 		/// Keeps the configuration and the splash screen for the start.
@@ -41,7 +40,6 @@ namespace TormeraKernel
 		/// </summary>
 		public void InitializeTormeraWindow(MainWndBase mainWnd)
 		{
-			this.mainWnd = mainWnd;
 			MainWndCommands.Instance.Initialize(mainWnd, this, tormeraInterfaces.getLicenseManager(), new TormeraTrayIcon());
 			CytaRo.IGUITabSelector tabSelector = mainWnd as CytaRo.IGUITabSelector;
 			if (tabSelector != null)
@@ -55,6 +53,7 @@ namespace TormeraKernel
 		/// </summary>
 		public void OnMainWnd_Loaded(object sender, RoutedEventArgs e)
 		{
+			MainWndBase mainWnd = (MainWndBase)sender;
 			if (splashScreen != null)
 				splashScreen.splashDestroy();
 			mainWnd.OnMainWndLoaded(0, false);
@@ -68,6 +67,7 @@ namespace TormeraKernel
 		/// </summary>
 		public void OnMainWnd_Closing(object sender, CancelEventArgs e)
 		{
+			MainWndBase mainWnd = (MainWndBase)sender;
 			if (askUserBeforeExitApp && !TormeraStatus.Instance.ShutDownInProgress && TormeraStatus.Instance.IsCriticalOperationInProgress)
 			{
 				if (MessageBox.Show(mainWnd, "A recording is running. Close Tormera anyway?", "Tormera", MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
