@@ -23,19 +23,6 @@ namespace VelraTix.Tests.Radio
     [Collection("server stand-in")]
     public class RadioTests
     {
-        class Interfaces : ITormeraInterfaces
-        {
-            readonly TormeraConfig.TormeraConfig config = new TormeraConfig.TormeraConfig();
-            readonly FeaturesValidator features = new FeaturesValidator(new LicenseManager(offer => { }), offer => { });
-            public ITormeraConfig getTormeraConfig() { return config; }
-            public IFeaturesValidator getFeaturesValidator() { return features; }
-            public ILicenseManager getLicenseManager() { return null; }
-            public ITormeraLogin getTormeraLogin() { return null; }
-            public global::Wishlist.WishlistBusinessLogicInterface getWishlistBussinessLogic() { return null; }
-            public IAutoRipper4MusicFinder getAutoRipper4MusicFinder() { return null; }
-            public IAutoLoadManager getAutoLoadManager() { return null; }
-        }
-
         class Events : IRippingEvents
         {
             public long Bytes;
@@ -105,7 +92,9 @@ namespace VelraTix.Tests.Radio
         public void WishHuntingPastTheLimitsIsRefused()
         {
             List<RTStreamItem> rock = Browse("genre/g1/");
-            RipperManager ripper = new RipperManager(null, null, new Interfaces());
+            InterfacesCollector collector = new InterfacesCollector();
+            collector.setInterface<IFeaturesValidator>(new FeaturesValidator(new LicenseManager(offer => { }, p => { }), offer => { }));
+            RipperManager ripper = new RipperManager(null, null, new IxroVex.TormeraInterfaces(new TormeraConfig.TormeraConfig(), collector));
 
             ripper.Set_WishHunting_Limits(2, 150);
             Assert.False(ripper.Start_NEW_ItemWishHunting(rock[1], null));
