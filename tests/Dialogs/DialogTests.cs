@@ -1,0 +1,66 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using BelsaTra.BaseServicesNet;
+using Dialog_API;
+using fastJSON;
+using IxroVex;
+using VelraTix.Tests.Api;
+using Xunit;
+
+namespace VelraTix.Tests.Dialogs
+{
+    /// <summary>
+    /// DialogAPI itself and its DialogManager hold WPF windows, which Mono can't load: the restricted-feature
+    /// call is driven here the way DialogAPI.FeatureUnavailable makes it, up to the dialog it would show.
+    /// </summary>
+    [Collection("server stand-in")]
+    public class DialogTests
+    {
+        private readonly StandInFixture standIn;
+
+        public DialogTests(StandInFixture standIn)
+        {
+            this.standIn = standIn;
+        }
+
+        [Fact]
+        public void RestrictedFeatureGetsBuyNowAndStaysUnlicensed()
+        {
+            standIn.NewAnonymousSession();
+            var config = new TormeraConfig.TormeraConfig();
+            ManagedConfig.ConfigUpdate.Instance.RegisterConfigValues();
+            Config.Instance.Set(TormeraConfig.CommonConfig.key_DialogServer, standIn.Server.BaseUrl);
+            var licenses = new LicenseManager(f => { }, p => { });
+            var data = new DialogAPIData { rsConfig = config, licenseManager = licenses, screenResolution = "1920x1080", tormeraKind = "full" };
+            var request = new RestrictedFeatureData { feature = (int)eTormeraFeatures.RadioRipping, featurename = eTormeraFeatures.RadioRipping.ToString(), ClientInfo = new CClientInfo(ciReason.normalStartup, data) };
+
+            string reply = ServerCommunicationHelper.doAPICall(callTypes.restrictedfeature, JSON.Instance.ToJSON(request, false));
+            UpdateBlock block = JSON.Instance.ToObject<UpdateBlock>(reply);
+
+            Assert.Equal((int)eDialog_Type.buynow, block.Buynow.DialogDescription.General.dialog_type);
+            Assert.NotNull(block.Buynow.DialogDescription.Buynow);
+            Assert.Empty(licenses.getLicensesDetailedListSorted());
+            Assert.Equal(0, licenses.GetBestFeatureLevel((int)eTormeraFeatures.RadioRipping));
+        }
+
+        [Fact]
+        public void UsageSessionStartsAndGetsItsId()
+        {
+            // Started off the test's synchronization context: the events worker (a BackgroundWorker) runs for the
+            // whole session, and xunit would wait for it to end.
+            Task.Run(() => UserDataEvents.StartSession(standIn.Server.BaseUrl, "1.0", Guid.NewGuid().ToString(), "anon-uuid", 0, 0, "de")).Wait();
+            var watch = Stopwatch.StartNew();
+            while (string.IsNullOrEmpty(UserDataEvents.SessionId) && watch.ElapsedMilliseconds < 10000)
+                Thread.Sleep(50);
+
+            Assert.False(string.IsNullOrEmpty(UserDataEvents.SessionId));
+            string start;
+            lock (standIn.Server.UsageEvents)
+                start = standIn.Server.UsageEvents.Single(e => e.StartsWith(UserDataEvents.SessionId + " session/start"));
+            Assert.Contains("\"country_code\":\"de\"", start);
+        }
+    }
+}
