@@ -4,9 +4,9 @@ using IxroVex;
 using ManagedInterfaces;
 using Xunit;
 
-namespace VelraTix.Tests.Fill
+namespace VelraTix.Tests.Start
 {
-    public class FillTests
+    public class TabActivityAndReorderTests
     {
         [Fact]
         public void TabIndicatorFollowsAnyOfItsActions()
