@@ -14,8 +14,8 @@ namespace IxroVex
 	public abstract partial class TormeraKernelBase
 	{
 		/// <summary>
-		/// Phases 1 and 2 with the kernel's own services in the collector; the Dialog API, discovery,
-		/// login and usage session start before the business logics.
+		/// Phases 1 and 2 with the kernel's own services in the collector; the Dialog API, discovery
+		/// (or the API server the config names), login and usage session start before the business logics.
 		/// </summary>
 		public void initializeComponentsAndInterfaces(IDialogLauncher dialogLauncher)
 		{
@@ -32,6 +32,7 @@ namespace IxroVex
 				(int)SystemParameters.PrimaryScreenWidth + "x" + (int)SystemParameters.PrimaryScreenHeight,
 				GenUtils.CalculateMD5Hash(TormeraInfo.Instance.GetUUID()), dialogLauncher, TormeraInfo.Instance.TormeraKind);
 			DiscoveryAPI.Initialize(tormeraConfig, login);
+			TormeraServerBaseAPI.ServerAddress = ((TormeraConfig.CommonConfig)common).getApiServer();
 			UserDataEvents.StartSession(((TormeraConfig.CommonConfig)common).getUsageEventsServer(), TormeraInfo.Instance.AppVersion, TormeraInfo.Instance.GetUUID(),
 				common.getAnonymousLoginUsername(), 0, view, common.getCountryCodeFromServer());
 			login.firstLogin();

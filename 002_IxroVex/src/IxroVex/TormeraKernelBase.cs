@@ -20,7 +20,6 @@ namespace IxroVex
 		protected ITormeraConfig tormeraConfig;
 		protected readonly InterfacesCollector interfacesCollector = new InterfacesCollector();
 		protected ITormeraInterfaces tormeraInterfaces;
-		protected ITormeraSyncUiService syncUiService;
 
 		/// <summary>
 		/// True when an external launcher started the program hidden.
@@ -60,7 +59,7 @@ namespace IxroVex
 		/// </summary>
 		public bool initAllBusinessLogics(ITormeraSyncUiService syncUiService)
 		{
-			this.syncUiService = syncUiService;
+			TormeraSync.TormeraSync.UiService = syncUiService;
 			bool startedByICE = IsStartedHiddenByICE();
 			foreach (ITormeraComponent component in components)
 			{
@@ -100,7 +99,8 @@ namespace IxroVex
 		}
 
 		/// <summary>
-		/// Every component is uninitialised, also when its business logic never started.
+		/// Every component is uninitialised, also when its business logic never started; then the usage
+		/// session ends.
 		/// </summary>
 		public void uninitializeComponents()
 		{
@@ -118,6 +118,7 @@ namespace IxroVex
 				}
 			}
 			businessLogicsInitialized = false;
+			UserDataEvents.StopSession();
 		}
 	}
 }

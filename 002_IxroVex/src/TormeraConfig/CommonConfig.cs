@@ -30,7 +30,7 @@ namespace TormeraConfig
 		public const string key_XmppEncriptionEnabled = "MACHINE.Servers.EventsEncryption";
 		public const string key_DialogServer = "MACHINE.Servers.Dialog";
 		public const string key_UsageEventsServer = "MACHINE.Servers.UsageEvents";
-		public const string key_SyncServer = "MACHINE.Servers.Sync";
+		public const string key_ApiServer = "MACHINE.Servers.Api";
 		public const string key_GeoLocationServer = "MACHINE.Servers.GeoLocation";
 		public const string key_StashBuyNowURL = "MACHINE.Etail.StashBuyNowURL";
 		public const string key_EtailEmail = "MACHINE.Etail.Email";
@@ -57,7 +57,7 @@ namespace TormeraConfig
 			config.Register(key_XmppEncriptionEnabled, true);
 			config.Register(key_DialogServer, "https://dialog.example");
 			config.Register(key_UsageEventsServer, "usage.tormera.example");
-			config.Register(key_SyncServer, "sync.tormera.example");
+			config.Register(key_ApiServer, "");
 			config.Register(key_GeoLocationServer, "geo.tormera.example");
 			config.Register(key_StashBuyNowURL, "https://stash.example/buynow");
 			config.Register(key_EtailEmail, "");
@@ -127,7 +127,10 @@ namespace TormeraConfig
 
 		public string getUsageEventsServer() { return config.GetString(key_UsageEventsServer); }
 
-		public string getSyncServer() { return config.GetString(key_SyncServer); }
+		/// <summary>
+		/// host[:port] of the API server (and its sync storage); empty: the one discovery finds.
+		/// </summary>
+		public string getApiServer() { return config.GetString(key_ApiServer); }
 
 		public string getGeoLocationServer() { return config.GetString(key_GeoLocationServer); }
 

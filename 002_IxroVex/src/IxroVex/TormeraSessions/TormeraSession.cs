@@ -70,6 +70,8 @@ namespace IxroVex.TormeraSessions
                     return false;
                 }
                 TormeraServerBaseAPI.TormeraSessionID = session.session_id;
+                // the server's events for this session come over the events connection
+                TormeraEvents.TormeraEventsFacade.Instance?.Login(session.jid, session.session_id);
                 if (session.timeout > 0)
                 {
                     // pings twice per timeout

@@ -21,6 +21,11 @@ namespace IxroVex.TormeraSync
 
 		private readonly List<ISyncCollection> collections = new List<ISyncCollection>();
 
+		/// <summary>
+		/// Tells the user when the storage server refuses the account or its certificate (set by the kernel).
+		/// </summary>
+		public static ITormeraSyncUiService UiService { get; set; }
+
 		public ISyncCollection<PlaylistDescription> Playlists { get; private set; }
 		public ISyncCollection<PlaylistEntry> PlaylistEntries { get; private set; }
 		public ISyncCollection<LastPlaylistEntry> LastPlaylistEntries { get; private set; }
@@ -79,11 +84,13 @@ namespace IxroVex.TormeraSync
 		private void OnAuthenticationFailed()
 		{
 			Logger.Instance().WriteLog(LogLevels.logWarn, "TormeraSync: the storage server refused the account");
+			UiService?.onAuthenticationFailed();
 		}
 
 		private void OnCertificationValidationFailed()
 		{
 			Logger.Instance().WriteLog(LogLevels.logError, "TormeraSync: the storage server's certificate is not valid");
+			UiService?.onCertificationValidationFailed();
 		}
 	}
 }

@@ -15,17 +15,16 @@ namespace IxroVex.Utils
         }
 
         /// <summary>
-        /// The server the paths are relative to, e.g. "http://127.0.0.1:8080/".
+        /// The paths are relative to the API server (TormeraServerBaseAPI.ServerAddress, once known).
         /// </summary>
-        public static string ServerBaseUri { get; set; }
-
         private static string toServerUri(string path)
         {
-            if (String.IsNullOrEmpty(path) || String.IsNullOrEmpty(ServerBaseUri))
+            string server = IxroVex.TormeraServerAPI.TormeraServerBaseAPI.ServerAddress;
+            if (String.IsNullOrEmpty(path) || String.IsNullOrEmpty(server))
             {
                 return null;
             }
-            return new Uri(new Uri(ServerBaseUri), path).ToString();
+            return new Uri(new Uri("http://" + server + "/"), path).ToString();
         }
     }
 }
