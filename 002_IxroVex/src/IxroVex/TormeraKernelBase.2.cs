@@ -15,7 +15,8 @@ namespace IxroVex
 	{
 		/// <summary>
 		/// Phases 1 and 2 with the kernel's own services in the collector; the Dialog API, discovery
-		/// (or the API server the config names), login and usage session start before the business logics.
+		/// (or the API server the config names), login and usage session start before the business logics;
+		/// then the Dialog API reports the start (finished when the window is loaded).
 		/// </summary>
 		public void initializeComponentsAndInterfaces(IDialogLauncher dialogLauncher)
 		{
@@ -36,6 +37,7 @@ namespace IxroVex
 			UserDataEvents.StartSession(((TormeraConfig.CommonConfig)common).getUsageEventsServer(), TormeraInfo.Instance.AppVersion, TormeraInfo.Instance.GetUUID(),
 				common.getAnonymousLoginUsername(), 0, view, common.getCountryCodeFromServer());
 			login.firstLogin();
+			DialogAPI.Instance.BeginReportingToServerAsync(ciReason.normalStartup);
 		}
 	}
 }

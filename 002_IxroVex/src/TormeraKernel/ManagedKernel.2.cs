@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using BelsaTra.Utils;
+using Dialog_API;
 using IxroVex;
 using ManagedInterfaces;
 
@@ -49,7 +50,8 @@ namespace TormeraKernel
 		}
 
 		/// <summary>
-		/// The window is up: the splash screen goes, a hidden start stays minimised.
+		/// The window is up: the splash screen goes, the Dialog API's start report ends with its start
+		/// dialogs, a hidden start stays minimised.
 		/// </summary>
 		public void OnMainWnd_Loaded(object sender, RoutedEventArgs e)
 		{
@@ -57,13 +59,17 @@ namespace TormeraKernel
 			if (splashScreen != null)
 				splashScreen.splashDestroy();
 			mainWnd.OnMainWndLoaded(0, false);
+			DialogAPI.Instance.HandleAfterAsyncReporting();
+			tormeraInterfaces.getLicenseManager().ShowBuyNowAppStart();
+			DialogAPI.Instance.ShowAdditionalDialog();
+			DialogAPI.Instance.SetStartupOver();
 			if (IsStartedHiddenByICE())
 				MainWndCommands.Instance.Minimize();
 		}
 
 		/// <summary>
 		/// While a critical operation runs the user is asked first (unless the close was asked for
-		/// already); then the window stops its work.
+		/// already); then the close is reported to the Dialog API and the window stops its work.
 		/// </summary>
 		public void OnMainWnd_Closing(object sender, CancelEventArgs e)
 		{
@@ -78,6 +84,7 @@ namespace TormeraKernel
 			}
 			TormeraStatus.Instance.ShutDownInProgress = true;
 			Logger.Instance().WriteLog(LogLevels.INFO, "Kernel: main window closing");
+			DialogAPI.Instance.TormeraIsClosing(false);
 			mainWnd.stopBeforeClosing();
 		}
 	}
