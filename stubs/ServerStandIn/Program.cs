@@ -1,5 +1,6 @@
 // Stand-in for the product's web servers on loopback: the API server behind TormeraServerBaseAPI
 // (sessions, discovery, users, media, broadcast, wishlist, episodes, streams, static info, user media),
+// the capture-backend update (/CaptureBackend/MetaWebExInterface.dll),
 // the Dialog API server, the usage-events (UDE) server, the cloud-sync storage and the licence check
 // (which always refuses). Run alone: `mono ServerStandIn.exe PORT [USER PASSWORD]`; tests use
 // StandInServer.Start(port)/Stop(). Answers are computed from its own data and the state requests change.
@@ -123,6 +124,7 @@ namespace ServerStandIn
         void Serve(HttpListenerContext ctx)
         {
             if (ctx.Request.Url.AbsolutePath.StartsWith("/stream/")) { ServeStream(ctx, ctx.Request.Url.AbsolutePath.Substring(8)); return; }
+            if (ctx.Request.Url.AbsolutePath.StartsWith("/CaptureBackend/")) { ServeUpdate(ctx, Path.GetFileName(ctx.Request.Url.AbsolutePath)); return; }
             int status = 200;
             string reply;
             try
@@ -176,6 +178,25 @@ namespace ServerStandIn
                     res.OutputStream.Flush();
                     Thread.Sleep(260);
                 }
+            }
+            catch (Exception) { }
+            finally { try { res.Close(); } catch (Exception) { } }
+        }
+
+        /// <summary>
+        /// The capture-backend update: the backend's interface assembly, the MetaWebExInterface.dll next to the stand-in.
+        /// </summary>
+        void ServeUpdate(HttpListenerContext ctx, string name)
+        {
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
+            var res = ctx.Response;
+            try
+            {
+                if (name != "MetaWebExInterface.dll" || !File.Exists(file)) { res.StatusCode = 404; return; }
+                var bytes = File.ReadAllBytes(file);
+                res.ContentType = "application/octet-stream";
+                res.ContentLength64 = bytes.Length;
+                res.OutputStream.Write(bytes, 0, bytes.Length);
             }
             catch (Exception) { }
             finally { try { res.Close(); } catch (Exception) { } }
