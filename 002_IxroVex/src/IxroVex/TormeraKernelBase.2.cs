@@ -34,6 +34,10 @@ namespace IxroVex
 				GenUtils.CalculateMD5Hash(TormeraInfo.Instance.GetUUID()), dialogLauncher, TormeraInfo.Instance.TormeraKind);
 			DiscoveryAPI.Initialize(tormeraConfig, login);
 			TormeraServerBaseAPI.ServerAddress = ((TormeraConfig.CommonConfig)common).getApiServer();
+			// the station queries send the location the server told at the start
+			AutoRipContext.QueryBuilder.CountryCode = common.getCountryCodeFromServer();
+			AutoRipContext.QueryBuilder.Latitude = BelsaTra.BaseServicesNet.Config.Instance.GetString(TormeraConfig.CommonConfig.key_LatitudeFromServer);
+			AutoRipContext.QueryBuilder.Longitude = BelsaTra.BaseServicesNet.Config.Instance.GetString(TormeraConfig.CommonConfig.key_LongitudeFromServer);
 			UserDataEvents.StartSession(((TormeraConfig.CommonConfig)common).getUsageEventsServer(), TormeraInfo.Instance.AppVersion, TormeraInfo.Instance.GetUUID(),
 				common.getAnonymousLoginUsername(), 0, view, common.getCountryCodeFromServer());
 			login.firstLogin();
