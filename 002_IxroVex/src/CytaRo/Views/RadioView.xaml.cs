@@ -1,0 +1,224 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using IxroVex.AutoRipContext;
+
+namespace CytaRo.Views
+{
+	/// <summary>
+	/// The radio tab's view. Browsing goes through RTBusinessLogic.Navigate; the station commands
+	/// go to its RipperManager and Favorites, the recording job to its JobLimits.
+	/// </summary>
+	public partial class RadioView : ResourceDictionary
+	{
+		private const string HomePath = "/broadcast/radio/browse/HomeView";
+		/// <summary>The view shown last, shown again after a favourites change.</summary>
+		private string basePath = HomePath, navigationUrl = string.Empty;
+
+		public RadioView()
+		{
+			InitializeComponent();
+		}
+
+		private static RTBusinessLogic radioOf(object control)
+		{
+			return ViewContext.Of<RTBusinessLogic>(control);
+		}
+
+		private static List<RTListItem> selectedStations(RTBusinessLogic radio)
+		{
+			return radio.DataModel.RipDataContext.SelectedItemsForCurrentList.OfType<RTListServerItem>().Cast<RTListItem>().ToList();
+		}
+
+		private void navigate(RTBusinessLogic radio, string path, string url)
+		{
+			if (radio.Navigate(path, url) != null)
+			{
+				basePath = path;
+				navigationUrl = url;
+			}
+		}
+
+		private void refresh(RTBusinessLogic radio)
+		{
+			navigate(radio, basePath, navigationUrl);
+		}
+
+		/// <summary>
+		/// The first time the tab shows, the data model may update its buttons and the home view loads.
+		/// </summary>
+		private void Radio_Loaded(object sender, RoutedEventArgs e)
+		{
+			RTBusinessLogic radio = radioOf(sender);
+			if (radio == null || radio.DataModel.IsMainInit)
+				return;
+			radio.DataModel.IsMainInit = true;
+			navigate(radio, HomePath, string.Empty);
+		}
+
+		private void Home_Click(object sender, RoutedEventArgs e)
+		{
+			navigate(radioOf(sender), HomePath, string.Empty);
+		}
+
+		private void NavigateTo_Click(object sender, RoutedEventArgs e)
+		{
+			RTListItem item = ((FrameworkElement)sender).DataContext as RTListItem;
+			if (item != null && item.NavigationUrl != null)
+				navigate(radioOf(sender), item.ViewPath ?? basePath, item.NavigationUrl);
+		}
+
+		private void Stations_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			RTBusinessLogic radio = radioOf(sender);
+			if (radio == null)
+				return;
+			radio.DataModel.RipDataContext.SetSelectedItems(((ListBox)sender).Items, e.RemovedItems, e.AddedItems);
+			radio.ListSelectionChanged();
+		}
+
+		private void Listen_Click(object sender, RoutedEventArgs e)
+		{
+			RTBusinessLogic radio = radioOf(sender);
+			RTListServerItem station = radio.DataModel.RipDataContext.CurrentSelectedServerItem;
+			if (station != null)
+				radio.RipperManager.StartPlay(station.StreamItem);
+		}
+
+		private void StopListening_Click(object sender, RoutedEventArgs e)
+		{
+			radioOf(sender).RipperManager.StopPlay();
+		}
+
+		private void Record_Click(object sender, RoutedEventArgs e)
+		{
+			RTBusinessLogic radio = radioOf(sender);
+			foreach (RTListServerItem station in selectedStations(radio))
+				radio.RipperManager.StartItemManual(station.StreamItem, false);
+		}
+
+		private void StopRecording_Click(object sender, RoutedEventArgs e)
+		{
+			RTBusinessLogic radio = radioOf(sender);
+			foreach (RTListServerItem station in selectedStations(radio))
+				radio.RipperManager.StopDownloading(station.StreamItem.StreamUID);
+		}
+
+		private void AddFavorite_Click(object sender, RoutedEventArgs e)
+		{
+			RTBusinessLogic radio = radioOf(sender);
+			radio.Favorites.AddStationsToActiveFavList(selectedStations(radio));
+			refresh(radio);
+		}
+
+		private void RemoveFavorite_Click(object sender, RoutedEventArgs e)
+		{
+			RTBusinessLogic radio = radioOf(sender);
+			radio.Favorites.RemoveStationsFromActiveList(selectedStations(radio));
+			refresh(radio);
+		}
+
+		private void NewFavList_Click(object sender, RoutedEventArgs e)
+		{
+			string name = ((FrameworkElement)sender).Tag as string;
+			if (!string.IsNullOrEmpty(name))
+			{
+				radioOf(sender).Favorites.AddFavoriteList(name);
+				refresh(radioOf(sender));
+			}
+		}
+
+		private void ActivateFavList_Click(object sender, RoutedEventArgs e)
+		{
+			string name = ((FrameworkElement)sender).Tag as string;
+			if (!string.IsNullOrEmpty(name))
+			{
+				radioOf(sender).Favorites.SetActiveFavoriteList(name);
+				refresh(radioOf(sender));
+			}
+		}
+
+		private void DeleteFavList_Click(object sender, RoutedEventArgs e)
+		{
+			string name = ((FrameworkElement)sender).Tag as string;
+			if (!string.IsNullOrEmpty(name))
+			{
+				radioOf(sender).Favorites.DeleteFavoriteList(name);
+				refresh(radioOf(sender));
+			}
+		}
+
+		/// <summary>
+		/// Records every playable station of the view as the room allows; the job section follows
+		/// it as UpdateUIHelperOnStopAutomatic undoes it.
+		/// </summary>
+		private void StartAutomatic_Click(object sender, RoutedEventArgs e)
+		{
+			RTBusinessLogic radio = radioOf(sender);
+			radio.RipperManager.StartAutomatic(radio.DataModel.RipDataContext.TheList.OfType<RTListServerItem>().Where(station => station.IsValidStream).Select(station => station.StreamItem).ToList());
+			radio.DataModel.JobLimitDataModel.IsMassRippingActive = true;
+			radio.DataModel.JobLimitDataModel.UpdateJobSectionStatus();
+		}
+
+		private void StopAutomatic_Click(object sender, RoutedEventArgs e)
+		{
+			radioOf(sender).RipperManager.StopAutomatic();
+		}
+
+		/// <summary>
+		/// The job lists exist once the data model has its texts (this dictionary) and has loaded
+		/// them; the list of job types is read then.
+		/// </summary>
+		private void JobTypes_Loaded(object sender, RoutedEventArgs e)
+		{
+			RTBusinessLogic radio = radioOf(sender);
+			if (radio == null)
+				return;
+			JobLimitDataModel jobs = radio.DataModel.JobLimitDataModel;
+			if (jobs.JobTypesDisplayList == null)
+			{
+				JobLimitDataModel.Resources = this;
+				jobs.LoadResources(radio.ManagedRadioBussinessLogic);
+			}
+			ComboBox types = (ComboBox)sender;
+			types.ItemsSource = jobs.JobTypesDisplayList;
+			types.SelectedItem = jobs.CurrentJobTypeItem;
+		}
+
+		// The choices are written only when one is made: a list that changes under a box clears
+		// its selection, which must not clear the data model's.
+		private void JobType_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			if (e.AddedItems.Count == 1)
+				radioOf(sender).DataModel.JobLimitDataModel.CurrentJobTypeItem = (JobItemType)e.AddedItems[0];
+		}
+
+		private void JobData_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			if (e.AddedItems.Count == 1)
+				radioOf(sender).DataModel.JobLimitDataModel.CurrentJobDataItem = (JobItemData)e.AddedItems[0];
+		}
+
+		private void JobMinute_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			if (e.AddedItems.Count == 1)
+				radioOf(sender).DataModel.JobLimitDataModel.CurrentJobDataMinuteItem = (JobItemData)e.AddedItems[0];
+		}
+
+		private void StartJob_Click(object sender, RoutedEventArgs e)
+		{
+			RTBusinessLogic radio = radioOf(sender);
+			JobLimitDataModel jobs = radio.DataModel.JobLimitDataModel;
+			if (jobs.CurrentJobTypeItem == null || jobs.CurrentJobDataItem == null)
+				return;
+			jobs.SaveToCfg();
+			radio.JobLimits.StartJob();
+		}
+
+		private void StopJob_Click(object sender, RoutedEventArgs e)
+		{
+			radioOf(sender).JobLimits.StopJob();
+		}
+	}
+}
