@@ -7,12 +7,14 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Threading;
 using BelsaTra.RSControls;
 using BelsaTra.Utils;
+using GlobalPlayer;
 using IxroVex;
 using ManagedInterfaces;
 
@@ -350,6 +352,41 @@ namespace CytaRo
             ILicenseManager licenseManager = tormeraInterfaces.getLicenseManager();
             if (licenseManager != null)
                 licenseManager.openBuyNowDialog();
+        }
+
+        private void PlayerPlay_Click(object sender, RoutedEventArgs e)
+        {
+            PlayerControlCommands.Play();
+        }
+
+        private void PlayerPause_Click(object sender, RoutedEventArgs e)
+        {
+            PlayerControlCommands.Pause();
+        }
+
+        private void PlayerStop_Click(object sender, RoutedEventArgs e)
+        {
+            PlayerControlCommands.Stop();
+        }
+
+        private void PlayerNext_Click(object sender, RoutedEventArgs e)
+        {
+            PlayerControlCommands.Next();
+        }
+
+        private void PlayerPrevious_Click(object sender, RoutedEventArgs e)
+        {
+            PlayerControlCommands.Previous();
+        }
+
+        /// <summary>
+        /// The position slider is in percent, as the player's seekTo takes it.
+        /// </summary>
+        private void PlayerPosition_DragCompleted(object sender, DragCompletedEventArgs e)
+        {
+            ItemPlayerBase player = GlobalPlayerControlsDataModel.Instance.getCurrentItemPlayer();
+            if (player != null)
+                player.seekTo(((Slider)sender).Value);
         }
 
         public override void DelayClose()
