@@ -48,7 +48,9 @@ namespace CytaRo.Views
 
         private void FilterType_DropDownClosed(object sender, System.EventArgs e)
         {
-            logic<MoTabBusinessLogic>(sender).onFilterTextTypeChanged((EFilterTextType)((ComboBox)sender).SelectedItem);
+            object filterType = ((ComboBox)sender).SelectedItem;
+            if (filterType is EFilterTextType)
+                logic<MoTabBusinessLogic>(sender).onFilterTextTypeChanged((EFilterTextType)filterType);
         }
 
         private void Refresh_Click(object sender, RoutedEventArgs e)
