@@ -118,7 +118,6 @@ namespace IxroVex
 
           // Set through the singleton, not this instance.
           AirplayDataModel.Instance.IsAirplayDetected = (allDevices.Count > 0);
-          AirplayDataModel.Instance.AirplayDeviceNames = allDevices.Keys.ToList();
         }
       }
     }
@@ -141,7 +140,6 @@ namespace IxroVex
           }
 
           AirplayDataModel.Instance.IsAirplayDetected = (allDevices.Count > 0);
-          AirplayDataModel.Instance.AirplayDeviceNames = allDevices.Keys.ToList();
         }
       }
 

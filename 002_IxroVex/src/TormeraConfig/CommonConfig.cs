@@ -132,8 +132,6 @@ namespace TormeraConfig
 		/// </summary>
 		public string getApiServer() { return config.GetString(key_ApiServer); }
 
-		public string getGeoLocationServer() { return config.GetString(key_GeoLocationServer); }
-
 		/// <summary>
 		/// The folder for all users' data: CommonApplicationData\BelsaTra\Tormera_&lt;generation&gt;.
 		/// </summary>

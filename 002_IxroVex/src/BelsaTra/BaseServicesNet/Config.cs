@@ -18,9 +18,6 @@ namespace BelsaTra.BaseServicesNet
     {
         public static Config Instance { get; } = new Config();
 
-        /// <summary> Raised after a key got a new value. </summary>
-        public event EventHandler<ConfigChangeEventArgs> ConfigChanged;
-
         readonly object sync = new object();
         readonly Dictionary<string, object> values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         // values read from the file, kept as text until their key is registered
@@ -115,7 +112,7 @@ namespace BelsaTra.BaseServicesNet
         public void Set(string key, double value) { SetValue(key, value); }
 
         /// <summary>
-        /// Stores the value converted to the key's registered type; a real change is saved and announced.
+        /// Stores the value converted to the key's registered type; a real change is saved.
         /// </summary>
         void SetValue(string key, object value)
         {
@@ -130,7 +127,6 @@ namespace BelsaTra.BaseServicesNet
                 values[key] = converted;
                 Save();
             }
-            ConfigChanged?.Invoke(this, new ConfigChangeEventArgs(key));
         }
 
         public string BuildKey(string baseKey, string terminator)

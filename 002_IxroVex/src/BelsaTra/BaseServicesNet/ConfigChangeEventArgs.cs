@@ -3,17 +3,10 @@ using System;
 namespace BelsaTra.BaseServicesNet
 {
     /// <summary>
-    /// Tells which key of the configuration store changed.
+    /// Takes configuration keys apart.
     /// </summary>
     public class ConfigChangeEventArgs : EventArgs
     {
-        public string Key { get; private set; }
-
-        public ConfigChangeEventArgs(string key)
-        {
-            Key = key;
-        }
-
         /// <summary>
         /// Splits "SECTION.rest" at the first '.' into the section ("USER", "MACHINE") and the rest.
         /// Returns false when the key has no section.

@@ -343,7 +343,7 @@ namespace IxroVex.AutoRipContext
             {
                 // Left side values are sent only when a navigation layout is shown and a
                 // restriction is actually in force; otherwise the mode is sent as "none".
-                if (_leftSideRestrictions != null && _leftSideRestrictions.LeftSideRestrictionType != eLeftSideNavigationType.none && !_leftSideRestrictions.IsNoRestriction())
+                if (_leftSideRestrictions != null && _leftSideRestrictions.LayoutView != eColumnLayoutView.layout_1_column && !_leftSideRestrictions.IsNoRestriction())
                 {
                     retVal.Add(keyLeftSideRestrictionType, string.Format("{0}", this.getLeftSideRestrictionType()));
                     string rv = this.getLeftSideRestrictionValues();
