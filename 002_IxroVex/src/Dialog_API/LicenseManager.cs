@@ -18,7 +18,6 @@ namespace Dialog_API
 		/// <summary>Opens the licence-entry dialog (the program's licence dialogs).</summary>
 		private readonly Action<LicenseEditDialogParams> openEditLicenseDialog;
 		private int buyNowAtStartup;
-		private int buyNowAtEnd;
 
 		public LicenseManager(Action<int> showBuyNowDialog, Action<LicenseEditDialogParams> openEditLicenseDialog)
 		{
@@ -64,11 +63,10 @@ namespace Dialog_API
 			openEditLicenseDialog(dlgParams);
 		}
 
-		/// <summary>The dialog server's BuynowAtStartup / BuynowAtEnd (non-zero: show BuyNow then).</summary>
+		/// <summary>The dialog server's BuynowAtStartup (non-zero: show BuyNow at start); nothing here shows BuyNow at the end.</summary>
 		public void OverrideStartupAndExitFlags(int buyNowAtStartup, int buyNowAtEnd)
 		{
 			this.buyNowAtStartup = buyNowAtStartup;
-			this.buyNowAtEnd = buyNowAtEnd;
 		}
 
 		public void ShowBuyNowAppStart()
