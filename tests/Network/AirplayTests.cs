@@ -23,7 +23,7 @@ namespace VelraTix.Tests.Network
                 endPoint.Addresses.Add(IPAddress.Loopback);
                 speaker.AddAddress(endPoint);
                 AirplayDataModel.Instance.addService(speaker);
-                Assert.Contains("kitchen", AirplayDataModel.Instance.getAllDevicesDisplayNames());
+                Assert.Contains("kitchen", AirplayDataModel.Instance.AirplayDeviceNames);
 
                 byte[] pcm = Enumerable.Range(0, 4096).Select(i => (byte)i).ToArray();
                 Assert.False(AirplayBusinessLogic.Instance.processBuffer(pcm));

@@ -118,6 +118,7 @@ namespace IxroVex
 
           // Set through the singleton, not this instance.
           AirplayDataModel.Instance.IsAirplayDetected = (allDevices.Count > 0);
+          AirplayDataModel.Instance.AirplayDeviceNames = allDevices.Keys.ToList();
         }
       }
     }
@@ -140,6 +141,7 @@ namespace IxroVex
           }
 
           AirplayDataModel.Instance.IsAirplayDetected = (allDevices.Count > 0);
+          AirplayDataModel.Instance.AirplayDeviceNames = allDevices.Keys.ToList();
         }
       }
 
