@@ -19,7 +19,6 @@ namespace MOPComponent
     {
         private readonly MusicCollection mo;
         private char? secondDrive;
-        private ETabButtonsSelection activeTab;
 
         /// <summary>
         /// Set while the tab edits tags in place; SaveTags/UndoTags end the edit (true keeps it).
@@ -46,11 +45,6 @@ namespace MOPComponent
         public MusicCollection Collection
         {
             get { return mo; }
-        }
-
-        public ETabButtonsSelection ActiveTab
-        {
-            get { return activeTab; }
         }
 
         public void start(ITormeraInterfaces tormeraInterfaces)
@@ -95,12 +89,10 @@ namespace MOPComponent
 
         public override void setTab(ETabButtonsSelection tab)
         {
-            activeTab = tab;
         }
 
         public override void onActiveTabStateChanged(ETabButtonsSelection tabSelection)
         {
-            activeTab = tabSelection;
         }
 
         public override ETypeOfMODraggedFiles_SecondDeviceActivated GetTypeOfDraggedFiles_SecondDeviceActivated(string[] dragFilePaths)

@@ -26,7 +26,6 @@ namespace Wishlist
 		WishesTabDataModel dataModel;
 		WishFulfillingBusinessLogic wishFulfillingBusinessLogic;
 		WishesTabBusinessLogic wishesTabBusinessLogic;
-		WishesBrowserBusinessLogic wishesBrowserBusinessLogic;
 
 		private WishlistTormeraComponent()
 		{
@@ -43,14 +42,6 @@ namespace Wishlist
 		public WishlistBusinessLogicInterface getWishlistBussinessLogic()
 		{
 			return wishlistBusinessLogic;
-		}
-
-		/// <summary>
-		/// The artist browser that adds wishes; null until initializeBussinessLogic has run.
-		/// </summary>
-		public WishesBrowserBusinessLogic getWishesBrowserBusinessLogic()
-		{
-			return wishesBrowserBusinessLogic;
 		}
 
 		void ITormeraComponent.initializeComponent(ITormeraSettings tormeraSettings)
@@ -72,7 +63,6 @@ namespace Wishlist
 			wishFulfillingBusinessLogic.setWishesTabBusinessLogicBase(wishesTabBusinessLogic);
 			wishlistBusinessLogic.setWishesEventsHandler(wishesTabBusinessLogic);
 			CurrentWishingSessionNotifier.registerListener(wishesTabBusinessLogic);
-			wishesBrowserBusinessLogic = new WishesBrowserBusinessLogic(tormeraInterfaces);
 			return true;
 		}
 
