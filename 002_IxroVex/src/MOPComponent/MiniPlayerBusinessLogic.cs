@@ -12,24 +12,18 @@ namespace MOPComponent
     /// playlists, the shown playlist's tracks, creating, renaming, deleting, filling (drops, paste)
     /// and removing. Search links dropped as raw data and the audio cutter have no source here.
     /// </summary>
-    public class MiniPlayerBusinessLogic : IMiniPlayerBusinessLogic
+    public class MiniPlayerBusinessLogic : MopBusinessLogicBase, IMiniPlayerBusinessLogic
     {
         private const string NewPlaylistName = "New Playlist";
 
-        private readonly MusicOrganizerManaged organizer;
         private readonly MiniPlayerDataModel dataModel = new MiniPlayerDataModel();
         private string filter = string.Empty;
 
         public MiniPlayerBusinessLogic(MusicOrganizerManaged organizer)
+            : base(organizer)
         {
-            this.organizer = organizer;
             organizer.ShowPlaylist = name => showPlaylist(dataModel.MiniplayerPlaylist, name);
             refreshPlaylists();
-        }
-
-        private MusicCollection Mo
-        {
-            get { return organizer.Collection; }
         }
 
         public MiniPlayerDataModel getDataModel()
@@ -74,37 +68,6 @@ namespace MOPComponent
         {
             return items.Select(i => i.UUID);
         }
-
-        #region IMopBusinessLogic
-
-        public bool updateDeviceConfigData(DeviceConfigDataModel model)
-        {
-            return false;
-        }
-
-        public void onDeviceSelected(bool isFirstDevice, DeviceConfigItem device)
-        {
-            if (!isFirstDevice && device != null && !string.IsNullOrEmpty(device.Name))
-                organizer.setActiveDevice(device.Name[0]);
-        }
-
-        public void onCancelProgressOp()
-        {
-        }
-
-        public void cancelImportExport()
-        {
-        }
-
-        public void showImportExportDetails()
-        {
-        }
-
-        public void autotagMovie(UVItemViewModel itemVM)
-        {
-        }
-
-        #endregion
 
         public bool PlayItem(object item)
         {

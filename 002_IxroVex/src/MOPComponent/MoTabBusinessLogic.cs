@@ -16,9 +16,8 @@ namespace MOPComponent
     /// from it, the filter text, context menu, drops, duplicates and in-place tag edits. The visual
     /// artist browser, covers and movie tags have no source here and stay empty.
     /// </summary>
-    public class MoTabBusinessLogic : IMoTabBusinessLogic
+    public class MoTabBusinessLogic : MopBusinessLogicBase, IMoTabBusinessLogic
     {
-        private readonly MusicOrganizerManaged organizer;
         private readonly MoConfig config;
         private MoTabViewModel viewModel;
         private readonly Dictionary<MoView, IMoViewGui> viewGuis = new Dictionary<MoView, IMoViewGui>();
@@ -28,16 +27,11 @@ namespace MOPComponent
         private UVItemViewModel editedItem;
 
         public MoTabBusinessLogic(MusicOrganizerManaged organizer, MoConfig config)
+            : base(organizer)
         {
-            this.organizer = organizer;
             this.config = config;
             organizer.FinishTagsEdit = save => { if (editedItem != null) inplaceSaveTags(editedItem, save); };
             organizer.SelectInCollection = (artist, album, track) => selectInViews(artist, album, track);
-        }
-
-        private MusicCollection Mo
-        {
-            get { return organizer.Collection; }
         }
 
         /// <summary>
@@ -147,37 +141,6 @@ namespace MOPComponent
             vm.Filters.FilterText = string.IsNullOrEmpty(track) ? (string.IsNullOrEmpty(album) ? artist : album) : track;
             refresh();
         }
-
-        #region IMopBusinessLogic
-
-        public bool updateDeviceConfigData(DeviceConfigDataModel model)
-        {
-            return false;
-        }
-
-        public void onDeviceSelected(bool isFirstDevice, DeviceConfigItem device)
-        {
-            if (!isFirstDevice && device != null && !string.IsNullOrEmpty(device.Name))
-                organizer.setActiveDevice(device.Name[0]);
-        }
-
-        public void onCancelProgressOp()
-        {
-        }
-
-        public void cancelImportExport()
-        {
-        }
-
-        public void showImportExportDetails()
-        {
-        }
-
-        public void autotagMovie(UVItemViewModel itemVM)
-        {
-        }
-
-        #endregion
 
         /// <summary>
         /// The player asks the tab whether it can play the item: a file of the collection that is
