@@ -20,7 +20,6 @@ namespace MOPComponent
     {
         private readonly MoConfig config;
         private MoTabViewModel viewModel;
-        private readonly Dictionary<MoView, IMoViewGui> viewGuis = new Dictionary<MoView, IMoViewGui>();
         private readonly Dictionary<MoView, PlayList> playlists = new Dictionary<MoView, PlayList>();
         private PlayList currentPlaylist;
         private MoView focusedView = MoView.AllFiles;
@@ -236,7 +235,6 @@ namespace MOPComponent
 
         public void setViewGui(MoView viewType, IMoViewGui viewGui, ViewDisplayType displayType)
         {
-            viewGuis[viewType] = viewGui;
             view(viewType).DisplayType = displayType;
         }
 

@@ -25,7 +25,6 @@ namespace SearchMusic
         private readonly string resourceId;
         private readonly string logId;
         private readonly SearchResultsDataModel dataModel;
-        private readonly SearchMusicBusinessLogic businessLogic;
         private readonly SearchProposalItem proposal;
         private readonly Action<IWishableItem> actionUpdateWishedState;
         private readonly Action onTopHitsAdded;
@@ -52,7 +51,6 @@ namespace SearchMusic
             this.resourceId = resourceId;
             this.logId = dataModel.SearchLogId;
             this.dataModel = dataModel;
-            this.businessLogic = businessLogic;
             this.proposal = proposal;
             this.actionUpdateWishedState = actionUpdateWishedState;
             this.onTopHitsAdded = onTopHitsAdded;
