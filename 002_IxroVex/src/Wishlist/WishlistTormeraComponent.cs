@@ -26,6 +26,7 @@ namespace Wishlist
 		WishesTabDataModel dataModel;
 		WishFulfillingBusinessLogic wishFulfillingBusinessLogic;
 		WishesTabBusinessLogic wishesTabBusinessLogic;
+		WishesBrowserBusinessLogic wishesBrowserBusinessLogic;
 
 		private WishlistTormeraComponent()
 		{
@@ -42,6 +43,14 @@ namespace Wishlist
 		public WishlistBusinessLogicInterface getWishlistBussinessLogic()
 		{
 			return wishlistBusinessLogic;
+		}
+
+		/// <summary>
+		/// The artist browser that adds wishes; null until initializeBussinessLogic has run.
+		/// </summary>
+		public WishesBrowserBusinessLogic getWishesBrowserBusinessLogic()
+		{
+			return wishesBrowserBusinessLogic;
 		}
 
 		void ITormeraComponent.initializeComponent(ITormeraSettings tormeraSettings)
@@ -63,6 +72,7 @@ namespace Wishlist
 			wishFulfillingBusinessLogic.setWishesTabBusinessLogicBase(wishesTabBusinessLogic);
 			wishlistBusinessLogic.setWishesEventsHandler(wishesTabBusinessLogic);
 			CurrentWishingSessionNotifier.registerListener(wishesTabBusinessLogic);
+			wishesBrowserBusinessLogic = new WishesBrowserBusinessLogic(tormeraInterfaces);
 			return true;
 		}
 
