@@ -63,13 +63,15 @@ namespace ServerStandIn
         {
             List<XmppClient> targets;
             lock (xmppClients) targets = xmppClients.Where(c => c.User == user).ToList();
-            foreach (var c in targets)
-            {
-                var list = J(null, "session", c.Session, "sequenceNumber", Interlocked.Increment(ref c.Sequence), "events", A(events));
-                try { Send(c.Net, new XElement("message", new XAttribute("from", "events@127.0.0.1"), new XAttribute("to", c.Jid), new XElement("body", list.ToString()))); }
-                catch (Exception) { }
-            }
+            foreach (var c in targets) Post(c, events);
             return targets.Count;
+        }
+
+        static void Post(XmppClient c, params JObject[] events)
+        {
+            var list = J(null, "session", c.Session, "sequenceNumber", Interlocked.Increment(ref c.Sequence), "events", A(events));
+            try { Send(c.Net, new XElement("message", new XAttribute("from", "events@127.0.0.1"), new XAttribute("to", c.Jid), new XElement("body", list.ToString()))); }
+            catch (Exception) { }
         }
 
         void ServeXmpp(TcpClient tcp)

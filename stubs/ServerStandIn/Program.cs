@@ -83,6 +83,10 @@ namespace ServerStandIn
         readonly Dictionary<string, List<JObject>> uploads = new Dictionary<string, List<JObject>>();
         readonly List<JObject> wishlists = new List<JObject>();
         readonly Dictionary<string, List<string>> wishes = new Dictionary<string, List<string>>();
+        /// <summary>Server ids of the wishes, per "list/wish uid".</summary>
+        readonly Dictionary<string, int> wishIds = new Dictionary<string, int>();
+        /// <summary>Every change of the wishlists is announced as an event at this revision, so no list ever needs a full refresh.</summary>
+        const int WishRevision = 1;
         readonly Dictionary<string, JObject> fulfilment = new Dictionary<string, JObject>();
         readonly Dictionary<string, Dictionary<string, JObject>> storage = new Dictionary<string, Dictionary<string, JObject>>();
         readonly Dictionary<string, string> udeSessions = new Dictionary<string, string>();
@@ -434,17 +438,37 @@ namespace ServerStandIn
             throw new Fail(400, 3, "Wish " + uid + " not found");
         }
 
+        int WishId(string list, string uid)
+        {
+            int id;
+            if (!wishIds.TryGetValue(list + "/" + uid, out id)) wishIds[list + "/" + uid] = id = nextItemId++;
+            return id;
+        }
+
+        /// <summary>
+        /// Pushes a list event (InsertItems, ReplaceItems, DeleteItems) to the sessions it concerns: a change of the
+        /// wishlists to all, a change of one list's wishes to the sessions whose last wishes request was for it.
+        /// </summary>
+        void Announce(string resource, string list, string type, params object[] kv)
+        {
+            var ev = J("jData.events.List." + type, new object[] { "functionality", "wishlist", "resource", resource, "revision", WishRevision }.Concat(kv).ToArray());
+            List<XmppClient> targets;
+            lock (xmppClients) targets = xmppClients.Where(c => list == null || sessions.ContainsKey(c.Session) && (string)sessions[c.Session]["viewing"] == list).ToList();
+            foreach (var c in targets) Post(c, ev);
+        }
+
         List<string> WishUids(Req q) { return ((q.Body as JObject)?["wishUID"] as JArray ?? new JArray()).Select(x => (string)x).ToList(); }
 
-        string NewWishlist(string name, IEnumerable<string> content)
+        string NewWishlist(string name, IEnumerable<string> content, string self)
         {
             if (string.IsNullOrEmpty(name) || wishlists.Any(w => (string)w["name"] == name)) throw new Fail(400, 1, "The name " + name + " is already in use");
             if (wishlists.Count >= 20) throw new Fail(400, 0, "At most 20 wishlists");
             foreach (var u in content) Wish(u, 0);
             string uid = "wl" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var last = wishlists.LastOrDefault();
             wishlists.Add(J(null, "wishlistUID", uid, "itemID", nextItemId++, "name", name));
             wishes[uid] = content.Distinct().ToList();
-            revision++;
+            Announce("wishlists", null, "InsertItems", "data", new JArray(WishlistItem(wishlists.Last(), self)), "predecessorItemID", last == null ? null : last["itemID"]);
             return J(null, "wishlistUID", uid).ToString();
         }
 
@@ -454,23 +478,25 @@ namespace ServerStandIn
             switch (p[0])
             {
                 case "clients": return Set(W + "ClientResultSet", Clients().Select(c => J(W + "ClientForDisplay", "clientUID", c[0], "name", c[1], "self", c[0] == self))).ToString();
-                case "wishlists": return J(W + "WishlistResultSet", "revision", revision, "data", A(wishlists.Select(w => WishlistItem(w, self)))).ToString();
-                case "new": return NewWishlist(q.P("name"), new string[0]);
-                case "import": return NewWishlist(q.P("name"), Regex.Matches(q.P("content") ?? string.Empty, "uid=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList());
+                case "wishlists": return J(W + "WishlistResultSet", "revision", WishRevision, "data", A(wishlists.Select(w => WishlistItem(w, self)))).ToString();
+                case "new": return NewWishlist(q.P("name"), new string[0], self);
+                case "import": return NewWishlist(q.P("name"), Regex.Matches(q.P("content") ?? string.Empty, "uid=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToList(), self);
             }
             var wl = wishlists.FirstOrDefault(w => (string)w["wishlistUID"] == p[0]) ?? throw new Fail(400, 2, "Wishlist not found");
             string uid = p[0], call = string.Join("/", p.Skip(1));
             bool busy = fulfilment.Keys.Any(k => k.StartsWith(uid + "/") && (string)fulfilment[k]["state"] == "pending");
-            revision++;
+            Action changed = () => Announce("wishlists", null, "ReplaceItems", "data", new JArray(WishlistItem(wl, self)));
             switch (call)
             {
                 case "delete":
                     if (busy) throw new Fail(400, 11, "Not allowed while fulfilling");
                     wishlists.Remove(wl); wishes.Remove(uid);
+                    Announce("wishlists", null, "DeleteItems", "itemIDList", new JArray(wl["itemID"]));
                     return string.Empty;
                 case "rename":
                     if (wishlists.Any(w => (string)w["name"] == q.P("name"))) throw new Fail(400, 1, "The name is already in use");
                     wl["name"] = q.P("name");
+                    changed();
                     return string.Empty;
                 case "export":
                     var ex = WishUids(q);
@@ -478,12 +504,24 @@ namespace ServerStandIn
                     foreach (var u in wishes[uid].Where(u => ex.Count == 0 || ex.Contains(u))) xml.Append("<wish uid=\"" + u + "\"/>");
                     return J(null, "name", wl["name"], "content", xml.Append("</wishlist>").ToString()).ToString();
                 case "wishes":
-                    return J(W + "WishesResultSet", "revision", revision, "groups", new JArray(), "data", A(wishes[uid].Select((u, i) => Wish(u, (int)wl["itemID"] * 1000 + i)))).ToString();
+                    if (q.Session != null && sessions.ContainsKey(q.Session)) sessions[q.Session]["viewing"] = uid;
+                    return J(W + "WishesResultSet", "revision", WishRevision, "groups", new JArray(), "data", A(wishes[uid].Select(u => Wish(u, WishId(uid, u))))).ToString();
                 case "wishes/add":
-                    foreach (var u in WishUids(q)) { Wish(u, 0); if (!wishes[uid].Contains(u)) wishes[uid].Add(u); }
+                    var before = wishes[uid].LastOrDefault();
+                    var added = WishUids(q).Distinct().Where(u => Wish(u, 0) != null && !wishes[uid].Contains(u)).ToList();
+                    wishes[uid].AddRange(added);
+                    if (added.Count > 0)
+                    {
+                        Announce("wishes", uid, "InsertItems", "data", A(added.Select(u => Wish(u, WishId(uid, u)))), "predecessorItemID", before == null ? (int?)null : WishId(uid, before));
+                        changed();
+                    }
                     return string.Empty;
                 case "wishes/remove":
-                    foreach (var u in WishUids(q)) if (!wishes[uid].Remove(u)) throw new Fail(400, 3, "Wish " + u + " not found");
+                    var removed = WishUids(q);
+                    foreach (var u in removed) if (!wishes[uid].Contains(u)) throw new Fail(400, 3, "Wish " + u + " not found");
+                    wishes[uid].RemoveAll(removed.Contains);
+                    Announce("wishes", uid, "DeleteItems", "itemIDList", new JArray(removed.Distinct().Select(u => WishId(uid, u))));
+                    changed();
                     return string.Empty;
                 case "refreshResultingTracks":
                     return string.Empty;
@@ -499,12 +537,14 @@ namespace ServerStandIn
                     case "start":
                         if (running) throw new Fail(400, 8, "Not allowed while fulfilling");
                         fulfilment[key] = J(null, "state", "pending", "job", (q.Body as JObject)?["fulfillmentJob"], "time", q.P("time"));
+                        changed();
                         return string.Empty;
                     case "stop":
                         if (!running) throw new Fail(400, 9, "Only allowed while fulfilling");
                         f["state"] = "stoppedUser";
+                        changed();
                         return string.Empty;
-                    case "resetFulfillmentState": fulfilment.Remove(key); return string.Empty;
+                    case "resetFulfillmentState": fulfilment.Remove(key); changed(); return string.Empty;
                 }
             }
             throw new Fail(400, 7, "Unknown target client " + (p.Count > 1 ? p[1] : string.Empty));

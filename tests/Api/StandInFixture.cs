@@ -1,8 +1,9 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
+using BelsaTra.BaseServicesNet;
+using IxroVex.TormeraEvents;
 using IxroVex.TormeraServerAPI;
 using ServerStandIn;
+using TormeraConfig;
 
 namespace VelraTix.Tests.Api
 {
@@ -14,14 +15,28 @@ namespace VelraTix.Tests.Api
     {
         public StandInServer Server { get; } = new StandInServer();
 
+        bool eventsStarted;
+
         public StandInFixture()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Server.Start(port, "alice", "secret1");
+            Server.Start(Events.EventsTests.FreePort(), "alice", "secret1");
             TormeraServerBaseAPI.ServerAddress = new Uri(Server.BaseUrl).Authority;
+        }
+
+        /// <summary>
+        /// Starts the events stand-in once and the process's one events facade pointed at it.
+        /// </summary>
+        public void StartEvents()
+        {
+            if (eventsStarted)
+                return;
+            int port = Events.EventsTests.FreePort();
+            Server.StartEvents(port);
+            new CommonConfig();
+            Config.Instance.Set(CommonConfig.key_EventsNetworkHost, "127.0.0.1:" + port);
+            Config.Instance.Set(CommonConfig.key_XmppEncriptionEnabled, false);
+            TormeraEventsFacade.InitInstance(new CommonConfig(), false);
+            eventsStarted = true;
         }
 
         /// <summary>
@@ -38,6 +53,7 @@ namespace VelraTix.Tests.Api
 
         public void Dispose()
         {
+            Server.StopEvents();
             Server.Stop();
         }
     }

@@ -8,7 +8,6 @@ using BelsaTra.BaseServicesNet;
 using BelsaTra.Utils;
 using IxroVex.TormeraEvents;
 using IxroVex.TormeraServerAPI;
-using TormeraConfig;
 using jData.media;
 using ManagedInterfaces;
 using Newtonsoft.Json.Linq;
@@ -57,36 +56,24 @@ namespace VelraTix.Tests.Search
         [Fact]
         public void DoSearchEventRunsTheBackgroundSearchAndSendsResultsBack()
         {
-            int xmppPort = Events.EventsTests.FreePort();
-            fixture.Server.StartEvents(xmppPort);
-            try
-            {
-                new CommonConfig();
-                Config.Instance.Set(CommonConfig.key_EventsNetworkHost, "127.0.0.1:" + xmppPort);
-                Config.Instance.Set(CommonConfig.key_XmppEncriptionEnabled, false);
-                TormeraEventsFacade.InitInstance(new CommonConfig(), false);
-                var session = JObject.Parse(new WebClient().UploadString(fixture.Server.BaseUrl + "session/new", "{\"user_uuid\":\"s1\",\"machine_uuid\":\"s1\"}"));
-                string jid = (string)session["jid"];
-                Assert.True(TormeraEventsFacade.Instance.Login(jid, (string)session["session_id"]));
-                ServerControlledSearchManager.Instance.Initialize(() => new CatalogueBackgroundSearcher());
+            fixture.StartEvents();
+            var session = JObject.Parse(new WebClient().UploadString(fixture.Server.BaseUrl + "session/new", "{\"user_uuid\":\"s1\",\"machine_uuid\":\"s1\"}"));
+            string jid = (string)session["jid"];
+            Assert.True(TormeraEventsFacade.Instance.Login(jid, (string)session["session_id"]));
+            ServerControlledSearchManager.Instance.Initialize(() => new CatalogueBackgroundSearcher());
 
-                var doSearch = JObject.Parse("{\"$type\":\"jData.events.Search.DoSearch\",\"functionality\":\"tracksearch\",\"searchId\":\"q7\",\"searchString\":\"Velvet\",\"plugins\":[\"Catalogue:1.0\"],\"maximumSearchDuration\":5,\"maximumNumberOfResultPagesToVisit\":1}");
-                for (int i = 0; i < 50 && fixture.Server.PostEvents(jid.Substring(0, jid.IndexOf('@')), doSearch) == 0; i++)
-                    Thread.Sleep(100);
-                for (int i = 0; i < 100 && !fixture.Server.SearchReports.Any(r => r.Contains("completed")); i++)
-                    Thread.Sleep(100);
+            var doSearch = JObject.Parse("{\"$type\":\"jData.events.Search.DoSearch\",\"functionality\":\"tracksearch\",\"searchId\":\"q7\",\"searchString\":\"Velvet\",\"plugins\":[\"Catalogue:1.0\"],\"maximumSearchDuration\":5,\"maximumNumberOfResultPagesToVisit\":1}");
+            for (int i = 0; i < 50 && fixture.Server.PostEvents(jid.Substring(0, jid.IndexOf('@')), doSearch) == 0; i++)
+                Thread.Sleep(100);
+            for (int i = 0; i < 100 && !fixture.Server.SearchReports.Any(r => r.Contains("completed")); i++)
+                Thread.Sleep(100);
 
-                List<string> reports;
-                lock (fixture.Server.SearchReports) reports = fixture.Server.SearchReports.ToList();
-                var results = JObject.Parse(reports.Single(r => r.StartsWith("q7 results ")).Substring("q7 results ".Length));
-                Assert.Equal("Velvet Summer", (string)results["results"][0]["titleName"]);
-                Assert.Equal("Mira Vale", (string)results["results"][0]["artistName"]);
-                Assert.Contains(reports, r => r.StartsWith("q7 status ") && r.Contains("\"Catalogue:1.0\":\"completed\""));
-            }
-            finally
-            {
-                fixture.Server.StopEvents();
-            }
+            List<string> reports;
+            lock (fixture.Server.SearchReports) reports = fixture.Server.SearchReports.ToList();
+            var results = JObject.Parse(reports.Single(r => r.StartsWith("q7 results ")).Substring("q7 results ".Length));
+            Assert.Equal("Velvet Summer", (string)results["results"][0]["titleName"]);
+            Assert.Equal("Mira Vale", (string)results["results"][0]["artistName"]);
+            Assert.Contains(reports, r => r.StartsWith("q7 status ") && r.Contains("\"Catalogue:1.0\":\"completed\""));
         }
     }
 }
