@@ -68,6 +68,31 @@ namespace VelraTix.Tests.Radio
             Assert.Equal(new[] { 128, 192 }, stations.Select(s => s.Bitrate));
         }
 
+        /// <summary>
+        /// RadioFavoritesBusinessLogic asks RTBusinessLogic for its query and reads the replies with
+        /// AutoRipServerListParser, neither of which loads under Mono: its calls are made here as it
+        /// makes them (AddFavoriteList, SetActiveFavoriteList, AddStationsToActiveFavList).
+        /// </summary>
+        [Fact]
+        public void StationAddedToAFavouriteListIsReadBackFromIt()
+        {
+            QueryBuilder query = new QueryBuilder(new RadioStationsRestrictionsDataModel(), new LeftSideRestrictions(), null);
+            StreamListItem station = (BroadcastAPI.Navigate("/broadcast/radio/browse/HomeView", "genre/g2/", query.GetFilterParams(false, true)).Request() as BrowseListView).data.OfType<StreamListItem>().First();
+            string name = "Night drive " + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+            Assert.IsType<FavoriteListView>(RadioAPI.CreateFavoriteList(name, query.GetResourceAndTilesParams("radio")).Request());
+            Assert.IsType<FavoriteListView>(RadioAPI.ActivateFavoriteList(name, query.GetResourceAndTilesParams("radio")).Request());
+            BroadcastAPI.AddStreamIDsToActiveFavList(new List<int> { station.itemID }, query.GetResourceAndTilesParams("radio")).Request();
+
+            var favorites = (FavoriteListView)BroadcastAPI.Navigate("/broadcast/radio/browse/HomeView", "favorites/", query.GetFilterParams(false, true)).Request();
+            Assert.Equal(name, favorites.activeFavList);
+            Assert.Equal(new[] { station.stream.name }, favorites.data.OfType<StreamListItem>().Select(item => item.stream.name));
+            Assert.Equal(1, favorites.data.OfType<StreamListItem>().Single().isFavorite);
+
+            RadioAPI.ActivateFavoriteList("Favorites", query.GetResourceAndTilesParams("radio")).Request();
+            RadioAPI.DeleteFavoriteList(name, query.GetResourceAndTilesParams("radio")).Request();
+        }
+
         [Fact]
         public void ManualRecordingWritesTheStreamToAFileAndStops()
         {
