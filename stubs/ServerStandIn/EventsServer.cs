@@ -67,6 +67,12 @@ namespace ServerStandIn
             return targets.Count;
         }
 
+        /// <summary>The user's connections that sent presence, so receive events.</summary>
+        public int EventsListeners(string user)
+        {
+            lock (xmppClients) return xmppClients.Count(c => c.User == user);
+        }
+
         static void Post(XmppClient c, params JObject[] events)
         {
             var list = J(null, "session", c.Session, "sequenceNumber", Interlocked.Increment(ref c.Sequence), "events", A(events));

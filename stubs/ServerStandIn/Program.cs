@@ -3,7 +3,8 @@
 // the capture-backend update (/CaptureBackend/MetaWebExInterface.dll),
 // the Dialog API server, the usage-events (UDE) server, the cloud-sync storage and the licence check
 // (which always refuses). Run alone: `mono ServerStandIn.exe PORT [USER PASSWORD]`; tests use
-// StandInServer.Start(port)/Stop(). Answers are computed from its own data and the state requests change.
+// StandInServer.Start(port)/Stop(). Answers are computed from its own data and the state requests change;
+// wishlist changes are pushed as list events through the XMPP events stand-in (EventsServer.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -508,7 +509,8 @@ namespace ServerStandIn
                     return J(W + "WishesResultSet", "revision", WishRevision, "groups", new JArray(), "data", A(wishes[uid].Select(u => Wish(u, WishId(uid, u))))).ToString();
                 case "wishes/add":
                     var before = wishes[uid].LastOrDefault();
-                    var added = WishUids(q).Distinct().Where(u => Wish(u, 0) != null && !wishes[uid].Contains(u)).ToList();
+                    var added = WishUids(q).Distinct().Where(u => !wishes[uid].Contains(u)).ToList();
+                    foreach (var u in added) Wish(u, 0);
                     wishes[uid].AddRange(added);
                     if (added.Count > 0)
                     {

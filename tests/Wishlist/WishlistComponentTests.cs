@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Windows.Threading;
 using BelsaTra.BaseServicesNet;
 using BelsaTra.Utils;
@@ -41,6 +42,9 @@ namespace VelraTix.Tests.Wishlist
             standIn.StartEvents();
             NewSessionResponseData session = standIn.NewAnonymousSession();
             Assert.True(TormeraEventsFacade.Instance.Login(session.jid, session.session_id));
+            string user = session.jid.Substring(0, session.jid.IndexOf('@'));
+            for (int i = 0; i < 250 && standIn.Server.EventsListeners(user) == 0; i++)
+                Thread.Sleep(20);
             if (tab != null)
                 return;
             CMusicFinderConfig.Instance.RegisterConfigValues();
