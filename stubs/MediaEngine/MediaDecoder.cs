@@ -25,12 +25,13 @@ namespace MediaEngine
         private Stream stream;
         private Thread thread;
         private long readBytes, playedBytes, clockStartBytes;
+        /// <summary>Source length in bytes, -1 for an endless stream.</summary>
+        private long length = -1;
         private bool stopped, sourceEnded;
 
         public MediaDecoder(string source)
         {
             this.source = source;
-            Length = -1;
             Volume = 100;
         }
 
@@ -39,9 +40,6 @@ namespace MediaEngine
 
         /// <summary>Playback ended: false at the end of the source, true on a read error.</summary>
         public event Action<bool> Ended;
-
-        /// <summary>Source length in bytes, -1 for an endless stream.</summary>
-        public long Length { get; private set; }
 
         public bool CanSeek { get { return stream != null && stream.CanSeek; } }
 
@@ -76,10 +74,10 @@ namespace MediaEngine
 
         public double PositionSeconds { get { lock (sync) { return (double)playedBytes / BytesPerSecond; } } }
 
-        public double DurationSeconds { get { return Length < 0 ? 0 : (double)Length / BytesPerSecond; } }
+        public double DurationSeconds { get { return length < 0 ? 0 : (double)length / BytesPerSecond; } }
 
         /// <summary>Percent of the source read so far; above 100 when the length is unknown.</summary>
-        public double BufferedPercent { get { lock (sync) { return Length <= 0 ? 101 : 100.0 * readBytes / Length; } } }
+        public double BufferedPercent { get { lock (sync) { return length <= 0 ? 101 : 100.0 * readBytes / length; } } }
 
         /// <summary>Opens the source (throws when it cannot be read) and starts playing it.</summary>
         public void Start()
@@ -87,13 +85,13 @@ namespace MediaEngine
             if (File.Exists(source) || source.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
             {
                 stream = File.OpenRead(File.Exists(source) ? source : new Uri(source).LocalPath);
-                Length = stream.Length;
+                length = stream.Length;
             }
             else
             {
                 WebResponse response = WebRequest.Create(source).GetResponse();
                 stream = response.GetResponseStream();
-                Length = response.ContentLength;
+                length = response.ContentLength;
             }
             clock.Start();
             thread = new Thread(run) { IsBackground = true, Name = "MediaDecoder" };
@@ -117,9 +115,9 @@ namespace MediaEngine
         {
             lock (sync)
             {
-                if (!CanSeek || Length <= 0)
+                if (!CanSeek || length <= 0)
                     return;
-                long position = (long)(Length * Math.Max(0, Math.Min(100, percent)) / 100) / 4 * 4;
+                long position = (long)(length * Math.Max(0, Math.Min(100, percent)) / 100) / 4 * 4;
                 stream.Position = position;
                 readAhead.Clear();
                 readBytes = playedBytes = clockStartBytes = position;

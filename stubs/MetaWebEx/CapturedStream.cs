@@ -9,7 +9,7 @@ namespace MetaWebEx
     public class CapturedStream
     {
         /// <summary> One frame per FrameBytes read (an MPEG-TS packet), FrameDurationSec long (25 fps). </summary>
-        public const int FrameBytes = 188;
+        internal const int FrameBytes = 188;
         public const double FrameDurationSec = 0.04;
         public const int AllBuffers = 64;
 
@@ -45,7 +45,6 @@ namespace MetaWebEx
 
         /// <summary> True once reading ended (source exhausted, stopped or failed) and the file is closed. </summary>
         public bool IsFinished { get; internal set; }
-        public bool WasStopped => StopRequested;
         public string Error { get; internal set; }
 
         internal void AddBytes(int count)
