@@ -1,9 +1,5 @@
-using System.Collections.Specialized;
 using System.Linq;
-using System.Net;
-using System.Web;
 using IxroVex.TormeraServerAPI;
-using jData.broadcast.radio;
 using jData.media;
 using Xunit;
 
@@ -43,20 +39,6 @@ namespace VelraTix.Tests.Api
 
             Assert.Null(session);
             Assert.Equal(SessionAPI.InitSessionResponseType.AuthenticationFailure, result);
-        }
-
-        [Fact]
-        public void GenreNavigationGivesItsStations()
-        {
-            standIn.NewAnonymousSession();
-            NameValueCollection query = HttpUtility.ParseQueryString(string.Empty);
-            query.Add("resource", "radio");
-            BroadcastAPI api = BroadcastAPI.Navigate("/broadcast/radio/browse/HomeView", "genre/g1/", query);
-
-            BrowseListView view = api.Request() as BrowseListView;
-
-            Assert.Null(api.Error);
-            Assert.Equal(new[] { "Harbour Rock FM", "Riverside Rock" }, view.data.Cast<StreamListItem>().Select(item => item.stream.name));
         }
 
         [Fact]

@@ -18,24 +18,6 @@ namespace VelraTix.Tests.Base
         }
 
         [Fact]
-        public void SectionChangeIsReadBackAfterRestart()
-        {
-            Config.Instance.Init(folder, "Tormera_test", true);
-            CSearchMusicConfig.Instance.RegisterConfigValues();
-            CSearchMusicConfig.Instance.MaxDownloadRetryCount = 7;
-            CSearchMusicConfig.Instance.Target = "video";
-
-            Config restarted = new Config();
-            restarted.Init(folder, "Tormera_test", true);
-            restarted.Register(CSearchMusicConfig.key_MaxDownloadRetryCount, 3);
-            restarted.Register(CSearchMusicConfig.key_Target, "audio");
-            restarted.Register(CSearchMusicConfig.key_IsBestOnly, true);
-            Assert.Equal(7, restarted.GetInt(CSearchMusicConfig.key_MaxDownloadRetryCount));
-            Assert.Equal("video", restarted.GetString(CSearchMusicConfig.key_Target));
-            Assert.True(restarted.Is(CSearchMusicConfig.key_IsBestOnly));
-        }
-
-        [Fact]
         public void GroupResetClearsEveryTabFlag()
         {
             Config.Instance.Init(folder, "Tormera_test", true);

@@ -39,25 +39,6 @@ namespace VelraTix.Tests.Organizer
         }
 
         [Fact]
-        public void ScanListsTaggedFilesWithArtistAndTitle()
-        {
-            MusicCollection mo = new MusicCollection(Path.Combine(dir, "store.json"));
-            makeTrack(mo, "a.mp3", "Artist One", "First Song", 128);
-            makeTrack(mo, "sub/b.mp3", "Artist Two", "Second Song", 192);
-            File.WriteAllText(Path.Combine(dir, "music", "notes.txt"), "not music");
-            mo.MusicFolders = new List<string> { Path.Combine(dir, "music") };
-
-            Assert.True(mo.scan());
-
-            List<MoTrack> tracks = new MusicCollection(Path.Combine(dir, "store.json")).getTracks().OrderBy(t => t.Artist).ToList();
-            Assert.Equal(2, tracks.Count);
-            Assert.Equal("Artist One", tracks[0].Artist);
-            Assert.Equal("First Song", tracks[0].Title);
-            Assert.Equal("Artist Two", tracks[1].Artist);
-            Assert.Equal("Second Song", tracks[1].Title);
-        }
-
-        [Fact]
         public void PlaylistIsCreatedFilledAndReadBack()
         {
             string store = Path.Combine(dir, "store.json");

@@ -55,9 +55,12 @@ namespace VelraTix.Tests.Organizer
         [Fact]
         public void ScannedFolderListsBothTaggedFilesInTheOrganizer()
         {
+            // A sub folder is scanned too; a file that is no music is left out.
             string music = Path.Combine(dir, "music");
+            Directory.CreateDirectory(Path.Combine(music, "sub"));
             makeTrack(music, "a.mp3", "Artist One", "First Song");
-            makeTrack(music, "b.mp3", "Artist Two", "Second Song");
+            makeTrack(Path.Combine(music, "sub"), "b.mp3", "Artist Two", "Second Song");
+            File.WriteAllText(Path.Combine(music, "notes.txt"), "not music");
             MusicOrganizerManaged organizer = new MusicOrganizerManaged(new MusicCollection(Path.Combine(dir, "store.json")));
 
             Assert.True(organizer.scanMusicCollection(music));

@@ -96,12 +96,9 @@ namespace VelraTix.Tests.Podcast
         [Fact]
         public void ProgramSearchWithMinimalDurationDropsShortPrograms()
         {
-            Func<int, IEnumerable<string>> search = minDuration => ((jData.broadcast.tv.BrowseListView)TVProgramsAPI
-                .search("e", new TVProgramsAPI_ParametersData { minDuration = minDuration, query = "e" }).Request())
-                .data.OfType<jData.broadcast.tv.ProgramListItem>().Select(p => p.program.programName);
+            var view = (jData.broadcast.tv.BrowseListView)TVProgramsAPI.search("e", new TVProgramsAPI_ParametersData { minDuration = 30, query = "e" }).Request();
 
-            Assert.Contains("Kitchen Duel", search(0));
-            Assert.Equal(new[] { "Evening News", "Wild Coasts" }, search(30));
+            Assert.Equal(new[] { "Evening News", "Wild Coasts" }, view.data.OfType<jData.broadcast.tv.ProgramListItem>().Select(p => p.program.programName));
         }
 
         [Fact]

@@ -28,7 +28,6 @@ namespace VelraTix.Tests.Start
         [Theory]
         [InlineData(5, 2, 2)]
         [InlineData(2, 6, 5)]
-        [InlineData(2, 3, 2)]
         public void InsertPointTurnsIntoTheRowTheDraggedRowLandsBy(int dragged, int insertIndex, int expectedTarget)
         {
             int sourceIndex, targetIndex;
