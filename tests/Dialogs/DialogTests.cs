@@ -52,15 +52,23 @@ namespace VelraTix.Tests.Dialogs
             // Started off the test's synchronization context: the events worker (a BackgroundWorker) runs for the
             // whole session, and xunit would wait for it to end.
             Task.Run(() => UserDataEvents.StartSession(standIn.Server.BaseUrl, "1.0", Guid.NewGuid().ToString(), "anon-uuid", 0, 0, "de")).Wait();
-            var watch = Stopwatch.StartNew();
-            while (string.IsNullOrEmpty(UserDataEvents.SessionId) && watch.ElapsedMilliseconds < 10000)
-                Thread.Sleep(50);
+            try
+            {
+                var watch = Stopwatch.StartNew();
+                while (string.IsNullOrEmpty(UserDataEvents.SessionId) && watch.ElapsedMilliseconds < 10000)
+                    Thread.Sleep(50);
 
-            Assert.False(string.IsNullOrEmpty(UserDataEvents.SessionId));
-            string start;
-            lock (standIn.Server.UsageEvents)
-                start = standIn.Server.UsageEvents.Single(e => e.StartsWith(UserDataEvents.SessionId + " session/start"));
-            Assert.Contains("\"country_code\":\"de\"", start);
+                Assert.False(string.IsNullOrEmpty(UserDataEvents.SessionId));
+                string start;
+                lock (standIn.Server.UsageEvents)
+                    start = standIn.Server.UsageEvents.Single(e => e.StartsWith(UserDataEvents.SessionId + " session/start"));
+                Assert.Contains("\"country_code\":\"de\"", start);
+            }
+            finally
+            {
+                // Ended here, while the stand-in runs, not by a later test's kernel shutdown.
+                UserDataEvents.StopSession();
+            }
         }
     }
 }
