@@ -18,21 +18,20 @@ namespace VelraTix.Tests.Base
         }
 
         [Fact]
-        public void SectionChangeIsReadBackAfterRestart()
+        public void SettingIsKeptAcrossANewInstance()
         {
-            Config.Instance.Init(folder, "Tormera_test", true);
-            CSearchMusicConfig.Instance.RegisterConfigValues();
-            CSearchMusicConfig.Instance.MaxDownloadRetryCount = 7;
-            CSearchMusicConfig.Instance.Target = "video";
+            Config.Instance.Init(folder, "Tormera_start", true);
+            var common = new TormeraConfig.TormeraConfig().getCommonConfig();
+            common.setMinimizeToTray(true);
+            common.setCountryCodeFromServer("de");
+            common.setCountryCodeFromServer("");
+            string anonymous = common.getAnonymousLoginUsername();
 
-            Config restarted = new Config();
-            restarted.Init(folder, "Tormera_test", true);
-            restarted.Register(CSearchMusicConfig.key_MaxDownloadRetryCount, 3);
-            restarted.Register(CSearchMusicConfig.key_Target, "audio");
-            restarted.Register(CSearchMusicConfig.key_IsBestOnly, true);
-            Assert.Equal(7, restarted.GetInt(CSearchMusicConfig.key_MaxDownloadRetryCount));
-            Assert.Equal("video", restarted.GetString(CSearchMusicConfig.key_Target));
-            Assert.True(restarted.Is(CSearchMusicConfig.key_IsBestOnly));
+            Config.Instance.Init(folder, "Tormera_start", true);
+            var again = new TormeraConfig.TormeraConfig().getCommonConfig();
+            Assert.True(again.getMinimizeToTray());
+            Assert.Equal("de", again.getCountryCodeFromServer());
+            Assert.Equal(anonymous, again.getAnonymousLoginUsername());
         }
 
         [Fact]
