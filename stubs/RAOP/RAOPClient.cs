@@ -1,6 +1,6 @@
 // Stands in for the AirPlay speaker client (RAOP: RTSP with encrypted ALAC over RTP), which no
 // package registry serves. This plain stand-in connects over TCP to the speaker's host and port,
-// writes the PCM buffers as they come.
+// writes the PCM buffers as they come and counts what it sent.
 using System;
 using System.Diagnostics;
 using System.Net.Sockets;
@@ -20,6 +20,20 @@ namespace IxroVex
             this.host = host;
             this.port = port;
         }
+
+        /// <summary>
+        /// Volume last set, 0 to 100.
+        /// </summary>
+        public int VolumePercent { get; private set; }
+
+        public long BuffersSent { get; private set; }
+
+        public long BytesSent { get; private set; }
+
+        /// <summary>
+        /// The item last said to be playing (a GlobalPlayer.PlayableItem).
+        /// </summary>
+        public object CurrentPlayingItem { get; private set; }
 
         public bool Connect()
         {
@@ -62,11 +76,9 @@ namespace IxroVex
             return connecting;
         }
 
-        /// <summary>
-        /// The speaker's volume: this plain stand-in sends only PCM, so no volume is sent.
-        /// </summary>
         public void setVolumePercent(int percent)
         {
+            VolumePercent = percent;
         }
 
         public void processBuffer(byte[] pcm)
@@ -79,6 +91,8 @@ namespace IxroVex
             try
             {
                 client.GetStream().Write(pcm, 0, pcm.Length);
+                BuffersSent++;
+                BytesSent += pcm.Length;
                 sinceLastBuffer.Restart();
             }
             catch (Exception e) when (e is System.IO.IOException || e is InvalidOperationException)
@@ -103,11 +117,9 @@ namespace IxroVex
         {
         }
 
-        /// <summary>
-        /// The track information for the speaker: this plain stand-in sends only PCM, so none is sent.
-        /// </summary>
         public void setCurrentPlayingItem(object item)
         {
+            CurrentPlayingItem = item;
         }
     }
 }
