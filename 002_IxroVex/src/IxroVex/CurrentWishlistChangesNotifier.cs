@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using jData.media;
-using jData.Music.Download.Entities;
-using jData.Music.Download;
 
 namespace IxroVex
 {

@@ -1,7 +1,6 @@
 using Wishlist;
 using jData;
 using jData.media;
-using jData.skins;
 using jData.events;
 using System;
 using System.Collections.Generic;

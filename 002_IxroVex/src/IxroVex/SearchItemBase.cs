@@ -1,6 +1,5 @@
 using SolneTor;
 using jData;
-using jData.audiostream;
 using jData.broadcast.podcast;
 
 namespace IxroVex

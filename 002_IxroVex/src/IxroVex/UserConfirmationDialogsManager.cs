@@ -1,7 +1,6 @@
 using jData.media;
 using Dialog_API;
 using ManagedInterfaces;
-using jData.user;
 
 namespace IxroVex
 {

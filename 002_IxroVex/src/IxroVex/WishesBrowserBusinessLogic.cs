@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
-using jData.Music.Download;
-using jData.Music.Download.Entities;
 using jData.media;
 using GlobalPlayer;
 using IxroVex;
 using IxroVex.TormeraServerAPI;
-using jData.user;
 using ManagedInterfaces;
 using Wishlist;
 using SearchMusic;
@@ -17,7 +14,6 @@ using ManagedInterfaces.SearchMusic;
 using BelsaTra.ArtistBrowser;
 using BelsaTra.Utils;
 using MOP;
-using jDataDownloadErrorMessages;
 
 namespace IxroVex
 {

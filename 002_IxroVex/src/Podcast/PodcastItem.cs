@@ -4,9 +4,6 @@ using SolneTor;
 using GlobalPlayer;
 using jData;
 using jData.broadcast.podcast;
-using jData.broadcast.podcast.req.resp;
-using jData.resp;
-using jData.resp.podcast;
 using log4net;
 using System;
 

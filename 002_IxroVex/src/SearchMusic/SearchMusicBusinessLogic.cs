@@ -10,7 +10,6 @@ using BelsaTra.Utils;
 using ManagedInterfaces;
 using IxroVex.Utils;
 using jData.events;
-using jData.security;
 using Wishlist;
 using EAudioVideo = SearchMusic.EAudioVideo;
 using BelsaTra.ArtistBrowser;

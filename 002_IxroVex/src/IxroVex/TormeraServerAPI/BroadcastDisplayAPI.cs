@@ -7,8 +7,6 @@ using jabber.client;
 using jabber.connection;
 using jabber.protocol;
 using jabber.protocol.client;
-using jabber.protocol.iq;
-using jabber.protocol.x;
 using log4net;
 
 namespace IxroVex.TormeraServerAPI
