@@ -15,7 +15,7 @@ namespace Dialog_API
 
         private static string BuildAPICallURL(callTypes callType)
         {
-            string URL = new TormeraConfig.CommonConfig().getDialogServer();
+            string URL = BelsaTra.BaseServicesNet.Config.Instance.GetString(TormeraConfig.CommonConfig.key_DialogServer);
             if (IxroVex.TormeraInfo.Instance.IsStashPC) URL = "https://dialog-stash.example";
             while (URL.EndsWith("/")) URL = URL.Substring(0, URL.Length - 1);
             URL += "/";

@@ -123,8 +123,6 @@ namespace TormeraConfig
 
 		public bool getXmppEncriptionEnabled() { return config.Is(key_XmppEncriptionEnabled); }
 
-		public string getDialogServer() { return config.GetString(key_DialogServer); }
-
 		public string getUsageEventsServer() { return config.GetString(key_UsageEventsServer); }
 
 		/// <summary>
