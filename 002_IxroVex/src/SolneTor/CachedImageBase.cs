@@ -1,6 +1,4 @@
 using System;
-using System.Security.Cryptography;
-using System.Text;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using ManagedInterfaces;
@@ -22,11 +20,8 @@ namespace SolneTor
             if (!String.IsNullOrEmpty(uri))
             {
                 string extension = System.IO.Path.GetExtension(new Uri(uri, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(uri).AbsolutePath : uri);
-                using (MD5 md5 = MD5.Create())
-                {
-                    string name = BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(uri))).Replace("-", "");
-                    Path = System.IO.Path.Combine(IxroVex.Utils.CachedImage.CacheFolder, name + (extension.Length <= 5 ? extension : ""));
-                }
+                string name = BelsaTra.Utils.GenUtils.CalculateMD5Hash(uri);
+                Path = System.IO.Path.Combine(IxroVex.Utils.CachedImage.CacheFolder, name + (extension.Length <= 5 ? extension : ""));
             }
             if (loadNow)
             {
