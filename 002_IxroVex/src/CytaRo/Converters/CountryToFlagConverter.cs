@@ -1,30 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Windows.Data;
 
 namespace CytaRo.Converters
 {
 	/// <summary>
-	/// Turns a two-letter country code into the flag (two regional-indicator letters, shown as the flag by the font); the kernel fills the table at start.
-	/// An unknown code is shown as it is.
+	/// Turns a two-letter country code into the flag (two regional-indicator letters, shown as the flag by the font).
 	/// </summary>
-	public class CountryToFlagConverter : IValueConverter
+	public class CountryToFlagConverter : CountryCodeConverter
 	{
 		public static Dictionary<string, string> countryFlags = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
-		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-		{
-			string code = value as string;
-			string result;
-			if (code != null && countryFlags.TryGetValue(code, out result))
-				return result;
-			return value;
-		}
-
-		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-		{
-			return Binding.DoNothing;
-		}
+		protected override Dictionary<string, string> Table { get { return countryFlags; } }
 	}
 }
