@@ -67,6 +67,31 @@ namespace VelraTix.Tests.Capture
         }
 
         [Fact]
+        public void PickThenScreenRecordingThenSaveAllRunInOneSessionBesideSoundRecording()
+        {
+            string source = Path.GetTempFileName();
+            File.WriteAllBytes(source, new byte[188 * 250]);
+            CaptureTormeraComponent component = CaptureTormeraComponent.Instance();
+            CaptureSessionInfo site = new CaptureSessionInfo { SiteSourceKey = source, SiteName = "Site" };
+            SoundRecordingWithTaggingSession sound = component.StartSoundRecordingWithTaggingSession(site);
+
+            Assert.NotNull(component.StartPickVideoSession(site));
+            Assert.NotNull(component.StartRecordScreenSession(false, site));
+            SaveAllVideoSession saveAll = component.StartSaveAllSession(site);
+            Assert.NotNull(saveAll);
+            Pump(() => saveAll.CapturedItems.Count == 1 && saveAll.CapturedItems[0].CoreItem.VideoCaptureStatus != null, 4000);
+            component.StopVideoSession();
+            component.StopAudioSession();
+
+            ICaptureCoreItem item = saveAll.CapturedItems.Single().CoreItem;
+            Assert.Equal("Site", item.SiteHintName);
+            Assert.Equal(250, item.VideoCaptureStatus.capturedVideoFrames_byCapturer);
+            Assert.NotNull(sound.CurrentItem);
+            Assert.NotSame(item, sound.CurrentItem.CoreItem);
+            File.Delete(source);
+        }
+
+        [Fact]
         public void ScreenRecordingStopsAtTheLicencesMaximumDuration()
         {
             TcpListener server = new TcpListener(IPAddress.Loopback, 0);

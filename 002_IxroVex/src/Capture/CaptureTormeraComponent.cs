@@ -12,9 +12,9 @@ namespace Capture
 
     /// <summary>
     /// The capture component, one instance for the play and playing tabs: the data model the capture
-    /// sessions run on. It starts and stops the backend's capture per feature, turns the streams the
-    /// backend captures into captured items, passes their events to the running session and, once a
-    /// second, the backend's figures to the items.
+    /// sessions run on. It starts and stops the backend's capture for the calling session, turns the
+    /// streams the backend captures into captured items, passes their events to the running session that
+    /// owns the stream and, once a second, the backend's figures to the items.
     /// </summary>
     public class CaptureTormeraComponent : ITormeraComponent, ICaptureDataModel, ICaptureAudioDataModel, ICaptureVideoDataModel, ICaptureVideoConfig
     {
@@ -32,7 +32,16 @@ namespace Capture
 
         private Dictionary<CapturedStream, CapturedItem> items = new Dictionary<CapturedStream, CapturedItem>();
         private List<CapturedItem> recentItems = new List<CapturedItem>();
-        private CapturedStream[] activeStreams = new CapturedStream[2];
+        /// <summary>
+        /// The stream each session captures until it stops, and the session each stream belongs to.
+        /// </summary>
+        private Dictionary<object, CapturedStream> activeStreams = new Dictionary<object, CapturedStream>();
+        private Dictionary<CapturedStream, object> owners = new Dictionary<CapturedStream, object>();
+        /// <summary>
+        /// True while the sound recording session starts or stops; any other feature call comes from the
+        /// video session (save all starts the audio feature too).
+        /// </summary>
+        private bool audioSessionCalls;
         private bool[] muted = new bool[2];
         private int[] volumeLevels = { 100, 100 };
         private Dictionary<CapturedStream, int> lastCapturedFrames = new Dictionary<CapturedStream, int>();
@@ -98,7 +107,10 @@ namespace Capture
             StopAudioSession();
             SoundRecordingWithTaggingSession session = new SoundRecordingWithTaggingSession(this);
             audioSession = session;
-            if (!session.startCaptureSession(sessionInfo))
+            audioSessionCalls = true;
+            bool started = session.startCaptureSession(sessionInfo);
+            audioSessionCalls = false;
+            if (!started)
             {
                 audioSession = null;
                 return null;
@@ -121,7 +133,9 @@ namespace Capture
         {
             if (audioSession != null)
             {
+                audioSessionCalls = true;
                 audioSession.stopCaptureSession();
+                audioSessionCalls = false;
                 SoundRecordingWithTaggingSession tagging = audioSession as SoundRecordingWithTaggingSession;
                 if (tagging != null)
                 {
@@ -181,6 +195,17 @@ namespace Capture
             return items.Where(pair => pair.Value == item).Select(pair => pair.Key).FirstOrDefault();
         }
 
+        /// <summary>
+        /// The session a feature call comes from.
+        /// </summary>
+        private object CallingSession => audioSessionCalls ? (object)audioSession : videoSession;
+
+        private bool ownedBy(CapturedStream stream, object session)
+        {
+            object owner;
+            return session != null && owners.TryGetValue(stream, out owner) && owner == session;
+        }
+
         #endregion
 
         #region Backend events
@@ -191,11 +216,11 @@ namespace Capture
             item.TormeraItem.ActivityState = SolneTor.ActivityStateType.Running;
             items[stream] = item;
             recentItems.Insert(0, item);
-            if (stream == activeStreams[(int)CaptureFeature.Audio] && audioSession != null)
+            if (ownedBy(stream, audioSession))
             {
                 audioSession.CurrentItem = item;
             }
-            else if (videoSession != null)
+            else if (ownedBy(stream, videoSession))
             {
                 videoSession.OnStreamCreated(item);
             }
@@ -205,7 +230,7 @@ namespace Capture
         private void onStreamStarted(CapturedStream stream)
         {
             CapturedItem item;
-            if (items.TryGetValue(stream, out item) && videoSession != null && stream != activeStreams[(int)CaptureFeature.Audio])
+            if (items.TryGetValue(stream, out item) && ownedBy(stream, videoSession))
             {
                 videoSession.OnStreamStarted(item);
             }
@@ -222,14 +247,11 @@ namespace Capture
             item.CoreItem.IsNoMoreAvailable = true;
             item.TormeraItem.ActivityState = stream.Error == null && stream.BytesRead > 0
                 ? SolneTor.ActivityStateType.TormeraFinishedOk : SolneTor.ActivityStateType.Failed;
-            for (int i = 0; i < activeStreams.Length; i++)
+            foreach (object session in activeStreams.Where(pair => pair.Value == stream).Select(pair => pair.Key).ToList())
             {
-                if (activeStreams[i] == stream)
-                {
-                    activeStreams[i] = null;
-                }
+                activeStreams.Remove(session);
             }
-            if (videoSession != null && stream != activeStreams[(int)CaptureFeature.Audio])
+            if (ownedBy(stream, videoSession))
             {
                 videoSession.OnStreamFinished(item);
             }
@@ -297,23 +319,33 @@ namespace Capture
 
         /// <summary>
         /// Starts the backend capturing the given source (the hooked site's stream: a URL or a file)
-        /// into the capture folder; false without a source or when the feature already runs.
+        /// into the capture folder for the calling session, as video for a video session; false without
+        /// a source or when that session already captures.
         /// </summary>
         public bool StartCaptureFeature(CaptureFeature feature, string siteHintSourceKey)
         {
-            if (string.IsNullOrEmpty(siteHintSourceKey) || activeStreams[(int)feature] != null)
+            object session = CallingSession;
+            if (string.IsNullOrEmpty(siteHintSourceKey) || session == null || activeStreams.ContainsKey(session))
             {
                 return false;
             }
-            activeStreams[(int)feature] = host.StartCapture(siteHintSourceKey, getCaptureFolder(), feature == CaptureFeature.Video);
+            CapturedStream stream = host.StartCapture(siteHintSourceKey, getCaptureFolder(), session == videoSession);
+            activeStreams[session] = stream;
+            owners[stream] = session;
             return true;
         }
 
+        /// <summary>
+        /// Stops the calling session's capture; the session is free to start again before the
+        /// stream's end arrives.
+        /// </summary>
         public void StopCaptureFeature(CaptureFeature feature)
         {
-            CapturedStream stream = activeStreams[(int)feature];
-            if (stream != null)
+            object session = CallingSession;
+            CapturedStream stream;
+            if (session != null && activeStreams.TryGetValue(session, out stream))
             {
+                activeStreams.Remove(session);
                 host.StopCapture(stream);
             }
         }
@@ -480,10 +512,11 @@ namespace Capture
             {
                 File.Delete(stream.FilePath);
             }
-            if (videoSession != null)
+            if (ownedBy(stream, videoSession))
             {
                 videoSession.OnStreamRemoved(item);
             }
+            owners.Remove(stream);
             return true;
         }
 
