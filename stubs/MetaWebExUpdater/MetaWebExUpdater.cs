@@ -1,6 +1,8 @@
 // Stands in for the MetaWebEx updater: checks the capture backend installed in a folder, downloads an
 // update from the configured update URL into a temp folder and installs it into the backend folder.
 // The real updater picks a package for the country; this stand-in fetches the one file the URL names.
+// It ships next to the program (assembly Stubs), apart from the backend it installs, so it runs while
+// no backend is installed yet.
 using System;
 using System.Diagnostics;
 using System.IO;
