@@ -42,6 +42,8 @@ namespace SearchMusic
         bool ITormeraComponent.initializeBussinessLogic(ITormeraInterfaces tormeraInterfaces, bool appWasStartedByICE)
         {
             businessLogic = new SearchMusicTabBusinessLogic(tormeraInterfaces, new CatalogueSearchPluginsStore(), new SearchResultsDataModel());
+            // Searches wait until the plugins store reports its plugins ready.
+            businessLogic.PluginsStore.setPluginActions(businessLogic.onSearchPluginsInitialized, null);
             return true;
         }
 
