@@ -449,6 +449,9 @@ public class VelraTix : Application
 			CytaRoCallbacks.Action_ShowAbout = CytaRo.AboutBox.showAbout;
 
 			PluginsManager.PluginsManagerUICallbacks.actionImportPluginInfoDlg = CytaRo.UserConfirmationDialogs.ImportPluginInfoDlg.ImportPluginInfo;
+			UserConfirmationDialogsManager.set_LegalWarning_SearchMusicRecord_Delegate(CytaRo.UserConfirmationDialogs.LegalWarningDlg.SearchMusicRecord);
+			UserConfirmationDialogsManager.set_LegalWarning_MusicWishes_Delegate(CytaRo.UserConfirmationDialogs.LegalWarningDlg.MusicWishes);
+			UserConfirmationDialogsManager.set_LegalWarning_SaveMusic_Delegate(CytaRo.UserConfirmationDialogs.LegalWarningDlg.SaveMusic);
 
 			Capture.CaptureUICallbacks.ShowAskToOpenBrowserDialog = CytaRo.AskToOpenBrowserDlg.ShowAskOpenBrowserDialog;
 			Capture.CaptureUICallbacks.ShowNotEnoughRamToStartVideoRecordingDialog = CytaRo.NotEnoughRamToStartVideoRecordingDialog.ShowNotEnoughRamToStartVideoRecordingDialog;
