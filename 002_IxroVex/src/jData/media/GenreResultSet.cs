@@ -7,6 +7,6 @@ namespace jData.media
     /// </summary>
     public class GenreResultSet
     {
-        public List<Compilation> data;
+        public List<Genre> data;
     }
 }
