@@ -313,8 +313,8 @@ namespace ServerStandIn
             string last = p.Count > 0 ? p[p.Count - 1] : string.Empty;
             int limit = Limit(q, 50);
             Func<Artist, bool> byName = a => Has(a.name, q.Text("artistname")) || string.IsNullOrEmpty(q.Text("artistname"));
-            if (p.Count == 2 && p[0] == "search") return Set(M + "TrackResultSet", Search(q, p[1]).Take(limit).Select(MediaTrack));
-            if (p.Count == 3 && p[0] == "search") { lock (SearchReports) SearchReports.Add(p[1] + " " + p[2] + " " + q.Raw); return new JObject(); }
+            if (p.Count == 2 && p[0] == "search") return SearchTracks(q, p[1], limit);
+            if (p.Count == 3 && p[0] == "search") { lock (SearchReports) SearchReports.Add(p[1] + " " + p[2] + " " + q.Raw); return PluginReport(p[1], p[2], q.Body as JObject); }
             switch (p.Count == 1 ? last : p.Count == 0 ? string.Empty : "*" + last)
             {
                 case "proposalsbyname":

@@ -1,16 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Threading;
 using BelsaTra.ArtistBrowser;
 using BelsaTra.BaseServicesNet;
 using BelsaTra.Utils;
 using IxroVex.TormeraEvents;
 using IxroVex.TormeraServerAPI;
+using jData.events.List;
 using jData.media;
 using ManagedInterfaces;
-using Newtonsoft.Json.Linq;
 using SearchMusic;
 using VelraTix.Tests.Api;
 using Wishlist;
@@ -53,27 +52,37 @@ namespace VelraTix.Tests.Search
             Assert.Equal(NewArtistBrowser.VisualArtistBrowserErrorType.UnknownArtist, error.ArtistError);
         }
 
+        /// <summary>
+        /// A search (here of a compilation, which an unlicensed user may search) gives the compilation's tracks as
+        /// groups at once; the server has the client's catalogue plugin look for each (DoSearch), and what the plugin
+        /// finds comes back as the rows of the search resource, one in each group, then the resource ends.
+        /// </summary>
         [Fact]
-        public void DoSearchEventRunsTheBackgroundSearchAndSendsResultsBack()
+        public void SearchShowsARowPerTrackThatTheCataloguePluginFinds()
         {
             fixture.StartEvents();
-            var session = JObject.Parse(new WebClient().UploadString(fixture.Server.BaseUrl + "session/new", "{\"user_uuid\":\"s1\",\"machine_uuid\":\"s1\"}"));
-            string jid = (string)session["jid"];
-            Assert.True(TormeraEventsFacade.Instance.Login(jid, (string)session["session_id"]));
+            NewSessionResponseData session = fixture.NewAnonymousSession();
+            Assert.True(TormeraEventsFacade.Instance.Login(session.jid, session.session_id));
+            for (int i = 0; i < 250 && fixture.Server.EventsListeners(session.jid.Substring(0, session.jid.IndexOf('@'))) == 0; i++)
+                Thread.Sleep(20);
             ServerControlledSearchManager.Instance.Initialize(() => new CatalogueBackgroundSearcher());
+            var rows = new List<TrackSearchResult>();
+            bool ended = false;
+            MessageEventDelegate listener = e => { lock (rows) { rows.AddRange(e is InsertItems ? ((InsertItems)e).data.OfType<TrackSearchResult>() : new TrackSearchResult[0]); ended |= e is ResourceTerminated; } };
+            TormeraEventsFacade.Instance.AddMessageListener("media", "SEARCH_RESOURCE_ID", listener);
 
-            var doSearch = JObject.Parse("{\"$type\":\"jData.events.Search.DoSearch\",\"functionality\":\"tracksearch\",\"searchId\":\"q7\",\"searchString\":\"Velvet\",\"plugins\":[\"Catalogue:1.0\"],\"maximumSearchDuration\":5,\"maximumNumberOfResultPagesToVisit\":1}");
-            for (int i = 0; i < 50 && fixture.Server.PostEvents(jid.Substring(0, jid.IndexOf('@')), doSearch) == 0; i++)
+            var request = new SearchRequestData { resource = "SEARCH_RESOURCE_ID", dosearch = true };
+            request.searchSources.Add(CatalogueSearchPluginsStore.PluginName + ":1.0");
+            List<Track> groups = ((TrackResultSet)SearchResultsAPI.searchByCompilation("co1", request).Request()).data;
+            for (int i = 0; i < 150 && !ended; i++)
                 Thread.Sleep(100);
-            for (int i = 0; i < 100 && !fixture.Server.SearchReports.Any(r => r.Contains("completed")); i++)
-                Thread.Sleep(100);
+            TormeraEventsFacade.Instance.RemoveMessageListener("media", "SEARCH_RESOURCE_ID", listener);
 
-            List<string> reports;
-            lock (fixture.Server.SearchReports) reports = fixture.Server.SearchReports.ToList();
-            var results = JObject.Parse(reports.Single(r => r.StartsWith("q7 results ")).Substring("q7 results ".Length));
-            Assert.Equal("Velvet Summer", (string)results["results"][0]["titleName"]);
-            Assert.Equal("Mira Vale", (string)results["results"][0]["artistName"]);
-            Assert.Contains(reports, r => r.StartsWith("q7 status ") && r.Contains("\"Catalogue:1.0\":\"completed\""));
+            Assert.Equal(new[] { "Tide Line", "Broken Radio", "Northbound" }, groups.Select(track => track.title));
+            Assert.True(ended);
+            lock (rows)
+                Assert.Equal(groups.Select(track => track.itemID + " " + track.title + " " + track.duration).OrderBy(row => row),
+                    rows.Select(row => row.groupID + " " + row.title + " " + row.duration).OrderBy(row => row));
         }
     }
 }
