@@ -1,6 +1,7 @@
 // Stand-in for the product's web servers on loopback: the API server behind TormeraServerBaseAPI
 // (sessions, discovery, users, media, broadcast, wishlist, episodes, streams, static info, user media),
 // the capture-backend update (/CaptureBackend/MetaWebExInterface.dll),
+// the Buy Now offer of the Dialog API (/buynow), the captcha picture (/captcha.png),
 // the Dialog API server, the usage-events (UDE) server, the cloud-sync storage and the licence check
 // (which always refuses). Run alone: `mono ServerStandIn.exe PORT [USER PASSWORD]`; tests use
 // StandInServer.Start(port)/Stop(). Answers are computed from its own data and the state requests change;
@@ -14,6 +15,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
+using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace ServerStandIn
@@ -130,6 +132,8 @@ namespace ServerStandIn
         {
             if (ctx.Request.Url.AbsolutePath.StartsWith("/stream/")) { ServeStream(ctx, ctx.Request.Url.AbsolutePath.Substring(8)); return; }
             if (ctx.Request.Url.AbsolutePath.StartsWith("/CaptureBackend/")) { ServeUpdate(ctx, Path.GetFileName(ctx.Request.Url.AbsolutePath)); return; }
+            if (ctx.Request.Url.AbsolutePath == "/captcha.png") { ServeCaptcha(ctx, ctx.Request.QueryString["text"]); return; }
+            if (ctx.Request.Url.AbsolutePath == "/buynow") { Send(ctx, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(BuyNowXml())); return; }
             int status = 200;
             string reply;
             try
@@ -200,6 +204,43 @@ namespace ServerStandIn
                 if (name != "MetaWebExInterface.dll" || !File.Exists(file)) { res.StatusCode = 404; return; }
                 var bytes = File.ReadAllBytes(file);
                 res.ContentType = "application/octet-stream";
+                res.ContentLength64 = bytes.Length;
+                res.OutputStream.Write(bytes, 0, bytes.Length);
+            }
+            catch (Exception) { }
+            finally { try { res.Close(); } catch (Exception) { } }
+        }
+
+        /// <summary>
+        /// The picture of a captcha the server handed out: its text drawn in black on white, with a few grey lines across.
+        /// </summary>
+        void ServeCaptcha(HttpListenerContext ctx, string text)
+        {
+            bool pending;
+            lock (sync) pending = text != null && captchas.ContainsValue(text);
+            if (!pending) { Send(ctx, "image/png", null); return; }
+            using (var bitmap = new System.Drawing.Bitmap(160, 50))
+            using (var g = System.Drawing.Graphics.FromImage(bitmap))
+            using (var font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 24, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel))
+            using (var png = new MemoryStream())
+            {
+                var random = new Random();
+                g.Clear(System.Drawing.Color.White);
+                for (int i = 0; i < 5; i++) g.DrawLine(System.Drawing.Pens.Gray, random.Next(160), random.Next(50), random.Next(160), random.Next(50));
+                g.DrawString(text, font, System.Drawing.Brushes.Black, 12, 10);
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                Send(ctx, "image/png", png.ToArray());
+            }
+        }
+
+        /// <summary>Answers with the bytes, or 404 without them.</summary>
+        static void Send(HttpListenerContext ctx, string contentType, byte[] bytes)
+        {
+            var res = ctx.Response;
+            try
+            {
+                if (bytes == null) { res.StatusCode = 404; return; }
+                res.ContentType = contentType;
                 res.ContentLength64 = bytes.Length;
                 res.OutputStream.Write(bytes, 0, bytes.Length);
             }
@@ -563,10 +604,23 @@ namespace ServerStandIn
                 "Update", J("Dialog_API.UpdateBlockUpdate", "UpdateButtonState", 0, "UpdateButtonText", "", "UpdateButtonTooltip", ""),
                 "Buynow", J("Dialog_API.UpdateBlockBuynow", "BuynowButtonState", 1, "BuynowButtonText", "Buy now",
                     "BuynowButtonTooltip", feature == null ? "Not licensed" : "Not licensed: " + feature, "BuynowAtStartup", 0, "BuynowAtEnd", 0,
-                    // A refused feature is answered with the BuyNow dialog (General.dialog_type 2 = buynow).
+                    // A refused feature is answered with the BuyNow dialog (General.dialog_type 2 = buynow); its content is the offer's address.
                     "DialogDescription", feature == null ? null : J("Dialog_API.CDialogDescription", "General", J("Dialog_API.DialogDescriptionGeneral", "dialog_type", 2,
-                        "caption", "Buy now", "content", "Not licensed: " + feature, "modal", true), "Buynow", J("Dialog_API.DialogDescriptionBuyNow", "pos", null))),
+                        "caption", "Buy now", "content", BaseUrl + "buynow", "modal", true), "Buynow", J("Dialog_API.DialogDescriptionBuyNow", "pos", null))),
                 "AdditionalDlg", J("Dialog_API.UpdateBlockAdditional", "AdditionalDlg", 0), "ContextMenu", new JArray()).ToString();
+        }
+
+        /// <summary>
+        /// The Buy Now offer (the XML BuyNowContent reads): the products with their prices; buying one goes to the
+        /// licence server, which refuses.
+        /// </summary>
+        string BuyNowXml()
+        {
+            var products = new XElement("products", Products.Select(p => new XElement("product",
+                new XAttribute("id", p[0]), new XAttribute("regType", 1), new XAttribute("name", p[1]),
+                new XAttribute("shortname", p[1]), new XAttribute("origPrice", p[2]), new XAttribute("reducedPrice", p[3]),
+                new XAttribute("shopUrl", BaseUrl + "licence/buy/" + p[0]), new XElement("shortdesc", p[4]), new XElement("middesc", p[4]))));
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?>" + new XElement("buynow", products).ToString(SaveOptions.DisableFormatting);
         }
 
         // ---- usage events ----

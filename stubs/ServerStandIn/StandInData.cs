@@ -26,6 +26,9 @@ namespace ServerStandIn
 
         static readonly string[][] Genres = { new[] { "g1", "Rock" }, new[] { "g2", "Pop" }, new[] { "g3", "Jazz" }, new[] { "g4", "News" } };
         static readonly string[][] Countries = { new[] { "de", "Germany" }, new[] { "uk", "United Kingdom" }, new[] { "us", "United States" } };
+        /// <summary>The products of the Buy Now offer: product id, name, price, reduced price, description.</summary>
+        static readonly string[][] Products = { new[] { "1", "Tormera One", "59.95", "39.95", "Radio, music, podcasts, TV and video recording in one program." },
+            new[] { "11", "Tormera Light", "19.95", "14.95", "Radio and music recording." } };
         readonly List<Station> stations = new List<Station>();
         readonly List<Artist> artists = new List<Artist>();
         readonly List<Album> albums = new List<Album>();
@@ -251,7 +254,8 @@ namespace ServerStandIn
             }
             if (p.Count == 2 && (p[1] == "pause" || p[1] == "resume")) { if (p[1] == "pause") paused.Add(res); else paused.Remove(res); return null; }
             string url = "/" + string.Join("/", p) + "/" + q.RawQuery;
-            if (p.Contains("refresh")) return Render(res, Current(res));
+            // A refresh shows the current view again with the filters it sends now.
+            if (p.Contains("refresh")) return Render(res, Current(res).Split('?')[0] + q.RawQuery);
             var hist = History(res);
             if (hist.Count == 0 || hist[hist.Count - 1] != url) hist.Add(url);
             return Render(res, url);
@@ -431,18 +435,20 @@ namespace ServerStandIn
                     J(T + "EpisodeDetailListItem", "itemID", sh.id * 100 + i, "navigationURL", "program/" + sh.uid + "/" + e.uid + "/", "episode", ProgramEpisode(sh, e)))));
             }
             string mode = qs["leftSideMode"] ?? "channelName";
-            var sel = (qs["leftSideItems"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             Func<Show, IEnumerable<string>> keys = s => mode == "genreName" ? new[] { s.genre } : mode == "date" ? s.episodes.Select(e => e.date.ToString("yyyy-MM-dd")) : new[] { s.channel };
+            var leftKeys = tv.SelectMany(keys).Distinct().OrderBy(x => x).ToList();
+            // The client sends the item ids of the ticked entries of the filter column (1300 + the entry's place).
+            var sel = (qs["leftSideItems"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(x => { int id; return int.TryParse(x, out id) ? id - 1300 : -1; }).Where(i => i >= 0 && i < leftKeys.Count).Select(i => leftKeys[i]).ToList();
             int minDuration;
             int.TryParse(qs["minDuration"], out minDuration);
-            var list = tv.Where(s => (sel.Length == 0 || keys(s).Any(sel.Contains)) && s.episodes.Any(e => e.minutes >= minDuration)
+            var list = tv.Where(s => (sel.Count == 0 || keys(s).Any(sel.Contains)) && s.episodes.Any(e => e.minutes >= minDuration)
                 && (key != "SearchView" || Has(s.name, query) || Has(s.description, query)));
             list = qs["orderBy"] == "NAME" ? list.OrderBy(s => s.name) : qs["orderBy"] == "DATE" ? list.OrderByDescending(s => s.episodes.Max(e => e.date)) : list.OrderBy(s => s.id);
             string labelType = mode == "genreName" ? T + "Genre" : mode == "date" ? T + "Date" : T + "Channel";
-            var leftKeys = tv.SelectMany(keys).Distinct().OrderBy(x => x).ToList();
             var left = leftKeys.Select((k, i) => Label(labelType, 1300 + i, k, tv.Count(s => keys(s).Contains(k)), null));
             return J(T + "BrowseListView", "data", A(list.Select(ProgramItem)), "leftSideMode", mode, "leftSideItems", A(left),
-                "leftSideSelectedItems", new JArray(sel.Where(leftKeys.Contains).Select(k => 1300 + leftKeys.IndexOf(k))));
+                "leftSideSelectedItems", new JArray(sel.Select(k => 1300 + leftKeys.IndexOf(k))));
         }
 
         // ---- music television: one video channel per music genre in the asked country (else the first) ----
