@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml;
 using BelsaTra.BaseServicesNet;
 using Dialog_API;
 using fastJSON;
@@ -42,6 +46,14 @@ namespace VelraTix.Tests.Dialogs
 
             Assert.Equal((int)eDialog_Type.buynow, block.Buynow.DialogDescription.General.dialog_type);
             Assert.NotNull(block.Buynow.DialogDescription.Buynow);
+            // BuyNowContent holds WPF images, which Mono can't load: the offer's products are read as its ParseXML reads each.
+            var products = new List<BuyNowProduct>();
+            using (XmlReader offer = XmlReader.Create(new StringReader(ServerCommunicationHelper.GetBuyNowXML(block.Buynow.DialogDescription.General.content))))
+                while (offer.ReadToFollowing("product"))
+                    products.Add(BuyNowProduct.FromXml(offer.ReadSubtree()));
+            Assert.Equal(new[] { "Tormera One", "Tormera Light" }, products.Select(p => p.Name));
+            WebException refused = Assert.Throws<WebException>(() => new WebClient().DownloadString(products[0].ShopUrl));
+            Assert.Equal(HttpStatusCode.Forbidden, ((HttpWebResponse)refused.Response).StatusCode);
             Assert.Empty(licenses.getLicensesDetailedListSorted());
             Assert.Equal(0, licenses.GetBestFeatureLevel((int)eTormeraFeatures.RadioRipping));
         }

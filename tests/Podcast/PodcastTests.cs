@@ -93,12 +93,25 @@ namespace VelraTix.Tests.Podcast
             }
         }
 
+        /// <summary>
+        /// TVProgramsBusinessLogic's "Apply" refreshes with the new minimal duration; a ticked entry of the filter
+        /// column is sent as its item id (TVProgramsLeftViewItem.ValueForServer).
+        /// </summary>
         [Fact]
-        public void ProgramSearchWithMinimalDurationDropsShortPrograms()
+        public void MinimalDurationAndATickedChannelNarrowTheProgramList()
         {
-            var view = (jData.broadcast.tv.BrowseListView)TVProgramsAPI.search("e", new TVProgramsAPI_ParametersData { minDuration = 30, query = "e" }).Request();
+            var filter = new TVProgramsAPI_ParametersData { useLeftFilterData = true, minDuration = 0, query = "e" };
+            var all = (jData.broadcast.tv.BrowseListView)TVProgramsAPI.search("e", filter).Request();
+            filter.minDuration = 30;
+            var longer = (jData.broadcast.tv.BrowseListView)TVProgramsAPI.refresh(filter).Request();
+            filter.basePath = longer.basePath;
+            filter.leftSelection.Add(longer.leftSideItems.OfType<jData.broadcast.tv.Channel>().Single(c => c.text.StartsWith("Nature TV")).itemID.ToString());
+            var ticked = (jData.broadcast.tv.BrowseListView)TVProgramsAPI.navigate(string.Empty, filter).Request();
 
-            Assert.Equal(new[] { "Evening News", "Wild Coasts" }, view.data.OfType<jData.broadcast.tv.ProgramListItem>().Select(p => p.program.programName));
+            Func<jData.broadcast.tv.BrowseListView, IEnumerable<string>> names = view => view.data.OfType<jData.broadcast.tv.ProgramListItem>().Select(p => p.program.programName);
+            Assert.Equal(new[] { "Evening News", "Wild Coasts", "Kitchen Duel" }, names(all));
+            Assert.Equal(new[] { "Evening News", "Wild Coasts" }, names(longer));
+            Assert.Equal(new[] { "Wild Coasts" }, names(ticked));
         }
 
         [Fact]
