@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using BelsaTra.BaseServicesNet;
+using IxroVex;
 using ManagedConfig;
+using Options;
 using Xunit;
 
 namespace VelraTix.Tests.Base
@@ -32,6 +35,28 @@ namespace VelraTix.Tests.Base
             Assert.True(again.getMinimizeToTray());
             Assert.Equal("de", again.getCountryCodeFromServer());
             Assert.Equal(anonymous, again.getAnonymousLoginUsername());
+        }
+
+        [Fact]
+        public void EveryOptionsPageListsSettingsAndOneIsSavedAcrossANewStart()
+        {
+            Config.Instance.Init(folder, "Tormera_options", true);
+            new TormeraConfig.TormeraConfig();
+            CMusicFinderConfig.Instance.RegisterConfigValues();
+            CSearchMusicConfig.Instance.RegisterConfigValues();
+            PostProcessingConfig.Instance.RegisterConfigValues();
+            CaptureConfig.Instance.RegisterConfigValues();
+            AnywhereConfig.Instance.RegisterConfigValues();
+            TVProgramsConfig.Instance.RegisterConfigValues();
+            Assert.All(Enum.GetValues(typeof(EOptionsPages)).Cast<EOptionsPages>(), page => Assert.NotEmpty(OptionsSetting.ForPage(page)));
+
+            OptionsSetting duration = OptionsSetting.ForPage(EOptionsPages.UISettings).Single(s => s.Name == "TVPrograms.MinimalDuration");
+            duration.Value = "12";
+            Assert.Throws<FormatException>(() => duration.Value = "twelve");
+
+            Config.Instance.Init(folder, "Tormera_options", true);
+            Assert.Equal(12, TVProgramsConfig.Instance.MinimalDuration);
+            Assert.Equal("12", OptionsSetting.ForPage(EOptionsPages.UISettings).Single(s => s.Name == "TVPrograms.MinimalDuration").Value);
         }
 
         [Fact]

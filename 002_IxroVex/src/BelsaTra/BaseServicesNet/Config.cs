@@ -143,16 +143,20 @@ namespace BelsaTra.BaseServicesNet
                 SetValue(key, value);
         }
 
+        /// <summary> The registered keys matching the regular expression, in key order. </summary>
+        public List<string> Keys(string keyRegex)
+        {
+            Regex regex = new Regex(keyRegex, RegexOptions.IgnoreCase);
+            lock (sync)
+                return values.Keys.Where(k => regex.IsMatch(k)).OrderBy(k => k, StringComparer.OrdinalIgnoreCase).ToList();
+        }
+
         /// <summary> One "key = value" line per registered key matching the regular expression. </summary>
         public string ToString(string keyRegex)
         {
-            Regex regex = new Regex(keyRegex, RegexOptions.IgnoreCase);
             StringBuilder text = new StringBuilder();
-            lock (sync)
-            {
-                foreach (var pair in values.Where(p => regex.IsMatch(p.Key)).OrderBy(p => p.Key, StringComparer.OrdinalIgnoreCase))
-                    text.AppendLine(pair.Key + " = " + Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
-            }
+            foreach (string key in Keys(keyRegex))
+                text.AppendLine(key + " = " + GetString(key));
             return text.ToString();
         }
 
