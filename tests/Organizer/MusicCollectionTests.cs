@@ -53,7 +53,7 @@ namespace VelraTix.Tests.Organizer
         }
 
         [Fact]
-        public void DuplicatesAreSameArtistAndTitleBestFirst()
+        public void DuplicatesAreSameArtistAndTitleBestFirstAndOneIsRemoved()
         {
             MusicCollection mo = new MusicCollection(Path.Combine(dir, "store.json"));
             string low = makeTrack(mo, "low.mp3", "Band", "Song", 128);
@@ -67,6 +67,12 @@ namespace VelraTix.Tests.Organizer
             Assert.Single(best);
             Assert.Equal(new[] { high, low }, best[0].Select(t => t.FilePath));
             Assert.Equal(low, mo.getDuplicates(DuplicatesRecodingDate.RecordingDateOldest)[0][0].FilePath);
+
+            // Removing one copy leaves no duplicates and keeps the other.
+            mo.deleteFile(low);
+            Assert.False(File.Exists(low));
+            Assert.Empty(mo.getDuplicates(DuplicatesRecodingDate.RecordingDateBest));
+            Assert.Contains(mo.getTracks(), t => t.FilePath == high);
         }
     }
 }

@@ -1,18 +1,27 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading;
+using AutoTagging;
+using IxroVex;
 using ManagedInterfaces;
+using MOP;
 using MOPComponent;
+using VelraTix.Tests.Api;
 using Xunit;
 
 namespace VelraTix.Tests.Organizer
 {
     /// <summary>
-    /// The organizer as the other tabs use it (MoTabHolder.MusicOrganizerManaged), over files the test makes.
+    /// The organizer as the other tabs and its own views use it (MoTabHolder.MusicOrganizerManaged), over files
+    /// the test makes. The tab and mini player logic above it hold WPF items, which Mono cannot load.
     /// </summary>
+    [Collection("server stand-in")]
     public class OrganizerTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "organizer-test-" + Guid.NewGuid().ToString("N"));
+        private readonly StandInFixture standIn;
 
         private class WishedTrack : IArtistTrackInMO
         {
@@ -23,8 +32,9 @@ namespace VelraTix.Tests.Organizer
             public void setIsAlreadyInMO() { InMO = true; }
         }
 
-        public OrganizerTests()
+        public OrganizerTests(StandInFixture standIn)
         {
+            this.standIn = standIn;
             Directory.CreateDirectory(Path.Combine(dir, "music"));
         }
 
@@ -45,11 +55,21 @@ namespace VelraTix.Tests.Organizer
                 for (int i = 0; i < 40; i++) fs.Write(frame, 0, frame.Length);
             using (TagLib.File file = TagLib.File.Create(path))
             {
-                file.Tag.Performers = new[] { artist };
+                file.Tag.Performers = artist == null ? new string[0] : new[] { artist };
                 file.Tag.Title = title;
                 file.Save();
             }
             return path;
+        }
+
+        private MusicOrganizerManaged scanned(params string[][] tracks)
+        {
+            string music = Path.Combine(dir, "music");
+            foreach (string[] track in tracks)
+                makeTrack(music, track[0], track[1], track[2]);
+            MusicOrganizerManaged organizer = new MusicOrganizerManaged(new MusicCollection(Path.Combine(dir, "store.json")));
+            organizer.scanMusicCollection(music);
+            return organizer;
         }
 
         [Fact]
@@ -99,6 +119,110 @@ namespace VelraTix.Tests.Organizer
             Assert.Equal(new List<string> { "Summer", MusicCollection.Last1000PlaylistName }, shown);
             Assert.Equal(new[] { Path.Combine(dir, "music", "c.mp3") }, new MusicCollection(Path.Combine(dir, "store.json")).getPlaylist(MusicCollection.Last1000PlaylistName).Files);
             Assert.True(organizer.isArtistInMusicCollection("band"));
+        }
+
+        [Fact]
+        public void AddedTracksGoToTheChosenPlaylistAndItIsShown()
+        {
+            MusicOrganizerManaged organizer = scanned(new[] { "a.mp3", "Band", "One" }, new[] { "b.mp3", "Band", "Two" });
+            List<string> shown = new List<string>();
+            organizer.ShowPlaylist = shown.Add;
+            string a = Path.Combine(dir, "music", "a.mp3"), b = Path.Combine(dir, "music", "b.mp3");
+            organizer.Collection.createPlaylist("Road");
+
+            organizer.appendToPlaylist("Road", new[] { a });
+            organizer.appendToPlaylist("Road", new[] { b });
+            organizer.appendToPlaylist(null, new[] { b });
+
+            Assert.Equal(new[] { a, b }, new MusicCollection(Path.Combine(dir, "store.json")).getPlaylist("Road").Files);
+            Assert.Equal(new List<string> { "Road", "Road", MusicCollection.Last1000PlaylistName }, shown);
+        }
+
+        [Fact]
+        public void TracksExportToAFolderDeviceAndTheDetailsTellEachFile()
+        {
+            MusicOrganizerManaged organizer = scanned(new[] { "a.mp3", "Band", "One" });
+            string device = Path.Combine(dir, "stick"), a = Path.Combine(dir, "music", "a.mp3"), gone = Path.Combine(dir, "music", "gone.mp3");
+            Directory.CreateDirectory(device);
+            organizer.setActiveDevice(device);
+
+            organizer.Drop_SecondDeviceActivated(new[] { a, gone }, true);
+            Assert.True(SpinWait.SpinUntil(() => organizer.Copy.Progress.IsCancelButtonClose, 10000));
+
+            Assert.Equal("1 of 2 files copied", organizer.Copy.Progress.StatusText);
+            Assert.Equal("Band", Assert.Single(organizer.getSecondDeviceTracks()).Artist);
+            organizer.Copy.showDetails();
+            Assert.Equal("ExportSucceeded: " + a + Environment.NewLine + "ExportFailed: " + gone, organizer.Copy.Progress.StatusText);
+            DeviceConfigDataModel devices = new DeviceConfigDataModel();
+            organizer.fillDevices(devices);
+            Assert.Equal(device, devices.CurrentDevice.Name);
+        }
+
+        [Fact]
+        public void CoverIsSetAndReadBackFromTheFile()
+        {
+            MusicOrganizerManaged organizer = scanned(new[] { "a.mp3", "Band", "One" });
+            string a = Path.Combine(dir, "music", "a.mp3"), image = Path.Combine(dir, "music", "front.png");
+            byte[] png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 1, 2, 3, 4 };
+            File.WriteAllBytes(image, png);
+            CoversViewModel covers = new CoversViewModel();
+            organizer.getCovers(a, covers);
+            Assert.Null(covers.OriginalCover);
+
+            Assert.True(organizer.Collection.setCover(a, Assert.Single(covers.AvailableCovers).Cover));
+
+            organizer.getCovers(a, covers);
+            Assert.Equal(png, File.ReadAllBytes(covers.OriginalCover.Cover));
+            Assert.Equal(new[] { "In the file", "front.png" }, covers.AvailableCovers.Select(c => c.Description));
+        }
+
+        [Fact]
+        public void AutotaggingFillsMissingTagsFromTheCatalogueAskingThroughTheDialogs()
+        {
+            // One file is searched by its tags (it lacks the album), one without tags by its file name.
+            standIn.NewAnonymousSession();
+            MusicOrganizerManaged organizer = scanned(new[] { "a.mp3", "mira vale", "Neon Rain" }, new[] { "Cold Engine.mp3", null, null });
+            string a = Path.Combine(dir, "music", "a.mp3"), b = Path.Combine(dir, "music", "Cold Engine.mp3");
+            List<string> asked = new List<string>();
+            CytaRoCallbacks.Action_SelectTagSearchMethod = dm => dm.FileName == a ? TagsSearchMethodType.ByTags : TagsSearchMethodType.ByFileName;
+            CytaRoCallbacks.Action_LaunchAutotaggerProgressDialog = (dm, autotagger) =>
+            {
+                ManualResetEvent ended = new ManualResetEvent(false);
+                autotagger.startAutotaggerWorkerThread(() => ended.Set());
+                Assert.True(ended.WaitOne(10000));
+                return ProgressDialogResultType.Finished;
+            };
+            CytaRoCallbacks.Action_ShowNewTagsFromInternetDialog = dm => { asked.Add(dm.Artist + " - " + dm.Title); return UseSingleFileResultType.Use; };
+            CytaRoCallbacks.Action_SelectApplyTagsMethod = dm => { asked.Add("apply to " + dm.Artist); return ApplyTagsMethodType.FillEmpty; };
+
+            Assert.Equal(2, organizer.autotag(new[] { a, b }));
+
+            Assert.Equal(new[] { "Mira Vale - Neon Rain", "apply to mira vale", "The Low Lanterns - Cold Engine" }, asked);
+            using (TagLib.File file = TagLib.File.Create(a))
+                Assert.Equal("mira vale|Neon Rain|Velvet Summer|2015", string.Join("|", file.Tag.FirstPerformer, file.Tag.Title, file.Tag.Album, file.Tag.Year));
+            Assert.Equal("Paper Lights", organizer.Collection.getTracks().Single(t => t.FilePath == b).Album);
+        }
+
+        [Fact]
+        public void MovieTagsTypedIntoTheDialogAreWrittenIntoTheFile()
+        {
+            MusicOrganizerManaged organizer = scanned(new[] { "a.mp3", "Band", "One" });
+            string a = Path.Combine(dir, "music", "a.mp3");
+            CytaRoCallbacks.Action_AutotagMovie = p => null;
+            Assert.False(organizer.autotagMovie(a, "One"));
+
+            CytaRoCallbacks.Action_AutotagMovie = p =>
+            {
+                p.searchInput.IsTVSeries = true;
+                p.searchInput.Title = "Wild Coasts";
+                p.searchInput.SeasonNr = "2";
+                p.searchInput.EpisodeNr = "5";
+                return new TagsViewModel();
+            };
+            Assert.True(organizer.autotagMovie(a, "One"));
+
+            using (TagLib.File file = TagLib.File.Create(a))
+                Assert.Equal("Wild Coasts 2 5", file.Tag.Title + " " + file.Tag.Disc + " " + file.Tag.Track);
         }
     }
 }

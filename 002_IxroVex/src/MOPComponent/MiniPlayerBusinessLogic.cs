@@ -22,7 +22,9 @@ namespace MOPComponent
         public MiniPlayerBusinessLogic(MusicOrganizerManaged organizer)
             : base(organizer)
         {
-            organizer.ShowPlaylist = name => showPlaylist(dataModel.MiniplayerPlaylist, name);
+            organizer.ShowPlaylist = name => { refreshPlaylists(); showPlaylist(dataModel.MiniplayerPlaylist, name); };
+            dataModel.setCopyProgressViewModel(organizer.Copy.Progress);
+            dataModel.setDevicesViewModels(organizer.SecondDevice);
             refreshPlaylists();
         }
 

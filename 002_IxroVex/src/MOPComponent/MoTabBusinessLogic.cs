@@ -13,8 +13,9 @@ namespace MOPComponent
 {
     /// <summary>
     /// The organizer tab over the music collection: genres, artists, albums and files views built
-    /// from it, the filter text, context menu, drops, duplicates and in-place tag edits. The visual
-    /// artist browser, covers and movie tags have no source here and stay empty.
+    /// from it, the second device's files, the filter text, context menu, drops, duplicates, covers,
+    /// tags from the server and in-place tag edits. The visual artist browser has no source here
+    /// and stays empty.
     /// </summary>
     public class MoTabBusinessLogic : MopBusinessLogicBase, IMoTabBusinessLogic
     {
@@ -41,6 +42,8 @@ namespace MOPComponent
             if (viewModel == null)
             {
                 viewModel = new MoTabViewModel();
+                viewModel.setCopyProgressViewModel(organizer.Copy.Progress);
+                viewModel.setDevicesViewModels(new MoDeviceViewModel() { Text = Environment.MachineName }, organizer.SecondDevice);
                 refresh();
             }
             return viewModel;
@@ -66,6 +69,7 @@ namespace MOPComponent
                                           .Select(a => new UVItemViewModel() { UVType = UVItemType.Album, UUID = a, Album = a, Text = a }));
             string filter = (vm.Filters.FilterText ?? string.Empty).Trim();
             fill(vm.AllFilesViewData, tracks.Where(t => matches(t, filter)).Select(toItem));
+            fill(vm.ForeignFilesViewData, vm.UIState.IsVisibleSecondDevice ? organizer.getSecondDeviceTracks().Select(toItem) : Enumerable.Empty<UVItemViewModel>());
             fill(vm.DuplicateFilesViewData, Mo.getDuplicates(DuplicatesRecodingDate.RecordingDateBest).SelectMany(g => g.Select((t, i) =>
             {
                 UVItemViewModel item = toItem(t);
@@ -125,6 +129,7 @@ namespace MOPComponent
                 case MoView.Artists: return vm.ArtistsViewData;
                 case MoView.Albums: return vm.AlbumsViewData;
                 case MoView.DuplicateFiles: return vm.DuplicateFilesViewData;
+                case MoView.ForeignFiles: return vm.ForeignFilesViewData;
                 default: return vm.AllFilesViewData;
             }
         }
@@ -151,8 +156,13 @@ namespace MOPComponent
             return itemVM != null && itemVM.UVType == UVItemType.File && File.Exists(itemVM.UUID);
         }
 
+        /// <summary>
+        /// With the second device shown, its files are listed in the foreign files view.
+        /// </summary>
         public void showDevices(ShowDevices showDevices)
         {
+            getViewModel().UIState.setVisibleDevices(showDevices != ShowDevices.SecondDeviceOnly, showDevices != ShowDevices.FirstDeviceOnly);
+            refresh();
         }
 
         public void setFileViewsType(ViewDisplayType displayType)
@@ -166,7 +176,8 @@ namespace MOPComponent
 
         /// <summary>
         /// Delete removes the selected files from disk and collection; Append adds them to the
-        /// mini player's last playlist.
+        /// playlist the mini player shows; Export copies them to the second device and Import
+        /// copies the selected device files into the collection.
         /// </summary>
         public void onButtonClicked(MoTabButtons buttonType, EActionFrom from)
         {
@@ -178,9 +189,11 @@ namespace MOPComponent
                     refresh();
                     break;
                 case MoTabButtons.AppendToMPPlaylist:
-                    if (Mo.getPlaylist(MusicCollection.Last1000PlaylistName) == null)
-                        Mo.createPlaylist(MusicCollection.Last1000PlaylistName);
-                    Mo.addToPlaylist(MusicCollection.Last1000PlaylistName, selected, -1);
+                    organizer.appendToPlaylist(MoTabHolder.MiniPlayerBusinessLogic.getDataModel().MiniplayerPlaylist.CurrentPlaylistName, selected);
+                    break;
+                case MoTabButtons.Export:
+                case MoTabButtons.Import:
+                    organizer.Drop_SecondDeviceActivated(selected.ToArray(), buttonType == MoTabButtons.Export);
                     break;
             }
         }
@@ -244,7 +257,7 @@ namespace MOPComponent
         public void onViewSelectedItemChanged(MoView viewType)
         {
             UVItemViewModel selected = view(viewType).SelectedItems.OfType<UVItemViewModel>().FirstOrDefault();
-            if (selected == null || viewType == MoView.AllFiles || viewType == MoView.DuplicateFiles)
+            if (selected == null || viewType == MoView.AllFiles || viewType == MoView.DuplicateFiles || viewType == MoView.ForeignFiles)
                 return;
             MoTabViewModel vm = getViewModel();
             fill(vm.AllFilesViewData, Mo.getTracks().Where(t => viewType == MoView.Genres ? same(t.Genre, selected.UUID)
@@ -274,7 +287,8 @@ namespace MOPComponent
             if (targetItem == null || targetItem.UVType != UVItemType.File)
                 return false;
             foreach (EContextMenuItem action in new[] { EContextMenuItem.Play, EContextMenuItem.AppendSelToPlaylist, EContextMenuItem.OpenFolder,
-                                                        EContextMenuItem.PhysicalyRemove, EContextMenuItem.Refresh })
+                                                        EContextMenuItem.PhysicalyRemove, EContextMenuItem.Refresh,
+                                                        targetItem.Type == ItemTypes.VideoMusicFile ? EContextMenuItem.MovieTagsFromInternet : EContextMenuItem.TagsFromInternet })
                 menuItems.Add(new MoContextMenuItemViewModel() { MenuItemAction = action, Text = action.ToString(), IsVisible = true, IsEnabled = true });
             return true;
         }
@@ -297,6 +311,10 @@ namespace MOPComponent
                     onButtonClicked(MoTabButtons.Delete, EActionFrom.FromMo); break;
                 case EContextMenuItem.Refresh:
                     Mo.scan(); refresh(); break;
+                case EContextMenuItem.TagsFromInternet:
+                    organizer.autotag(filesOf(view(focusedView).SelectedItems)); refresh(); break;
+                case EContextMenuItem.MovieTagsFromInternet:
+                    autotagMovie(selected); refresh(); break;
             }
         }
 
@@ -358,13 +376,25 @@ namespace MOPComponent
             return vSortOrder < 0 ? -result : result;
         }
 
+        /// <summary>
+        /// The covers of the first selected file; false when no file is selected.
+        /// </summary>
         public bool getCoversData(CoversViewModel coversData)
         {
-            return false;
+            string file = filesOf(view(focusedView).SelectedItems).FirstOrDefault();
+            if (file == null)
+                return false;
+            organizer.getCovers(file, coversData);
+            return true;
         }
 
+        /// <summary>
+        /// The image becomes the cover of every selected file.
+        /// </summary>
         public void setCover(string cover)
         {
+            foreach (string file in filesOf(view(focusedView).SelectedItems).ToList())
+                Mo.setCover(file, cover);
         }
 
         /// <summary>

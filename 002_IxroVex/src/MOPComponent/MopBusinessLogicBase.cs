@@ -3,8 +3,8 @@ using MOP;
 namespace MOPComponent
 {
     /// <summary>
-    /// What the organizer tab and the mini player share: the organizer they work on and the
-    /// device and import/export calls, which have no source here beyond choosing the second device.
+    /// What the organizer tab and the mini player share: the organizer they work on, the second
+    /// device, the import/export progress and the movie tags.
     /// </summary>
     public abstract class MopBusinessLogicBase : IMopBusinessLogic
     {
@@ -22,13 +22,17 @@ namespace MOPComponent
 
         public bool updateDeviceConfigData(DeviceConfigDataModel model)
         {
-            return false;
+            organizer.fillDevices(model);
+            return true;
         }
 
+        /// <summary>
+        /// A device's name is its root folder.
+        /// </summary>
         public void onDeviceSelected(bool isFirstDevice, DeviceConfigItem device)
         {
             if (!isFirstDevice && device != null && !string.IsNullOrEmpty(device.Name))
-                organizer.setActiveDevice(device.Name[0]);
+                organizer.setActiveDevice(device.Name);
         }
 
         public void onCancelProgressOp()
@@ -37,14 +41,18 @@ namespace MOPComponent
 
         public void cancelImportExport()
         {
+            organizer.Copy.cancel();
         }
 
         public void showImportExportDetails()
         {
+            organizer.Copy.showDetails();
         }
 
         public void autotagMovie(UVItemViewModel itemVM)
         {
+            if (itemVM != null && itemVM.UVType == UVItemType.File)
+                organizer.autotagMovie(itemVM.UUID, itemVM.Title);
         }
     }
 }

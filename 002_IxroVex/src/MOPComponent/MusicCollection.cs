@@ -74,21 +74,21 @@ namespace MOPComponent
         public bool scan()
         {
             List<string> folders = MusicFolders.Where(Directory.Exists).ToList();
-            List<MoTrack> tracks = new List<MoTrack>();
-            foreach (string folder in folders)
-            {
-                foreach (string file in Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories))
-                {
-                    if (isMediaFile(file))
-                        tracks.Add(readTrack(file));
-                }
-            }
+            List<MoTrack> tracks = folders.SelectMany(readFolder).ToList();
             lock (sync)
             {
                 store.Tracks = tracks;
                 save();
             }
             return folders.Count > 0;
+        }
+
+        /// <summary>
+        /// The media files under the folder (and its subfolders) with their tags, e.g. those on a device.
+        /// </summary>
+        public static List<MoTrack> readFolder(string folder)
+        {
+            return Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).Where(isMediaFile).Select(readTrack).ToList();
         }
 
         /// <summary>
@@ -99,11 +99,9 @@ namespace MOPComponent
         {
             if (!File.Exists(filePath) || !isMediaFile(filePath))
                 return null;
-            MoTrack track = readTrack(filePath);
+            MoTrack track = update(filePath);
             lock (sync)
             {
-                store.Tracks.RemoveAll(t => samePath(t.FilePath, filePath));
-                store.Tracks.Add(track);
                 MoPlaylist last = getPlaylist(Last1000PlaylistName) ?? createPlaylist(Last1000PlaylistName);
                 last.Files.RemoveAll(f => samePath(f, filePath));
                 last.Files.Add(filePath);
@@ -115,16 +113,38 @@ namespace MOPComponent
         }
 
         /// <summary>
+        /// Reads the file's tags again into the collection.
+        /// </summary>
+        private MoTrack update(string filePath)
+        {
+            MoTrack track = readTrack(filePath);
+            lock (sync)
+            {
+                store.Tracks.RemoveAll(t => samePath(t.FilePath, filePath));
+                store.Tracks.Add(track);
+                save();
+            }
+            return track;
+        }
+
+        /// <summary>
         /// Writes artist and title into the file's tags and keeps the collection in step.
         /// </summary>
         public bool saveTags(string filePath, string artist, string title)
+        {
+            return changeTags(filePath, tag => { tag.Performers = new[] { artist }; tag.Title = title; });
+        }
+
+        /// <summary>
+        /// Changes the file's tags, saves them into the file and keeps the collection in step.
+        /// </summary>
+        public bool changeTags(string filePath, Action<TagLib.Tag> change)
         {
             try
             {
                 using (TagLib.File file = TagLib.File.Create(filePath))
                 {
-                    file.Tag.Performers = new[] { artist };
-                    file.Tag.Title = title;
+                    change(file.Tag);
                     file.Save();
                 }
             }
@@ -133,7 +153,45 @@ namespace MOPComponent
                 Logger.Instance().WriteLog(LogLevels.ERROR, "MusicCollection: cannot write tags of " + filePath + ": " + ex.Message);
                 return false;
             }
-            return addFile(filePath) != null;
+            update(filePath);
+            return true;
+        }
+
+        /// <summary>
+        /// The image becomes the file's only picture, as its front cover.
+        /// </summary>
+        public bool setCover(string filePath, string imagePath)
+        {
+            return File.Exists(imagePath) && changeTags(filePath, tag => tag.Pictures = new TagLib.IPicture[] { new TagLib.Picture(imagePath) { Type = TagLib.PictureType.FrontCover } });
+        }
+
+        /// <summary>
+        /// The file's first picture, written to an image file of its own in the temp folder (named
+        /// after its content, so an image a view still shows is not written again); null when the
+        /// file holds none.
+        /// </summary>
+        public static string getCover(string filePath)
+        {
+            try
+            {
+                using (TagLib.File file = TagLib.File.Create(filePath))
+                {
+                    TagLib.IPicture picture = file.Tag.Pictures.FirstOrDefault();
+                    if (picture == null)
+                        return null;
+                    string folder = Path.Combine(Path.GetTempPath(), "MusicOrganizerCovers");
+                    Directory.CreateDirectory(folder);
+                    string image = Path.Combine(folder, GenUtils.CalculateMD5Hash(Convert.ToBase64String(picture.Data.Data)) + (picture.MimeType == "image/png" ? ".png" : ".jpg"));
+                    if (!File.Exists(image))
+                        File.WriteAllBytes(image, picture.Data.Data);
+                    return image;
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance().WriteLog(LogLevels.WARN, "MusicCollection: cannot read the cover of " + filePath + ": " + ex.Message);
+                return null;
+            }
         }
 
         public List<string> getArtists()

@@ -6,19 +6,22 @@ using BelsaTra.Utils;
 using IxroVex;
 using jData.media;
 using ManagedInterfaces;
+using MOP;
 using Wishlist;
 
 namespace MOPComponent
 {
     /// <summary>
     /// The music organizer as the other tabs see it, over the music collection. The second device
-    /// is a drive whose music folder receives exported files. The tab and mini player logic hook in
-    /// through the actions for in-place tag edits, selection and wishlist sessions.
+    /// is a drive or folder whose music folder receives exported files. The tab and mini player
+    /// logic hook in through the actions for in-place tag edits, selection and wishlist sessions.
     /// </summary>
     public class MusicOrganizerManaged : MusicOrganizerManagedBase
     {
         private readonly MusicCollection mo;
-        private char? secondDrive;
+        private readonly DeviceCopy copy = new DeviceCopy();
+        private readonly MoDeviceViewModel secondDeviceViewModel = new MoDeviceViewModel();
+        private string secondDevice;
 
         /// <summary>
         /// Set while the tab edits tags in place; SaveTags/UndoTags end the edit (true keeps it).
@@ -63,7 +66,23 @@ namespace MOPComponent
         /// </summary>
         public string SecondDeviceFolder
         {
-            get { return secondDrive.HasValue ? Path.Combine(secondDrive.Value + ":" + Path.DirectorySeparatorChar, "Music") : null; }
+            get { return secondDevice != null ? Path.Combine(secondDevice, "Music") : null; }
+        }
+
+        /// <summary>
+        /// Exports to and imports from the second device.
+        /// </summary>
+        public DeviceCopy Copy
+        {
+            get { return copy; }
+        }
+
+        /// <summary>
+        /// What the views show of the second device.
+        /// </summary>
+        public MoDeviceViewModel SecondDevice
+        {
+            get { return secondDeviceViewModel; }
         }
 
         protected override DateTime getTimeInfoForLocalTrackItems()
@@ -106,19 +125,20 @@ namespace MOPComponent
         }
 
         /// <summary>
-        /// Copies the files to the second device, or into the collection.
+        /// Copies the files to the second device (a file fails while no device is there), or into
+        /// the collection.
         /// </summary>
         public override void Drop_SecondDeviceActivated(string[] dragFilePaths, bool copyToSecondDevice)
         {
-            if (copyToSecondDevice && !SecondDeviceIsEjected())
-                copyFiles(dragFilePaths, SecondDeviceFolder);
+            if (copyToSecondDevice)
+                copy.start(dragFilePaths, true, file => !SecondDeviceIsEjected() && copyFiles(new[] { file }, SecondDeviceFolder).Count == 1);
             else
-                addFiles(dragFilePaths);
+                copy.start(dragFilePaths, false, file => addFiles(new[] { file }) == 1);
         }
 
         public override bool SecondDeviceIsEjected()
         {
-            return !secondDrive.HasValue || !new DriveInfo(secondDrive.Value.ToString()).IsReady;
+            return secondDevice == null || !Directory.Exists(secondDevice);
         }
 
         public override void DropToMOTab(ETabButtonsSelection tab, string[] dragFilePaths)
@@ -135,7 +155,49 @@ namespace MOPComponent
 
         public override void setActiveDevice(char drive)
         {
-            secondDrive = drive;
+            setActiveDevice(drive + ":" + Path.DirectorySeparatorChar);
+        }
+
+        /// <summary>
+        /// The second device is the drive or folder at rootFolder.
+        /// </summary>
+        public void setActiveDevice(string rootFolder)
+        {
+            secondDevice = rootFolder;
+            secondDeviceViewModel.Text = rootFolder;
+            secondDeviceViewModel.IsMissing = SecondDeviceIsEjected();
+        }
+
+        /// <summary>
+        /// The devices to choose from: the removable drives and the active device, which is the
+        /// current one.
+        /// </summary>
+        public void fillDevices(DeviceConfigDataModel model)
+        {
+            model.reset();
+            List<string> roots = DriveInfo.GetDrives().Where(d => d.DriveType == DriveType.Removable && d.IsReady).Select(d => d.RootDirectory.FullName).ToList();
+            if (secondDevice != null && !roots.Contains(secondDevice, StringComparer.OrdinalIgnoreCase))
+                roots.Add(secondDevice);
+            foreach (string root in roots)
+            {
+                DeviceConfigItem device = new DeviceConfigItem() { Name = root, Description = Path.GetFileName(root.TrimEnd(Path.DirectorySeparatorChar)),
+                                                                   CurrentDeviceType = DeviceConfigItem.EDeviceType.ImportExport,
+                                                                   IsCurrent = string.Equals(root, secondDevice, StringComparison.OrdinalIgnoreCase), IsOffline = !Directory.Exists(root) };
+                model.ConfiguredDevices.Add(device);
+                if (device.IsCurrent)
+                    model.CurrentDevice = model.currentDevice = device;
+            }
+            model.IsEmpty = roots.Count == 0;
+            model.EmptyText = model.IsEmpty ? "No device connected" : null;
+            model.NotifyAll();
+        }
+
+        /// <summary>
+        /// The media files on the second device (none while it is missing).
+        /// </summary>
+        public List<MoTrack> getSecondDeviceTracks()
+        {
+            return SecondDeviceIsEjected() || !Directory.Exists(SecondDeviceFolder) ? new List<MoTrack>() : MusicCollection.readFolder(SecondDeviceFolder);
         }
 
         /// <summary>
@@ -235,19 +297,88 @@ namespace MOPComponent
         }
 
         /// <summary>
-        /// Dropped files outside the music folders are copied into the first one.
+        /// Dropped files outside the music folders (and not in the collection yet) are copied into
+        /// the first one. Returns how many joined the collection.
         /// </summary>
-        public void addFiles(IEnumerable<string> files)
+        public int addFiles(IEnumerable<string> files)
         {
             List<string> folders = mo.MusicFolders;
+            HashSet<string> known = new HashSet<string>(mo.getTracks().Select(t => Path.GetFullPath(t.FilePath)), StringComparer.OrdinalIgnoreCase);
+            int added = 0;
             foreach (string file in files)
             {
-                bool inside = folders.Any(f => Path.GetFullPath(file).StartsWith(Path.GetFullPath(f), StringComparison.OrdinalIgnoreCase));
+                bool inside = known.Contains(Path.GetFullPath(file)) || folders.Any(f => Path.GetFullPath(file).StartsWith(Path.GetFullPath(f), StringComparison.OrdinalIgnoreCase));
                 if (inside || folders.Count == 0)
-                    mo.addFile(file);
+                    added += mo.addFile(file) != null ? 1 : 0;
                 else
-                    copyFiles(new[] { file }, folders[0]).ForEach(f => mo.addFile(f));
+                    added += copyFiles(new[] { file }, folders[0]).Count(f => mo.addFile(f) != null);
             }
+            return added;
+        }
+
+        /// <summary>
+        /// Appends the files to the playlist (the last-added playlist when none is named) and shows
+        /// it in the mini player.
+        /// </summary>
+        public void appendToPlaylist(string name, IEnumerable<string> files)
+        {
+            if (string.IsNullOrEmpty(name))
+                name = MusicCollection.Last1000PlaylistName;
+            if (mo.getPlaylist(name) == null)
+                mo.createPlaylist(name);
+            mo.addToPlaylist(name, files, -1);
+            if (ShowPlaylist != null)
+                ShowPlaylist(name);
+        }
+
+        /// <summary>
+        /// The cover in the file and the images next to it, the file's own first.
+        /// </summary>
+        public void getCovers(string filePath, CoversViewModel covers)
+        {
+            string own = MusicCollection.getCover(filePath);
+            covers.Title = "Cover";
+            covers.MainInstruction = Path.GetFileName(filePath);
+            covers.OriginalCover = covers.CurrentCover = own == null ? null : new CoverInfo() { Cover = own, Description = "In the file" };
+            covers.AvailableCovers.Clear();
+            if (own != null)
+                covers.AvailableCovers.Add(covers.OriginalCover);
+            foreach (string image in Directory.EnumerateFiles(Path.GetDirectoryName(Path.GetFullPath(filePath)))
+                                              .Where(f => new[] { ".jpg", ".jpeg", ".png" }.Contains(Path.GetExtension(f).ToLowerInvariant())))
+                covers.AvailableCovers.Add(new CoverInfo() { Cover = image, Description = Path.GetFileName(image) });
+        }
+
+        /// <summary>
+        /// Completes the files' tags from the server's catalogue (asking through the tags dialogs);
+        /// returns how many files were changed.
+        /// </summary>
+        public int autotag(IEnumerable<string> files)
+        {
+            HashSet<string> chosen = new HashSet<string>(files, StringComparer.OrdinalIgnoreCase);
+            return new MoAutotagger(mo, mo.getTracks().Where(t => chosen.Contains(t.FilePath))).run();
+        }
+
+        /// <summary>
+        /// Asks what the movie is (the movie tags dialog) and writes its title into the file; a TV
+        /// series' season and episode go into the disc and track numbers. False when skipped.
+        /// </summary>
+        public bool autotagMovie(string filePath, string title)
+        {
+            MovieAutotaggingParams taggingParams = new MovieAutotaggingParams() { targetName = Path.GetFileName(filePath), canEditTags = true, isSaveTags = true,
+                                                                                  searchInput = new MovieAutotaggingSearchInput() { Title = title } };
+            if (CytaRoCallbacks.Action_AutotagMovie(taggingParams) == null)
+                return false;
+            MovieAutotaggingSearchInput input = taggingParams.searchInput;
+            return mo.changeTags(filePath, tag =>
+            {
+                uint season, episode;
+                tag.Title = input.Title;
+                if (input.IsTVSeries && uint.TryParse(input.SeasonNr, out season) && uint.TryParse(input.EpisodeNr, out episode))
+                {
+                    tag.Disc = season;
+                    tag.Track = episode;
+                }
+            });
         }
 
         private static List<string> copyFiles(IEnumerable<string> files, string folder)
