@@ -1,6 +1,8 @@
+using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using MOP;
 using MOPComponent;
 
@@ -12,6 +14,8 @@ namespace CytaRo.Views
     /// </summary>
     public partial class OrganizerView : ResourceDictionary
     {
+        private Point dragStart;
+
         public OrganizerView()
         {
             InitializeComponent();
@@ -59,13 +63,143 @@ namespace CytaRo.Views
         }
 
         /// <summary>
+        /// The organizer's button acts on the files selected in the view.
+        /// </summary>
+        private static void click(object sender, MoView view, MoTabButtons button)
+        {
+            MoTabBusinessLogic organizer = logic<MoTabBusinessLogic>(sender);
+            organizer.onViewGotFocus(view);
+            organizer.onButtonClicked(button, EActionFrom.FromMo);
+        }
+
+        /// <summary>
         /// The files selected in the files view go to the mini player's playlist.
         /// </summary>
         private void AddToPlaylist_Click(object sender, RoutedEventArgs e)
         {
+            click(sender, MoView.AllFiles, MoTabButtons.AppendToMPPlaylist);
+        }
+
+        /// <summary>
+        /// The duplicates of the selected file (or else of the first file that has some).
+        /// </summary>
+        private void Duplicates_Click(object sender, RoutedEventArgs e)
+        {
+            MoTabBusinessLogic organizer = logic<MoTabBusinessLogic>(sender);
+            MoTabViewModel viewModel = organizer.getViewModel();
+            MoDuplicatesDialog.manageDuplicates(organizer, viewModel.AllFilesViewData.SelectedItems.OfType<UVItemViewModel>().FirstOrDefault()
+                                                           ?? viewModel.DuplicateFilesViewData.Items.FirstOrDefault());
+        }
+
+        private void Cover_Click(object sender, RoutedEventArgs e)
+        {
             MoTabBusinessLogic organizer = logic<MoTabBusinessLogic>(sender);
             organizer.onViewGotFocus(MoView.AllFiles);
-            organizer.onButtonClicked(MoTabButtons.AppendToMPPlaylist, EActionFrom.FromMo);
+            MoCoversDialog.chooseCover(organizer);
+        }
+
+        /// <summary>
+        /// The list of devices is read each time it opens.
+        /// </summary>
+        private void Devices_DropDownOpened(object sender, EventArgs e)
+        {
+            ComboBox devices = (ComboBox)sender;
+            DeviceConfigDataModel model = new DeviceConfigDataModel();
+            logic<MoTabBusinessLogic>(sender).updateDeviceConfigData(model);
+            devices.ItemsSource = model.ConfiguredDevices;
+            devices.SelectedItem = model.CurrentDevice;
+        }
+
+        private void Device_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            DeviceConfigItem device = ((ComboBox)sender).SelectedItem as DeviceConfigItem;
+            if (device != null)
+                useDevice(sender, device);
+        }
+
+        /// <summary>
+        /// The device's files are read again when they are shown.
+        /// </summary>
+        private static void useDevice(object sender, DeviceConfigItem device)
+        {
+            MoTabBusinessLogic organizer = logic<MoTabBusinessLogic>(sender);
+            organizer.onDeviceSelected(false, device);
+            organizer.refresh();
+        }
+
+        private void DeviceFolder_Click(object sender, RoutedEventArgs e)
+        {
+            using (System.Windows.Forms.FolderBrowserDialog folder = new System.Windows.Forms.FolderBrowserDialog())
+            {
+                if (folder.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    useDevice(sender, new DeviceConfigItem() { Name = folder.SelectedPath });
+            }
+        }
+
+        private void ShowDevice_Changed(object sender, RoutedEventArgs e)
+        {
+            logic<MoTabBusinessLogic>(sender).showDevices(((CheckBox)sender).IsChecked == true ? ShowDevices.BothDevices : ShowDevices.FirstDeviceOnly);
+        }
+
+        private void Export_Click(object sender, RoutedEventArgs e)
+        {
+            click(sender, MoView.AllFiles, MoTabButtons.Export);
+        }
+
+        private void Import_Click(object sender, RoutedEventArgs e)
+        {
+            click(sender, MoView.ForeignFiles, MoTabButtons.Import);
+        }
+
+        private void CancelCopy_Click(object sender, RoutedEventArgs e)
+        {
+            logic<MoTabBusinessLogic>(sender).cancelImportExport();
+        }
+
+        private void CopyDetails_Click(object sender, RoutedEventArgs e)
+        {
+            logic<MoTabBusinessLogic>(sender).showImportExportDetails();
+        }
+
+        /// <summary>
+        /// The selected files can be dragged out (onto a playlist, the export button or a folder).
+        /// </summary>
+        private void Files_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            dragStart = e.GetPosition(null);
+        }
+
+        private void Files_PreviewMouseMove(object sender, MouseEventArgs e)
+        {
+            Vector moved = dragStart - e.GetPosition(null);
+            if (e.LeftButton != MouseButtonState.Pressed || (Math.Abs(moved.X) < SystemParameters.MinimumHorizontalDragDistance && Math.Abs(moved.Y) < SystemParameters.MinimumVerticalDragDistance))
+                return;
+            string[] files = logic<MoTabBusinessLogic>(sender).getDraggedRealFiles(MoView.AllFiles);
+            if (files.Length > 0)
+                DragDrop.DoDragDrop((DependencyObject)sender, new DataObject(DataFormats.FileDrop, files), DragDropEffects.Copy);
+        }
+
+        /// <summary>
+        /// The menu holds what the organizer offers for the selected file.
+        /// </summary>
+        private void Files_ContextMenuOpening(object sender, ContextMenuEventArgs e)
+        {
+            ListBox list = (ListBox)sender;
+            MoTabBusinessLogic organizer = logic<MoTabBusinessLogic>(sender);
+            MenuItemListViewModel menuItems = new MenuItemListViewModel();
+            list.ContextMenu.Items.Clear();
+            organizer.onViewGotFocus(MoView.AllFiles);
+            if (!organizer.getContextMenuItems(MoView.AllFiles, list.SelectedItem as UVItemViewModel, menuItems))
+            {
+                e.Handled = true;
+                return;
+            }
+            foreach (MenuItemViewModel item in menuItems)
+            {
+                MenuItem entry = new MenuItem() { Header = item.Text, IsEnabled = item.IsEnabled };
+                entry.Click += (s, a) => organizer.onSelectedContextMenuItem(item);
+                list.ContextMenu.Items.Add(entry);
+            }
         }
 
         /// <summary>
@@ -115,6 +249,52 @@ namespace CytaRo.Views
         private void Playlist_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             logic<MiniPlayerBusinessLogic>(sender).onSelectedPlaylistChangedInMiniplay(((ListBox)sender).SelectedItem as PlaylistItem);
+        }
+
+        /// <summary>
+        /// The files dropped and the index of the item they were dropped on (-1 below the items).
+        /// </summary>
+        private static string[] dropped(object sender, DragEventArgs e, out int targetIdx)
+        {
+            ListBox list = sender as ListBox;
+            DependencyObject source = e.OriginalSource as DependencyObject;
+            ListBoxItem target = list != null && source != null ? ItemsControl.ContainerFromElement(list, source) as ListBoxItem : null;
+            targetIdx = target == null ? -1 : list.ItemContainerGenerator.IndexFromContainer(target);
+            return e.Data.GetData(DataFormats.FileDrop) as string[] ?? new string[0];
+        }
+
+        private void Tracks_Drop(object sender, DragEventArgs e)
+        {
+            int targetIdx;
+            string[] files = dropped(sender, e, out targetIdx);
+            if (files.Length > 0)
+                logic<MiniPlayerBusinessLogic>(sender).onFilesDropOnPlaylist(shown(sender), files, targetIdx);
+        }
+
+        private void Playlists_Drop(object sender, DragEventArgs e)
+        {
+            int targetIdx;
+            string[] files = dropped(sender, e, out targetIdx);
+            MiniPlayerBusinessLogic player = logic<MiniPlayerBusinessLogic>(sender);
+            if (files.Length > 0)
+                player.onFilesDropOnPlaylist(player.getDataModel().Playlists, files, targetIdx);
+        }
+
+        /// <summary>
+        /// The selected tracks, or the files dropped on the button, go to the second device.
+        /// </summary>
+        private void ExportButton_Click(object sender, RoutedEventArgs e)
+        {
+            MiniPlayerBusinessLogic player = logic<MiniPlayerBusinessLogic>(sender);
+            player.onFilesDropOnExportButton(player.copySelectedMOPFilesFromPlaylist(shown(sender)));
+        }
+
+        private void ExportButton_Drop(object sender, DragEventArgs e)
+        {
+            int targetIdx;
+            string[] files = dropped(sender, e, out targetIdx);
+            if (files.Length > 0)
+                logic<MiniPlayerBusinessLogic>(sender).onFilesDropOnExportButton(files);
         }
 
         private void Track_SelectionChanged(object sender, SelectionChangedEventArgs e)
