@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -8,7 +9,8 @@ namespace CytaRo.Views
 {
 	/// <summary>
 	/// The radio tab's view. Browsing goes through RTBusinessLogic.Navigate; the station commands
-	/// go to its RipperManager and Favorites, the recording job to its JobLimits.
+	/// go to its RipperManager and Favorites, the recording job to its JobLimits, planned recordings
+	/// to its RecordingTimers.
 	/// </summary>
 	public partial class RadioView : ResourceDictionary
 	{
@@ -105,18 +107,34 @@ namespace CytaRo.Views
 				radio.RipperManager.StopDownloading(station.StreamItem.StreamUID);
 		}
 
-		private void AddFavorite_Click(object sender, RoutedEventArgs e)
+		/// <summary>
+		/// Hands the selected stations to a favourites or ban call and shows the view again.
+		/// </summary>
+		private void onSelectedStations(object sender, Action<RadioFavoritesBusinessLogic, List<RTListItem>> call)
 		{
 			RTBusinessLogic radio = radioOf(sender);
-			radio.Favorites.AddStationsToActiveFavList(selectedStations(radio));
+			call(radio.Favorites, selectedStations(radio));
 			refresh(radio);
+		}
+
+		private void AddFavorite_Click(object sender, RoutedEventArgs e)
+		{
+			onSelectedStations(sender, (favorites, stations) => favorites.AddStationsToActiveFavList(stations));
 		}
 
 		private void RemoveFavorite_Click(object sender, RoutedEventArgs e)
 		{
-			RTBusinessLogic radio = radioOf(sender);
-			radio.Favorites.RemoveStationsFromActiveList(selectedStations(radio));
-			refresh(radio);
+			onSelectedStations(sender, (favorites, stations) => favorites.RemoveStationsFromActiveList(stations));
+		}
+
+		private void Ban_Click(object sender, RoutedEventArgs e)
+		{
+			onSelectedStations(sender, (favorites, stations) => favorites.AddStationsBlackList(stations));
+		}
+
+		private void Unban_Click(object sender, RoutedEventArgs e)
+		{
+			onSelectedStations(sender, (favorites, stations) => favorites.RemoveStationsFromBlackList(stations));
 		}
 
 		private void NewFavList_Click(object sender, RoutedEventArgs e)
@@ -147,6 +165,34 @@ namespace CytaRo.Views
 				radioOf(sender).Favorites.DeleteFavoriteList(name);
 				refresh(radioOf(sender));
 			}
+		}
+
+		/// <summary>
+		/// Renames the list named in the first box to the name in the second.
+		/// </summary>
+		private void RenameFavList_Click(object sender, RoutedEventArgs e)
+		{
+			Button rename = (Button)sender;
+			string name = rename.Tag as string, newName = rename.CommandParameter as string;
+			if (!string.IsNullOrEmpty(name) && !string.IsNullOrEmpty(newName))
+			{
+				radioOf(sender).Favorites.RenameFavoriteList(name, newName);
+				refresh(radioOf(sender));
+			}
+		}
+
+		/// <summary>
+		/// Plans a recording of the selected station between the two times typed (a time of today
+		/// or a date and time); the scheduler starts and stops it.
+		/// </summary>
+		private void PlanRecording_Click(object sender, RoutedEventArgs e)
+		{
+			RTBusinessLogic radio = radioOf(sender);
+			RTListServerItem station = radio.DataModel.RipDataContext.CurrentSelectedServerItem;
+			Button plan = (Button)sender;
+			DateTime start, end;
+			if (station != null && DateTime.TryParse(plan.Tag as string, out start) && DateTime.TryParse(plan.CommandParameter as string, out end))
+				radio.RecordingTimers.Add(new RecordingTimerJob(station.StreamItem, start, end, station.Name));
 		}
 
 		/// <summary>
