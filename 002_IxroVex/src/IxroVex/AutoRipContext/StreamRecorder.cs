@@ -12,8 +12,9 @@ namespace IxroVex.AutoRipContext
     /// <summary>
     /// A plain recorder standing in for the stream ripping engine: it reads the stream from the
     /// first of its mirrors that answers and, while recording, writes what arrives to one file in
-    /// the recording folder. Tracks are not cut (no fingerprinting) and nothing is played out; a
-    /// file ends when recording is switched off or the stream stops.
+    /// the recording folder. Tracks are not cut (no fingerprinting) and nothing is played out (in
+    /// play mode the stream is read without a file); a file ends when recording is switched off or
+    /// the stream stops.
     /// </summary>
     public class StreamRecorder : IRippingWrapper
     {
@@ -81,14 +82,18 @@ namespace IxroVex.AutoRipContext
 
         public void StartPlayOnly()
         {
+            SetPlay(true);
             Start();
         }
 
         /// <summary>
-        /// Sound output is not part of this recorder.
+        /// Sound output is not part of this recorder: the stream is read as when recording, and the
+        /// server is told whether the station plays now (and whether it is recorded too).
         /// </summary>
         public void SetPlay(bool play)
         {
+            BroadcastAPI.updateItemDataState(StreamUID, play ? (_record ? BroadcastAPI.ItemDataState.play_and_record : BroadcastAPI.ItemDataState.play)
+                : (_record ? BroadcastAPI.ItemDataState.record : BroadcastAPI.ItemDataState.stop));
         }
 
         public void SetManual(bool continuous)
