@@ -135,7 +135,11 @@ namespace ServerStandIn
             try
             {
                 var req = Parse(ctx.Request);
-                lock (sync) reply = Route(req);
+                lock (sync)
+                {
+                    reply = Route(req);
+                    HuntWishes();
+                }
             }
             catch (Fail f)
             {

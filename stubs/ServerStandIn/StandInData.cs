@@ -103,10 +103,12 @@ namespace ServerStandIn
 
         List<Track> StationPlaylist(Station s) { return tracks.Where(t => artists.First(a => a.uid == t.artist).genre == s.genre).ToList(); }
 
+        /// <summary>The track of its playlist the station plays now (tags a client reported may name another).</summary>
+        Track Playing(Station s) { var list = StationPlaylist(s); return list.Count > 0 ? list[s.playing % list.Count] : null; }
+
         JObject StationItem(Station s)
         {
-            var list = StationPlaylist(s);
-            var t = list.Count > 0 ? list[s.playing % list.Count] : null;
+            var t = Playing(s);
             var playing = s.tagTitle != null
                 ? J(R + "TrackTagsPlayingOnStream", "artist", s.tagArtist, "title", s.tagTitle, "age", 0, "preciseAge", true)
                 : t == null ? null : J(R + "TrackTagsPlayingOnStream", "artist", ArtistOf(t).name, "artistUID", t.artist, "title", t.title,
@@ -336,7 +338,7 @@ namespace ServerStandIn
         JObject Stream(Req q, string uid, string call)
         {
             var s = stations.FirstOrDefault(x => x.uid == uid) ?? throw new Fail(404, 404, "stream unknown");
-            if (call == "mirrors") return J("jData.broadcaststream.radio.ExtendedStreambase", "streamUID", s.uid, "mirrors", new JArray(BaseUrl + "stream/" + s.uid, BaseUrl + "stream/" + s.uid + "?mirror=2"));
+            if (call == "mirrors") return StreamData(s);
             if (call == "tagschanged")
             {
                 var tags = Encoding.UTF8.GetString(Convert.FromBase64String(q.P("tagstring") ?? string.Empty));
@@ -344,6 +346,12 @@ namespace ServerStandIn
                 if (m.Success) { s.tagArtist = m.Groups[3].Success ? m.Groups[1].Value : null; s.tagTitle = m.Groups[3].Success ? m.Groups[3].Value : m.Groups[1].Value; }
             }
             return null;
+        }
+
+        /// <summary>What a client needs to record the station: its mirrors.</summary>
+        JObject StreamData(Station s)
+        {
+            return J("jData.broadcaststream.radio.ExtendedStreambase", "streamUID", s.uid, "mirrors", new JArray(BaseUrl + "stream/" + s.uid, BaseUrl + "stream/" + s.uid + "?mirror=2"));
         }
 
         JObject Render(string res, string url)
@@ -400,7 +408,9 @@ namespace ServerStandIn
             }
             var items = list.ToList();
             return J(type, "data", A(items.Select(StationItem)), "allStationsCount", stations.Count, "filteredStationsCount", items.Count, "activeFavList", activeFavList,
-                "isDeleteFavListEnabled", false, "suitableForMassripping", items.Count > 1, "massrippingTitle", "Record all", "massrippingNavigationURL", null,
+                "isDeleteFavListEnabled", false, "suitableForMassripping", items.Count > 1, "massrippingTitle", "Record all",
+                // A list of several stations can be recorded as a whole: the address of that recording is the list's own.
+                "massrippingNavigationURL", items.Count > 1 ? key + "/" + (val == null ? string.Empty : val + "/") : null,
                 "recordingStationsNavigationURL", null, "leftSideItems", A(Genres.Select((g, i) => Label(B + "Genre", 1000 + i, g[1], 0, "genre/" + g[0] + "/", "genreUID", g[0]))));
         }
 
