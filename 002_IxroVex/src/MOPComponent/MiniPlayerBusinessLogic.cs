@@ -69,10 +69,12 @@ namespace MOPComponent
             return items.Select(i => i.UUID);
         }
 
+        /// <summary>
+        /// Plays the tracks selected in the mini player's playlist from the item on.
+        /// </summary>
         public bool PlayItem(object item)
         {
-            MiniPlayerItem mpItem = item as MiniPlayerItem;
-            return mpItem != null && File.Exists(mpItem.UUID);
+            return playFiles(dataModel.MiniplayerPlaylist.SelectedItems, item as MiniPlayerItem);
         }
 
         public bool getContextMenuItems(CurrentPlaylistDataModel dm, MiniPlayerBaseItem item, MenuItemListViewModel menuItems)

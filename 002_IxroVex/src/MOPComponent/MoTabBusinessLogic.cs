@@ -142,13 +142,12 @@ namespace MOPComponent
         }
 
         /// <summary>
-        /// The player asks the tab whether it can play the item: a file of the collection that is
-        /// still on disk (the player plays it from its path).
+        /// Plays the files selected in the focused view from the item on (files of the collection
+        /// still on disk).
         /// </summary>
         public bool PlayItem(object item)
         {
-            UVItemViewModel itemVM = item as UVItemViewModel;
-            return itemVM != null && itemVM.UVType == UVItemType.File && File.Exists(itemVM.UUID);
+            return playFiles(view(focusedView).SelectedItems.OfType<UVItemViewModel>(), item as UVItemViewModel);
         }
 
         public void showDevices(ShowDevices showDevices)

@@ -69,6 +69,16 @@ namespace CytaRo.Views
         }
 
         /// <summary>
+        /// The files selected in the files view play one after another.
+        /// </summary>
+        private void PlayFiles_Click(object sender, RoutedEventArgs e)
+        {
+            MoTabBusinessLogic organizer = logic<MoTabBusinessLogic>(sender);
+            organizer.onViewGotFocus(MoView.AllFiles);
+            organizer.PlayItem(organizer.getViewModel().AllFilesViewData.SelectedItems.OfType<UVItemViewModel>().FirstOrDefault());
+        }
+
+        /// <summary>
         /// The view's selection is handed to its view model; a genre, artist or album filters the files.
         /// </summary>
         private void View_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -105,6 +115,11 @@ namespace CytaRo.Views
         private void RemoveFromPlaylist_Click(object sender, RoutedEventArgs e)
         {
             logic<MiniPlayerBusinessLogic>(sender).onButtonClicked(shown(sender), MiniPlayerButtons.RemoveFromPlaylist);
+        }
+
+        private void PlayTracks_Click(object sender, RoutedEventArgs e)
+        {
+            logic<MiniPlayerBusinessLogic>(sender).PlayItem(shown(sender).SelectedItems.FirstOrDefault());
         }
 
         private void PlaylistFilter_TextChanged(object sender, TextChangedEventArgs e)
