@@ -5,9 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Dialog_API;
+using IxroVex.TormeraEvents;
 using IxroVex.AutoRipContext;
 using IxroVex.TormeraServerAPI;
 using jData.broadcast.radio;
+using jData.events;
+using jData.events.broadcaststream;
 using ManagedInterfaces;
 using VelraTix.Tests.Api;
 using Xunit;
@@ -17,8 +20,8 @@ namespace VelraTix.Tests.Radio
     /// <summary>
     /// The radio pieces against the server stand-in. RTBusinessLogic, RTDataModel and the station
     /// tiles (RTListServerItem, which AutoRipServerListParser builds) hold WPF types and do not load
-    /// under Mono; what they drive is tested here: the query, the streams, the recorder and the
-    /// limit rules of RipperManager.
+    /// under Mono; what they drive is tested here: the query, the lists, the streams, the recorder,
+    /// the wish-hunting events and the limit and timer rules of RipperManager.
     /// </summary>
     [Collection("server stand-in")]
     public class RadioTests
@@ -28,25 +31,49 @@ namespace VelraTix.Tests.Radio
             public long Bytes;
             public ContinuousTrackEndInfo File;
             public int StopCode = -1;
+            public string Folder = Path.Combine(Path.GetTempPath(), "radio-test-" + Guid.NewGuid().ToString("N"));
             public void OnDataReceived(string streamUID, long bytes) { Interlocked.Add(ref Bytes, bytes); }
             public void OnServerStatus(string streamUID, AutoRip.eServerStatus status) { }
             public void OnFileDone(ContinuousTrackEndInfo info, bool continuous) { File = info; }
             public void OnRecorderStopped(string streamUID, int stopCode) { StopCode = stopCode; }
         }
 
+        static readonly QueryBuilder query = new QueryBuilder(new RadioStationsRestrictionsDataModel(), new LeftSideRestrictions(), null);
+        readonly StandInFixture standIn;
+        readonly NewSessionResponseData session;
+
         public RadioTests(StandInFixture standIn)
         {
-            standIn.NewAnonymousSession();
+            this.standIn = standIn;
+            session = standIn.NewAnonymousSession();
         }
 
         /// <summary>
-        /// A genre's stations, asked for with the browsing filters and read the way the tiles read them.
+        /// A station list, asked for with the browsing filters (or the search parameters) as RTBusinessLogic.Navigate asks.
+        /// </summary>
+        static BrowseListView View(string navigationUrl, System.Collections.Specialized.NameValueCollection parameters = null)
+        {
+            return (BrowseListView)BroadcastAPI.Navigate("/broadcast/radio/browse/HomeView", navigationUrl, parameters ?? query.GetFilterParams(false, true)).Request();
+        }
+
+        static IEnumerable<string> Names(BrowseListView view)
+        {
+            return view.data.OfType<StreamListItem>().Select(item => item.stream.name);
+        }
+
+        /// <summary>
+        /// A genre's stations, read the way the tiles read them.
         /// </summary>
         static List<RTStreamItem> Browse(string navigationUrl)
         {
-            QueryBuilder query = new QueryBuilder(new RadioStationsRestrictionsDataModel(), new LeftSideRestrictions(), null);
-            var view = BroadcastAPI.Navigate("/broadcast/radio/browse/HomeView", navigationUrl, query.GetFilterParams(false, true)).Request() as BrowseListView;
-            return view.data.OfType<StreamListItem>().Select(item => { var stream = new RTStreamItem(); stream.initFromStream(item.stream); return stream; }).ToList();
+            return View(navigationUrl).data.OfType<StreamListItem>().Select(item => { var stream = new RTStreamItem(); stream.initFromStream(item.stream); return stream; }).ToList();
+        }
+
+        static RipperManager NewRipperManager()
+        {
+            InterfacesCollector collector = new InterfacesCollector();
+            collector.setInterface<IFeaturesValidator>(new FeaturesValidator(new LicenseManager(offer => { }, p => { }), offer => { }));
+            return new RipperManager(null, null, new IxroVex.TormeraInterfaces(new TormeraConfig.TormeraConfig(), collector));
         }
 
         static void WaitUntil(Func<bool> done)
@@ -71,35 +98,63 @@ namespace VelraTix.Tests.Radio
         /// <summary>
         /// RadioFavoritesBusinessLogic asks RTBusinessLogic for its query and reads the replies with
         /// AutoRipServerListParser, neither of which loads under Mono: its calls are made here as it
-        /// makes them (AddFavoriteList, SetActiveFavoriteList, AddStationsToActiveFavList).
+        /// makes them (AddFavoriteList, SetActiveFavoriteList, AddStationsToActiveFavList, RenameFavoriteList).
         /// </summary>
         [Fact]
-        public void StationAddedToAFavouriteListIsReadBackFromIt()
+        public void StationAddedToAFavouriteListIsReadBackFromItUnderItsNewName()
         {
-            QueryBuilder query = new QueryBuilder(new RadioStationsRestrictionsDataModel(), new LeftSideRestrictions(), null);
-            StreamListItem station = (BroadcastAPI.Navigate("/broadcast/radio/browse/HomeView", "genre/g2/", query.GetFilterParams(false, true)).Request() as BrowseListView).data.OfType<StreamListItem>().First();
-            string name = "Night drive " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            StreamListItem station = View("genre/g2/").data.OfType<StreamListItem>().First();
+            string name = "Night drive " + Guid.NewGuid().ToString("N").Substring(0, 6), newName = name + " renamed";
 
             Assert.IsType<FavoriteListView>(RadioAPI.CreateFavoriteList(name, query.GetResourceAndTilesParams("radio")).Request());
             Assert.IsType<FavoriteListView>(RadioAPI.ActivateFavoriteList(name, query.GetResourceAndTilesParams("radio")).Request());
             BroadcastAPI.AddStreamIDsToActiveFavList(new List<int> { station.itemID }, query.GetResourceAndTilesParams("radio")).Request();
+            Assert.IsType<FavoriteListView>(RadioAPI.RenameFavoriteList(name, newName, query.GetResourceAndTilesParams("radio")).Request());
 
-            var favorites = (FavoriteListView)BroadcastAPI.Navigate("/broadcast/radio/browse/HomeView", "favorites/", query.GetFilterParams(false, true)).Request();
-            Assert.Equal(name, favorites.activeFavList);
-            Assert.Equal(new[] { station.stream.name }, favorites.data.OfType<StreamListItem>().Select(item => item.stream.name));
+            var favorites = (FavoriteListView)View("favorites/");
+            Assert.Equal(newName, favorites.activeFavList);
+            Assert.Equal(new[] { station.stream.name }, Names(favorites));
             Assert.Equal(1, favorites.data.OfType<StreamListItem>().Single().isFavorite);
 
             RadioAPI.ActivateFavoriteList("Favorites", query.GetResourceAndTilesParams("radio")).Request();
-            RadioAPI.DeleteFavoriteList(name, query.GetResourceAndTilesParams("radio")).Request();
+            RadioAPI.DeleteFavoriteList(newName, query.GetResourceAndTilesParams("radio")).Request();
+        }
+
+        /// <summary>
+        /// The calls RadioFavoritesBusinessLogic.AddStationsBlackList and RemoveStationsFromBlackList make.
+        /// </summary>
+        [Fact]
+        public void BannedStationLeavesItsGenreForTheBannedListUntilUnbanned()
+        {
+            StreamListItem station = View("genre/g3/").data.OfType<StreamListItem>().First();
+
+            BroadcastAPI.AddStreamIDsBlacklist(new List<int> { station.itemID }, query.GetResourceAndTilesParams("radio")).Request();
+            Assert.DoesNotContain(station.stream.name, Names(View("genre/g3/")));
+            Assert.Equal(new[] { station.stream.name }, Names(Assert.IsType<BlackListView>(View("blacklist/"))));
+
+            BroadcastAPI.RemoveStreamIDsBlacklist(new List<int> { station.itemID }, query.GetResourceAndTilesParams("radio")).Request();
+            Assert.Contains(station.stream.name, Names(View("genre/g3/")));
+            Assert.Empty(Names(View("blacklist/")));
+        }
+
+        /// <summary>
+        /// The view's mass-recording address is what enables "Record all stations" (RTDataModel.UpdateStartMassRippingButtonState).
+        /// </summary>
+        [Fact]
+        public void ListOfSeveralStationsOffersToRecordThemAll()
+        {
+            Assert.NotNull(View("genre/g1/").massrippingNavigationURL);
+            BrowseListView one = View("SearchView/", query.GetSearchParam("Blue Note"));
+            Assert.Single(Names(one));
+            Assert.Null(one.massrippingNavigationURL);
         }
 
         [Fact]
         public void ManualRecordingWritesTheStreamToAFileAndStops()
         {
             RTStreamItem station = Browse("genre/g2/").First();
-            string folder = Path.Combine(Path.GetTempPath(), "radio-test-" + Guid.NewGuid().ToString("N"));
             var events = new Events();
-            var recorder = new StreamRecorder(station, folder, new BroadcastAPINotificationThread(), new FailedServerManager(), events);
+            var recorder = new StreamRecorder(station, events.Folder, new BroadcastAPINotificationThread(), new FailedServerManager(), events);
 
             recorder.StartManual(true);
             WaitUntil(() => Interlocked.Read(ref events.Bytes) > 8000);
@@ -107,19 +162,92 @@ namespace VelraTix.Tests.Radio
             WaitUntil(() => events.StopCode == (int)RipperManager.eKillItemCode.user_request);
 
             byte[] bytes = File.ReadAllBytes(events.File.filePath);
-            Assert.Equal(folder, Path.GetDirectoryName(events.File.filePath));
+            Assert.Equal(events.Folder, Path.GetDirectoryName(events.File.filePath));
             Assert.True(bytes.Length >= 8000);
             Assert.Equal(new byte[] { 0xFF, 0xFB }, bytes.Take(2));
-            Directory.Delete(folder, true);
+            Directory.Delete(events.Folder, true);
+        }
+
+        /// <summary>
+        /// Listening as RipperManager.StartPlay and StopPlay drive the recorder.
+        /// </summary>
+        [Fact]
+        public void ListenedStationIsReadWithoutAFileAndListedAsPlayedUntilStopped()
+        {
+            RTStreamItem station = Browse("genre/g4/").Single();
+            var events = new Events();
+            var recorder = new StreamRecorder(station, events.Folder, new BroadcastAPINotificationThread(), new FailedServerManager(), events);
+
+            recorder.StartPlayOnly();
+            WaitUntil(() => Interlocked.Read(ref events.Bytes) > 8000);
+            Assert.Equal(station.StreamName, Names(View("recent/")).First());
+            recorder.Stop((int)RipperManager.eKillItemCode.user_request);
+            recorder.SetPlay(false);
+            WaitUntil(() => events.StopCode == (int)RipperManager.eKillItemCode.user_request);
+
+            Assert.Null(events.File);
+            Assert.False(Directory.Exists(events.Folder));
+        }
+
+        /// <summary>
+        /// While this client fulfils a wishlist, the server names the stations playing a wished track
+        /// (RTBusinessLogic hands the event to RipperManager.StartListenEventHandler, which records the
+        /// stream from the data it carries) and says when that ends.
+        /// </summary>
+        [Fact]
+        public void WishedTrackOnAStationIsAnnouncedAndItsStreamRecorded()
+        {
+            standIn.StartEvents();
+            Assert.True(TormeraEventsFacade.Instance.Login(session.jid, session.session_id));
+            for (int i = 0; i < 250 && standIn.Server.EventsListeners(session.jid.Substring(0, session.jid.IndexOf('@'))) == 0; i++)
+                Thread.Sleep(20);
+            var received = new List<TormeraAPIEventBase>();
+            MessageEventDelegate listener = e => { lock (received) received.Add(e); };
+            TormeraEventsFacade.Instance.AddMessageListener("broadcaststream", null, listener);
+            Func<string, StartListen> started = uid => { lock (received) return received.OfType<StartListen>().FirstOrDefault(e => e.stream.streamUID == uid); };
+            string wishlist = WishlistAPI.createWishlist("Hunt " + Guid.NewGuid().ToString("N").Substring(0, 6));
+            WishlistAPI.addWishes(wishlist, new List<string> { "tr1" });
+            // Both rock stations play "Northbound" (tr1) now.
+            Assert.True(WishlistAPI.startFulfilling(null, wishlist, "anon-uuid"));
+            WaitUntil(() => started("st1") != null && started("st2") != null);
+
+            var station = new RTStreamItem();
+            station.initFromExtendedStreamBase(started("st1").stream);
+            var events = new Events();
+            var recorder = new StreamRecorder(station, events.Folder, new BroadcastAPINotificationThread(), new FailedServerManager(), events);
+            recorder.Start_NEW_WishHunting(station.extendedStreamData);
+            WaitUntil(() => Interlocked.Read(ref events.Bytes) > 8000);
+            recorder.Stop((int)RipperManager.eKillItemCode.stop_event_from_server);
+            WaitUntil(() => events.File != null);
+            Assert.True(new FileInfo(events.File.filePath).Length >= 8000);
+            Directory.Delete(events.Folder, true);
+
+            Assert.True(WishlistAPI.stopFulfilling(false, wishlist, "anon-uuid"));
+            WaitUntil(() => { lock (received) return received.OfType<StopListen>().Count(e => e.streamUID == "st1" || e.streamUID == "st2") == 2; });
+            TormeraEventsFacade.Instance.RemoveMessageListener("broadcaststream", null, listener);
+            WishlistAPI.deleteWishlist(wishlist);
+        }
+
+        [Fact]
+        public void PlannedRecordingWithoutAStationFailsAndOneAlreadyOverExpires()
+        {
+            var timers = new RecordingTimerScheduler(NewRipperManager());
+            var noStation = new RecordingTimerJob(null, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(5), "no station");
+            var over = new RecordingTimerJob(Browse("genre/g2/").First(), DateTime.Now.AddHours(-2), DateTime.Now.AddHours(-1), "over");
+
+            timers.Add(noStation);
+            timers.Add(over);
+
+            Assert.Equal(eRecordingTimerStatus.failed, noStation.RecordingStatus);
+            Assert.Equal(eRecordingTimerStatus.stopped, over.RecordingStatus);
+            Assert.Equal(eRecordingTimerStopCode.time_expired, over.StopCode);
         }
 
         [Fact]
         public void WishHuntingPastTheLimitsIsRefused()
         {
             List<RTStreamItem> rock = Browse("genre/g1/");
-            InterfacesCollector collector = new InterfacesCollector();
-            collector.setInterface<IFeaturesValidator>(new FeaturesValidator(new LicenseManager(offer => { }, p => { }), offer => { }));
-            RipperManager ripper = new RipperManager(null, null, new IxroVex.TormeraInterfaces(new TormeraConfig.TormeraConfig(), collector));
+            RipperManager ripper = NewRipperManager();
 
             ripper.Set_WishHunting_Limits(2, 150);
             Assert.False(ripper.Start_NEW_ItemWishHunting(rock[1], null));
