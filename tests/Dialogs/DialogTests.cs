@@ -46,6 +46,10 @@ namespace VelraTix.Tests.Dialogs
             Assert.Equal(0, licenses.GetBestFeatureLevel((int)eTormeraFeatures.RadioRipping));
         }
 
+        /// <summary>
+        /// A usage event and the session stop are made on the UI thread (login, shutdown): they return at once while
+        /// the events worker idles, and the event reaches the server.
+        /// </summary>
         [Fact]
         public void UsageSessionStartsAndGetsItsId()
         {
@@ -63,12 +67,28 @@ namespace VelraTix.Tests.Dialogs
                 lock (standIn.Server.UsageEvents)
                     start = standIn.Server.UsageEvents.Single(e => e.StartsWith(UserDataEvents.SessionId + " session/start"));
                 Assert.Contains("\"country_code\":\"de\"", start);
+
+                Thread.Sleep(300);
+                watch.Restart();
+                UserDataEvents.AccountLogin("alice");
+                Assert.True(watch.ElapsedMilliseconds < 50, "usage event held " + watch.ElapsedMilliseconds + " ms");
+                while (!LoggedIn() && watch.ElapsedMilliseconds < 5000)
+                    Thread.Sleep(20);
+                Assert.True(LoggedIn());
             }
             finally
             {
                 // Ended here, while the stand-in runs, not by a later test's kernel shutdown.
+                var watch = Stopwatch.StartNew();
                 UserDataEvents.StopSession();
+                Assert.True(watch.ElapsedMilliseconds < 1000, "session stop held " + watch.ElapsedMilliseconds + " ms");
             }
+        }
+
+        bool LoggedIn()
+        {
+            lock (standIn.Server.UsageEvents)
+                return standIn.Server.UsageEvents.Any(e => e.StartsWith(UserDataEvents.SessionId + " account/login") && e.Contains("alice"));
         }
     }
 }
