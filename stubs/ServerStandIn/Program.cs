@@ -1,7 +1,8 @@
 // Stand-in for the product's web servers on loopback: the API server behind TormeraServerBaseAPI
 // (sessions, discovery, users, media, broadcast, wishlist, episodes, streams, static info, user media),
 // the capture-backend update (/CaptureBackend/MetaWebExInterface.dll),
-// the Dialog API server, the usage-events (UDE) server, the cloud-sync storage and the licence check
+// the Dialog API server, the usage-events (UDE) server, the cloud-sync storage (a change is pushed to the
+// user's sessions as a "userdata" ChangedCollection event) and the licence check
 // (which always refuses). Run alone: `mono ServerStandIn.exe PORT [USER PASSWORD]`; tests use
 // StandInServer.Start(port)/Stop(). Answers are computed from its own data and the state requests change;
 // wishlist changes are pushed as list events through the XMPP events stand-in (EventsServer.cs).
@@ -604,15 +605,22 @@ namespace ServerStandIn
             lastModified = now;
             var success = new JArray();
             var failed = new JObject();
+            bool changed = false;
             foreach (var w in (q.Body as JArray ?? new JArray(q.Body)).OfType<JObject>())
             {
                 string wid = (string)w["id"] ?? id;
                 if (string.IsNullOrEmpty(wid)) { failed["::invalid"] = new JArray("Missing required field: id"); continue; }
+                JObject old;
+                changed |= !c.TryGetValue(wid, out old) || (string)old["payload"] != (string)w["payload"] || (int?)old["sortindex"] != (int?)w["sortindex"];
                 w["id"] = wid;
                 w["modified"] = now;
                 c[wid] = w;
                 success.Add(wid);
             }
+            // A change reaches the user's other sessions (an upload of equal records is none) as a "userdata" event.
+            List<XmppClient> targets;
+            lock (xmppClients) targets = changed ? xmppClients.Where(x => sessions.ContainsKey(x.Session) && (string)sessions[x.Session]["username"] == user).ToList() : new List<XmppClient>();
+            foreach (var x in targets) Post(x, J("jData.events.Sync.ChangedCollection", "functionality", "userdata", "resource", null, "collection", collection));
             return J(null, "modified", now.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), "success", success, "failed", failed).ToString();
         }
     }

@@ -51,6 +51,20 @@ namespace VelraTix.Tests.Api
             return session;
         }
 
+        /// <summary>
+        /// Signs in anonymously with the events facade logged in to that session, once the events stand-in hears it.
+        /// </summary>
+        public NewSessionResponseData NewEventsSession()
+        {
+            StartEvents();
+            NewSessionResponseData session = NewAnonymousSession();
+            Xunit.Assert.True(TormeraEventsFacade.Instance.Login(session.jid, session.session_id));
+            string user = session.jid.Substring(0, session.jid.IndexOf('@'));
+            for (int i = 0; i < 250 && Server.EventsListeners(user) == 0; i++)
+                System.Threading.Thread.Sleep(20);
+            return session;
+        }
+
         public void Dispose()
         {
             Server.StopEvents();

@@ -1,70 +1,103 @@
 using System;
 using System.IO;
 using System.Linq;
+using BelsaTra.Utils;
+using IxroVex.TormeraSessions;
 using IxroVex.TormeraSync;
-using IxroVex.TormeraSync.GenericSync;
-using ManagedInterfaces;
-using ServerStandIn;
+using IxroVex.TormeraSync.Engine;
+using MOPComponent;
+using VelraTix.Tests.Api;
+using VelraTix.Tests.Wishlist;
 using Xunit;
 
 namespace VelraTix.Tests.Events
 {
-    public class SyncTests
+    /// <summary>
+    /// Cloud sync against the server stand-in, through the process's one TormeraSync as the login hands it
+    /// the account. A fresh profile is the same account signed in without the local sync data.
+    /// </summary>
+    [Collection("server stand-in")]
+    public class SyncTests : IDisposable
     {
-        class Account : ITormeraLoginAccount
+        readonly StandInFixture standIn;
+        readonly string dir = Path.Combine(Path.GetTempPath(), "synctest-" + Guid.NewGuid().ToString("N"));
+        readonly TormeraLoginAccount account;
+
+        public SyncTests(StandInFixture standIn)
         {
-            public string Username { get { return "syncuser"; } }
-            public string Password { get { return "secret"; } }
-            public bool IsAnonymous { get { return false; } }
-            public string AuthenticationHeader { get { return "Authorization: Basic c3luY3VzZXI6c2VjcmV0"; } }
-            public string BaseUrl { get; set; }
+            this.standIn = standIn;
+            UIDispatcher.Initialize();
+            standIn.NewEventsSession();
+            account = new TormeraLoginAccount("anon-uuid", "hash", true, null);
+            // Nothing kept from earlier runs.
+            TormeraSync.Instance().onAccountChanged(null, false);
+            Directory.CreateDirectory(dir);
         }
 
-        class Listener : ISyncCollectionListener
+        public void Dispose()
         {
-            public int Calls;
-            public void ItemListModified(ISyncCollection modifiedSyncCollection) { Calls++; }
+            Directory.Delete(dir, true);
+        }
+
+        /// <summary>
+        /// The mini player's playlists in its collection, kept in step as MiniPlayerBusinessLogic does (its data
+        /// model holds WPF types Mono cannot load): each change ends in Reconcile, and so does each refresh the
+        /// synchronizers ask for.
+        /// </summary>
+        static MiniPlayerPlaylistsSync MiniPlayer(MusicCollection mo)
+        {
+            MiniPlayerPlaylistsSync player = null;
+            player = new MiniPlayerPlaylistsSync(mo, new PlaylistsSynchronizer(), new LastPlaylistSynchronizer(), () => player.Reconcile());
+            player.Reconcile();
+            return player;
         }
 
         [Fact]
-        public void LocalChangeIsUploadedAndRemoteChangeMerged()
+        public void PlaylistsMadeInTheMiniPlayerComeDownIntoAFreshProfile()
         {
-            var server = new StandInServer();
-            server.Start(EventsTests.FreePort());
-            string dir = Path.Combine(Path.GetTempPath(), "synctest-" + Guid.NewGuid().ToString("N"));
-            try
-            {
-                var account = new Account { BaseUrl = server.BaseUrl };
-                var first = new PlaylistsCollection(null, Path.Combine(dir, "a"), "dev-a", null, null);
-                var second = new PlaylistsCollection(null, Path.Combine(dir, "b"), "dev-b", null, null);
-                var listener = new Listener();
-                second.AddListener(listener);
-                first.OnLoginStateChange(account, false);
-                second.OnLoginStateChange(account, false);
+            string song = Path.Combine(dir, "song.mp3");
+            File.WriteAllBytes(song, new byte[100]);
+            MusicCollection mo = new MusicCollection(Path.Combine(dir, "a.json"));
+            MiniPlayerPlaylistsSync player = MiniPlayer(mo);
+            // As TormeraLogin.firstLogin does once the session runs.
+            TormeraSync.Instance().onAccountChanged(account, true);
+            // The mini player's new playlist, then a file dropped on it.
+            mo.createPlaylist("New Playlist");
+            player.Reconcile();
+            mo.addFile(song);
+            mo.addToPlaylist("New Playlist", new[] { song }, 0);
+            player.Reconcile();
+            TormeraCloudComunicator stored = new TormeraCloudComunicator(account, eCollection.playlistentries);
+            WishlistComponentTests.Pump(() => stored.GetWBOList(0).Count == 1);
 
-                first.Add(new PlaylistDescription { Name = "Road" });
-                first.Synchronize();
-                second.Synchronize();
-                PlaylistDescription received = second.ItemsFromList(string.Empty).Single();
-                Assert.Equal("Road", received.Name);
-                Assert.Equal(1, listener.Calls);
+            TormeraSync.Instance().onAccountChanged(account, false);
+            MusicCollection fresh = new MusicCollection(Path.Combine(dir, "b.json"));
+            MiniPlayer(fresh);
+            WishlistComponentTests.Pump(() => fresh.getPlaylists().Count == 2 && fresh.getPlaylists().All(p => p.Files.SequenceEqual(new[] { song })));
+            Assert.Equal(new[] { MusicCollection.Last1000PlaylistName, "New Playlist" }, fresh.getPlaylists().Select(p => p.Name).OrderBy(n => n));
 
-                received.Name = "Road trip";
-                second.Modified(received);
-                second.Synchronize();
-                first.Synchronize();
-                Assert.Equal("Road trip", first.ItemsFromList(string.Empty).Single().Name);
-                Assert.Equal(received.GetUUID(), first.ItemsFromList(string.Empty).Single().GetUUID());
+            // Another device's playlist reaches this one through the change event the server sends.
+            PlaylistsCollection device = new PlaylistsCollection(null, Path.Combine(dir, "device"), "device", null, null);
+            device.OnLoginStateChange(account, false);
+            device.Add(new PlaylistDescription { Name = "Road" });
+            WishlistComponentTests.Pump(() => fresh.getPlaylist("Road") != null);
+        }
 
-                var reloaded = new PlaylistsCollection(null, Path.Combine(dir, "a"), "dev-a", null, null);
-                reloaded.Init();
-                Assert.Equal("Road trip", reloaded.ItemsFromList(string.Empty).Single().Name);
-            }
-            finally
-            {
-                server.Stop();
-                if (Directory.Exists(dir)) Directory.Delete(dir, true);
-            }
+        [Fact]
+        public void PinnedCategoryComesDownIntoAFreshProfile()
+        {
+            TormeraSync.Instance().onAccountChanged(account, true);
+            // Breadcrumbs built from labels hold WPF images Mono cannot load: these are the ones a pinned category holds as sync data.
+            PinnedCategory pinned = fastJSON.JSON.Instance.ToObject<PinnedCategory>("{\"content\":[{\"DisplayText\":\"Rock\",\"context\":\"genre/rock/\"},{\"DisplayText\":\"Classic\",\"context\":\"genre/rock/classic/\"}]}");
+            TormeraSync.Instance().PinnedRadio.Add(pinned);
+            TormeraCloudComunicator stored = new TormeraCloudComunicator(account, eCollection.pinnedradio);
+            WishlistComponentTests.Pump(() => stored.GetWBOList(0).Count == 1);
+
+            TormeraSync.Instance().onAccountChanged(account, false);
+            WishlistComponentTests.Pump(() => TormeraSync.Instance().PinnedRadio.ItemsFromList(string.Empty).Any());
+            PinnedCategory received = TormeraSync.Instance().PinnedRadio.ItemsFromList(string.Empty).Single();
+            Assert.Equal(new[] { "Rock", "Classic" }, received.content.Select(b => b.DisplayText));
+            Assert.Equal(GenUtils.CalculateMD5Hash("genre/rock/classic/"), stored.GetWBOList(0).Single().id);
         }
     }
 }

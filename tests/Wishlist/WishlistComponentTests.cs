@@ -37,12 +37,7 @@ namespace VelraTix.Tests.Wishlist
         {
             this.standIn = standIn;
             UIDispatcher.Initialize();
-            standIn.StartEvents();
-            NewSessionResponseData session = standIn.NewAnonymousSession();
-            Assert.True(TormeraEventsFacade.Instance.Login(session.jid, session.session_id));
-            string user = session.jid.Substring(0, session.jid.IndexOf('@'));
-            for (int i = 0; i < 250 && standIn.Server.EventsListeners(user) == 0; i++)
-                Thread.Sleep(20);
+            standIn.NewEventsSession();
             if (tab != null)
                 return;
             CMusicFinderConfig.Instance.RegisterConfigValues();
@@ -57,7 +52,7 @@ namespace VelraTix.Tests.Wishlist
         }
 
         /// <summary> Runs the test thread's dispatcher (where the tab applies server events) until the condition holds. </summary>
-        static void Pump(Func<bool> until)
+        internal static void Pump(Func<bool> until)
         {
             DispatcherFrame frame = new DispatcherFrame();
             DateTime deadline = DateTime.Now.AddSeconds(10);

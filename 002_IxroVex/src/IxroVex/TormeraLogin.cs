@@ -73,6 +73,8 @@ namespace IxroVex {
             InternetStatus.Instance.DontSetNoInternetFlag_LoginInProgress = false;
             if (success) {
                 this.updateDataModelWithCurrentAccount();
+                // The account restored at the start is the one the kept sync data belong to.
+                TormeraSync.TormeraSync.Instance().onAccountChanged(this.currentAccount, true);
             }
             else {
                 // If a named account fails, the app falls back to anonymous without keeping data.

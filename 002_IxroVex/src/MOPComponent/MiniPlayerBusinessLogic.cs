@@ -17,12 +17,14 @@ namespace MOPComponent
         private const string NewPlaylistName = "New Playlist";
 
         private readonly MiniPlayerDataModel dataModel = new MiniPlayerDataModel();
+        private readonly MiniPlayerPlaylistsSync playlistsSync;
         private string filter = string.Empty;
 
         public MiniPlayerBusinessLogic(MusicOrganizerManaged organizer)
             : base(organizer)
         {
             organizer.ShowPlaylist = name => showPlaylist(dataModel.MiniplayerPlaylist, name);
+            playlistsSync = new MiniPlayerPlaylistsSync(Mo, dataModel.PlaylistsSync, dataModel.LastPlaylistSync, refreshPlaylists);
             refreshPlaylists();
         }
 
@@ -31,8 +33,12 @@ namespace MOPComponent
             return dataModel;
         }
 
+        /// <summary>
+        /// Each change of the playlists ends here, which also keeps them in step with the synchronized ones.
+        /// </summary>
         private void refreshPlaylists()
         {
+            playlistsSync.Reconcile();
             dataModel.Playlists.PlaylistsList = new ObservableCollection<object>(Mo.getPlaylists().Select(p => (object)new PlaylistItem()
             {
                 PlaylistName = p.Name,

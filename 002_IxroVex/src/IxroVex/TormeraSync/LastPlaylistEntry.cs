@@ -11,6 +11,9 @@ namespace IxroVex.TormeraSync
 
 		public DateTime CreationTime { get; set; }
 
+		/// <summary>The track's file.</summary>
+		public string Path { get; set; }
+
 		/// <summary>Kept in the payload so a removal reaches the other devices.</summary>
 		public bool Deleted { get; set; }
 

@@ -10,6 +10,9 @@ namespace IxroVex.TormeraSync
 		/// <summary>The UUID of the playlist (PlaylistDescription) the entry belongs to.</summary>
 		public string PlaylistId { get; set; }
 
+		/// <summary>The track's file.</summary>
+		public string Path { get; set; }
+
 		/// <summary>Kept in the payload so a removal reaches the other devices.</summary>
 		public bool Deleted { get; set; }
 

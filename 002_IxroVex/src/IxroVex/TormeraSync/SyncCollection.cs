@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using fastJSON;
 using IxroVex.TormeraSync.Engine;
 using IxroVex.TormeraSync.GenericSync;
@@ -12,7 +13,7 @@ namespace IxroVex.TormeraSync
 {
 	/// <summary>
 	/// A collection kept locally in a file under the storage path and synchronized with the cloud
-	/// storage of the logged-in account: local changes are uploaded, remote changes merged in.
+	/// storage of the logged-in account: local changes are uploaded at once, remote changes merged in.
 	/// Items are ordered by their sort index (highest first), lists by the metadata's group name.
 	/// </summary>
 	public abstract class SyncCollection<T> : ISyncCollection<T> where T : new()
@@ -257,7 +258,7 @@ namespace IxroVex.TormeraSync
 					}
 				}
 				Renumber();
-				Save();
+				SaveAndUpload();
 			}
 		}
 
@@ -289,7 +290,7 @@ namespace IxroVex.TormeraSync
 					}
 				}
 				Renumber();
-				Save();
+				SaveAndUpload();
 			}
 		}
 
@@ -316,7 +317,7 @@ namespace IxroVex.TormeraSync
 						pending.Add(item.SyncInfo.Id);
 					}
 				}
-				Save();
+				SaveAndUpload();
 			}
 		}
 
@@ -339,7 +340,7 @@ namespace IxroVex.TormeraSync
 					items[places[i]] = group[i];
 				}
 				Renumber();
-				Save();
+				SaveAndUpload();
 			}
 		}
 
@@ -367,7 +368,7 @@ namespace IxroVex.TormeraSync
 						pending.Add(item.SyncInfo.Id);
 					}
 				}
-				Save();
+				SaveAndUpload();
 			}
 		}
 
@@ -500,6 +501,15 @@ namespace IxroVex.TormeraSync
 			{
 				listener.ItemListModified(this);
 			}
+		}
+
+		/// <summary>
+		/// Keeps a local change and uploads it on a background thread (not while no account is set).
+		/// </summary>
+		private void SaveAndUpload()
+		{
+			Save();
+			ThreadPool.QueueUserWorkItem(state => Synchronize());
 		}
 
 		private void Save()

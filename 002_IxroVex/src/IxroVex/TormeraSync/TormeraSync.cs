@@ -4,13 +4,18 @@ using System.IO;
 using System.Threading;
 using ManagedInterfaces;
 using BelsaTra.Utils;
+using IxroVex.TormeraEvents;
+using jData.events;
+using jData.events.Sync;
 
 namespace IxroVex.TormeraSync
 {
 	/// <summary>
-	/// Owns the synchronized collections the program reads (playlists, their entries, the last
-	/// playlist; kept under the user's application data) and hands them the logged-in account; each
-	/// account change is followed by a sync of every collection.
+	/// Owns the synchronized collections (one per eCollection the program keeps: playlists, their
+	/// entries, the last playlist, pinned categories, naming rules, recently used stations and
+	/// podcasts; kept under the user's application data) and hands them the logged-in account; each
+	/// account change is followed by a sync of every collection, and a collection the server says
+	/// changed ("userdata" ChangedCollection event) is synchronized again.
 	/// </summary>
 	public class TormeraSync
 	{
@@ -29,6 +34,13 @@ namespace IxroVex.TormeraSync
 		public ISyncCollection<PlaylistDescription> Playlists { get; private set; }
 		public ISyncCollection<PlaylistEntry> PlaylistEntries { get; private set; }
 		public ISyncCollection<LastPlaylistEntry> LastPlaylistEntries { get; private set; }
+		public ISyncCollection<PinnedCategory> PinnedRadio { get; private set; }
+		public ISyncCollection<PinnedCategory> PinnedPodcasts { get; private set; }
+		public ISyncCollection<NamingRule> NamingRules { get; private set; }
+		public ISyncCollection<LRUStation> LRUStations { get; private set; }
+		public ISyncCollection<LRUPodcast> LRUPodcasts { get; private set; }
+
+		private MessageEventDelegate collectionChangedDelegate;
 
 		public static TormeraSync Instance()
 		{
@@ -57,6 +69,12 @@ namespace IxroVex.TormeraSync
 			collections.Add(Playlists);
 			collections.Add(PlaylistEntries);
 			collections.Add(LastPlaylistEntries);
+			PinnedRadio = new PinnedRadioCategoryCollection(null, storagePath, uuid, authenticationFailed, certificationFailed);
+			PinnedPodcasts = new PinnedPodcastCategoryCollection(null, storagePath, uuid, authenticationFailed, certificationFailed);
+			NamingRules = new NamingRulesCollection(null, storagePath, uuid, authenticationFailed, certificationFailed);
+			LRUStations = new LRUStationCollection(null, storagePath, uuid, authenticationFailed, certificationFailed);
+			LRUPodcasts = new LRUPodcastCollection(null, storagePath, uuid, authenticationFailed, certificationFailed);
+			collections.AddRange(new ISyncCollection[] { PinnedRadio, PinnedPodcasts, NamingRules, LRUStations, LRUPodcasts });
 			foreach (ISyncCollection collection in collections)
 			{
 				collection.Init();
@@ -65,9 +83,15 @@ namespace IxroVex.TormeraSync
 
 		/// <summary>
 		/// Every collection switches to the account at once; the syncs run on a background thread.
+		/// From the first call on, the server's change events of the collections are heard.
 		/// </summary>
 		public void onAccountChanged(ITormeraLoginAccount account, bool keepSyncData)
 		{
+			if (collectionChangedDelegate == null && TormeraEventsFacade.Instance != null)
+			{
+				collectionChangedDelegate = OnCollectionChanged;
+				TormeraEventsFacade.Instance.AddMessageListener("userdata", null, collectionChangedDelegate);
+			}
 			foreach (ISyncCollection collection in collections)
 			{
 				collection.OnLoginStateChange(account, keepSyncData);
@@ -79,6 +103,21 @@ namespace IxroVex.TormeraSync
 					collection.OnLoginDone();
 				}
 			}) { IsBackground = true, Name = "TormeraSync" }.Start();
+		}
+
+		/// <summary>
+		/// Another device changed the collection: it is synchronized off the events thread.
+		/// </summary>
+		private void OnCollectionChanged(TormeraAPIEventBase tormeraEvent)
+		{
+			ChangedCollection changed = tormeraEvent as ChangedCollection;
+			foreach (ISyncCollection collection in collections)
+			{
+				if (changed != null && collection.getCollectionType().ToString() == changed.collection)
+				{
+					ThreadPool.QueueUserWorkItem(state => collection.Synchronize());
+				}
+			}
 		}
 
 		private void OnAuthenticationFailed()
