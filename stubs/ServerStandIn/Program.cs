@@ -222,6 +222,7 @@ namespace ServerStandIn
         {
             var p = q.Path;
             if (p.Count > 2 && p[0] == "ude") return Ude(q, p[2], string.Join("/", p.Skip(3)));
+            if (p.Count > 1 && p[0] == "ShareHub") return Distribution(q);
             int st = p.IndexOf("storage");
             if (st > 0 && p.Count > st + 1) return Sync(q, p[st - 1], p[st + 1], p.Count > st + 2 ? p[st + 2] : null);
             if (p.Count > 0 && Regex.IsMatch(p[0], @"^\d+(\.\d+)*$")) p.RemoveAt(0);

@@ -1,19 +1,27 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using IxroVex;
 using ManagedConfig;
 using MOPComponent;
+using VelraTix.Tests.Api;
 using Xunit;
 
 namespace VelraTix.Tests.Network
 {
+    [Collection("server stand-in")]
     public class AnywhereTests : IDisposable
     {
+        private readonly StandInFixture standIn;
         private readonly string dir = Path.Combine(Path.GetTempPath(), "anywhere-" + Guid.NewGuid().ToString("N"));
+
+        public AnywhereTests(StandInFixture standIn)
+        {
+            this.standIn = standIn;
+        }
 
         public void Dispose()
         {
@@ -21,7 +29,7 @@ namespace VelraTix.Tests.Network
         }
 
         [Fact]
-        public void SharedFileIsDownloadedByItsIdOnceTheTransferIsConfirmed()
+        public void DefaultSettingsServeASharedFileOnlyToATransferTheDistributionServerConfirmed()
         {
             string music = Path.Combine(dir, "music");
             Directory.CreateDirectory(music);
@@ -31,25 +39,23 @@ namespace VelraTix.Tests.Network
             mo.MusicFolders = new List<string> { music };
             Assert.True(mo.scan());
 
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
             AnywhereConfig.Instance.RegisterConfigValues();
-            AnywhereConfig.Instance.LocalHTTPServerPort = port.ToString();
+            AnywhereConfig.Instance.ResetToDefaults();
+            string distribution = standIn.Server.BaseUrl + "ShareHub/DistributionServlet";
+            AnywhereConfig.Instance.DistributionServerURL = distribution;
 
             TormeraShareWrapper share = new TormeraShareWrapper(mo);
             Assert.True(share.startSharing());
             try
             {
-                string url = "http://" + IPAddress.Loopback + ":" + port + "/?shareid=s1&connectionid=";
-                share.ConfirmTransfer("c1");
-                share.ConfirmTransfer("c2");
+                string url = share.ServerUrl + "?shareid=s1&fileid=0&connectionid=";
                 using (WebClient web = new WebClient())
                 {
-                    Assert.Equal(content, web.DownloadData(url + "c1&fileid=0"));
-                    // An id that names no shared file gets an empty answer.
-                    Assert.Empty(web.DownloadData(url + "c2&fileid=7"));
+                    // The device announces its transfer to the distribution server, then fetches the file.
+                    web.UploadValues(distribution, new NameValueCollection { { "connectionid", "c1" } });
+                    Assert.Equal(content, web.DownloadData(url + "c1"));
+                    // A transfer no device announced gets an empty answer once the wait is over.
+                    Assert.Empty(web.DownloadData(url + "c2"));
                 }
             }
             finally

@@ -71,14 +71,15 @@ namespace MOPComponent
         }
 
         /// <summary>
-        /// Starts listening to the wishlist and the server's local-track queries, and reads the
-        /// music folders again.
+        /// Starts listening to the wishlist, the server's local-track queries and its Anywhere changes,
+        /// and reads the music folders again.
         /// </summary>
         bool ITormeraComponent.initializeBussinessLogic(ITormeraInterfaces tormeraInterfaces, bool appWasStartedByICE)
         {
             organizer.start(tormeraInterfaces);
             organizer.scanMusicCollection(null);
             shareWrapper.startSharing();
+            miniPlayerBusinessLogic.getDataModel().AnywhereInfoObj.Initialize(shareWrapper);
             return true;
         }
 
@@ -90,6 +91,7 @@ namespace MOPComponent
         {
             organizer.stop();
             shareWrapper.stopSharing();
+            miniPlayerBusinessLogic.getDataModel().AnywhereInfoObj.Uninitialize();
         }
 
         IComponentThreadSafeOperations ITormeraComponent.getComponentThreadSafeOperations()
