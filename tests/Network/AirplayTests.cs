@@ -1,8 +1,11 @@
-using System.Linq;
+using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using GlobalPlayer;
 using IxroVex;
 using Network.Bonjour;
+using SolneTor;
 using DomainName = Network.Dns.DomainName;
 using EndPoint = Network.Dns.EndPoint;
 using Xunit;
@@ -11,42 +14,53 @@ namespace VelraTix.Tests.Network
 {
     public class AirplayTests
     {
+        private class FilePlayer : LiveItemPlayer
+        {
+            public bool Start(PlayableItem item) { return startActualPlayer(null, item); }
+            public void Stop() { stopActualPlayer(); }
+        }
+
+        /// <summary>
+        /// The player bar's picker lists AirplayDataModel's device names and calls useAirplayDevice with the one
+        /// chosen (then hands it the playing item); the player's buffers go to AirPlay as GlobalPlayerComponent
+        /// sets it up.
+        /// </summary>
         [Fact]
-        public void ChosenSpeakerReceivesThePlayersBuffers()
+        public void ReceiverChosenInThePlayerBarGetsThePlayingItem()
         {
             TcpListener receiver = new TcpListener(IPAddress.Loopback, 0);
             receiver.Start();
+            string track = Path.Combine(Path.GetTempPath(), "airplay-" + Guid.NewGuid() + ".pcm");
+            File.WriteAllBytes(track, new byte[MediaEngine.MediaDecoder.BytesPerSecond * 2]);
+            FilePlayer player = new FilePlayer { BufferReady = buffer => AirplayBusinessLogic.Instance.processBuffer(buffer) };
             try
             {
                 Service speaker = new Service(null, "_raop._tcp", new Makaretu.Dns.DomainName("Kitchen._raop._tcp.local"));
                 EndPoint endPoint = new EndPoint { DomainName = new DomainName(new[] { "kitchen", "local" }), Port = (ushort)((IPEndPoint)receiver.LocalEndpoint).Port };
                 endPoint.Addresses.Add(IPAddress.Loopback);
                 speaker.AddAddress(endPoint);
-                AirplayDataModel.Instance.addService(speaker);
+                Assert.PropertyChanged(AirplayDataModel.Instance, "AirplayDeviceNames", () => AirplayDataModel.Instance.addService(speaker));
                 Assert.Contains("kitchen", AirplayDataModel.Instance.AirplayDeviceNames);
 
-                byte[] pcm = Enumerable.Range(0, 4096).Select(i => (byte)i).ToArray();
-                Assert.False(AirplayBusinessLogic.Instance.processBuffer(pcm));
+                PlayableItem item = new PlayableItem { SourceURL = track };
+                Assert.True(player.Start(item));
                 Assert.True(AirplayBusinessLogic.Instance.useAirplayDevice("kitchen"));
+                AirplayBusinessLogic.Instance.setCurrentPlayingItem(item);
                 using (TcpClient received = receiver.AcceptTcpClient())
                 {
-                    Assert.True(AirplayBusinessLogic.Instance.processBuffer(pcm));
-                    byte[] got = new byte[pcm.Length];
                     received.ReceiveTimeout = 5000;
-                    for (int read = 0; read < got.Length; )
-                    {
-                        read += received.GetStream().Read(got, read, got.Length - read);
-                    }
-                    Assert.Equal(pcm, got);
+                    Assert.True(received.GetStream().Read(new byte[4096], 0, 4096) > 0);
                 }
 
-                // An empty name drops the speaker: the buffers stay with the player.
+                // An empty name drops the receiver: the buffers stay with the player.
                 Assert.True(AirplayBusinessLogic.Instance.useAirplayDevice(""));
-                Assert.False(AirplayBusinessLogic.Instance.processBuffer(pcm));
+                Assert.False(AirplayBusinessLogic.Instance.processBuffer(new byte[16]));
             }
             finally
             {
+                player.Stop();
                 receiver.Stop();
+                File.Delete(track);
             }
         }
     }

@@ -389,6 +389,16 @@ namespace CytaRo
                 player.seekTo(((Slider)sender).Value);
         }
 
+        /// <summary>
+        /// The AirPlay receiver chosen in the player bar gets what plays from now on.
+        /// </summary>
+        private void AirplayDevice_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            string device = ((ComboBox)sender).SelectedItem as string;
+            if (device != null && device != AirplayDataModel.Instance.CurrentAirplayDevice && AirplayBusinessLogic.Instance.useAirplayDevice(device))
+                AirplayBusinessLogic.Instance.setCurrentPlayingItem(GlobalPlayerControlsDataModel.Instance.CurrentPlayingItem);
+        }
+
         public override void DelayClose()
         {
             Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(Close));

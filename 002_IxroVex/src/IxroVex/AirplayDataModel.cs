@@ -57,7 +57,20 @@ namespace IxroVex
       }
     }
 
-    public List<string> AirplayDeviceNames { get; private set; }
+    private List<string> airplayDeviceNames;
+
+    public List<string> AirplayDeviceNames
+    {
+      get
+      {
+        return airplayDeviceNames;
+      }
+
+      private set
+      {
+        this.SetAndNotify(ref airplayDeviceNames, value, "AirplayDeviceNames");
+      }
+    }
 
     public IList<string> getAllDevicesDisplayNames()
     {
