@@ -17,6 +17,7 @@ namespace MOPComponent
         private const string NewPlaylistName = "New Playlist";
 
         private readonly MiniPlayerDataModel dataModel = new MiniPlayerDataModel();
+        private readonly MiniPlayerPlaylistsSync playlistsSync;
         private string filter = string.Empty;
 
         public MiniPlayerBusinessLogic(MusicOrganizerManaged organizer)
@@ -25,6 +26,7 @@ namespace MOPComponent
             organizer.ShowPlaylist = name => { refreshPlaylists(); showPlaylist(dataModel.MiniplayerPlaylist, name); };
             dataModel.setCopyProgressViewModel(organizer.Copy.Progress);
             dataModel.setDevicesViewModels(organizer.SecondDevice);
+            playlistsSync = new MiniPlayerPlaylistsSync(Mo, dataModel.PlaylistsSync, dataModel.LastPlaylistSync, refreshPlaylists);
             refreshPlaylists();
         }
 
@@ -33,8 +35,12 @@ namespace MOPComponent
             return dataModel;
         }
 
+        /// <summary>
+        /// Each change of the playlists ends here, which also keeps them in step with the synchronized ones.
+        /// </summary>
         private void refreshPlaylists()
         {
+            playlistsSync.Reconcile();
             dataModel.Playlists.PlaylistsList = new ObservableCollection<object>(Mo.getPlaylists().Select(p => (object)new PlaylistItem()
             {
                 PlaylistName = p.Name,
