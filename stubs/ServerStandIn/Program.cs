@@ -130,6 +130,7 @@ namespace ServerStandIn
         {
             if (ctx.Request.Url.AbsolutePath.StartsWith("/stream/")) { ServeStream(ctx, ctx.Request.Url.AbsolutePath.Substring(8)); return; }
             if (ctx.Request.Url.AbsolutePath.StartsWith("/CaptureBackend/")) { ServeUpdate(ctx, Path.GetFileName(ctx.Request.Url.AbsolutePath)); return; }
+            if (Regex.IsMatch(ctx.Request.Url.AbsolutePath, @"^/media/[^/]+\.mp[34]$")) { ServeEpisode(ctx, Path.GetFileNameWithoutExtension(ctx.Request.Url.AbsolutePath)); return; }
             int status = 200;
             string reply;
             try
@@ -175,14 +176,42 @@ namespace ServerStandIn
                 res.Headers["icy-name"] = s.name;
                 res.Headers["icy-br"] = s.bitrate.ToString();
                 res.SendChunked = true;
-                var frames = new byte[417 * 10];
-                for (int i = 0; i < frames.Length; i += 417) { frames[i] = 0xFF; frames[i + 1] = 0xFB; frames[i + 2] = 0x90; frames[i + 3] = 0x64; }
+                var frames = SilentFrames(10);
                 while (listener != null)
                 {
                     res.OutputStream.Write(frames, 0, frames.Length);
                     res.OutputStream.Flush();
                     Thread.Sleep(260);
                 }
+            }
+            catch (Exception) { }
+            finally { try { res.Close(); } catch (Exception) { } }
+        }
+
+        /// <summary>Silent MP3 frames (128 kbit/s, 44.1 kHz, 417 bytes each).</summary>
+        static byte[] SilentFrames(int count)
+        {
+            var frames = new byte[417 * count];
+            for (int i = 0; i < frames.Length; i += 417) { frames[i] = 0xFF; frames[i + 1] = 0xFB; frames[i + 2] = 0x90; frames[i + 3] = 0x64; }
+            return frames;
+        }
+
+        /// <summary>
+        /// A podcast or TV episode's file (the url its EpisodeDownload names): a few seconds of silent
+        /// MP3 frames, of known length.
+        /// </summary>
+        void ServeEpisode(HttpListenerContext ctx, string uid)
+        {
+            bool known;
+            lock (sync) known = shows.Any(s => s.episodes.Any(e => e.uid == uid));
+            var res = ctx.Response;
+            try
+            {
+                if (!known) { res.StatusCode = 404; return; }
+                var bytes = SilentFrames(200);
+                res.ContentType = "audio/mpeg";
+                res.ContentLength64 = bytes.Length;
+                res.OutputStream.Write(bytes, 0, bytes.Length);
             }
             catch (Exception) { }
             finally { try { res.Close(); } catch (Exception) { } }
