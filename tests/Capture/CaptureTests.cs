@@ -38,7 +38,7 @@ namespace VelraTix.Tests.Capture
         }
 
         /// <summary> Runs the test thread's dispatcher until the condition holds or the time is up. </summary>
-        private static void Pump(Func<bool> until, int timeoutMs)
+        internal static void Pump(Func<bool> until, int timeoutMs)
         {
             DispatcherFrame frame = new DispatcherFrame();
             DateTime deadline = DateTime.Now.AddMilliseconds(timeoutMs);

@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using IxroVex;
 using IxroVex.TormeraServerAPI;
 using jData.broadcast;
 using jData.broadcast.podcast;
+using ManagedInterfaces;
+using MOPComponent;
 using Podcast;
 using PostProcessing;
 using VelraTix.Tests.Api;
@@ -16,12 +20,6 @@ namespace VelraTix.Tests.Podcast
     [Collection("server stand-in")]
     public class PodcastTests
     {
-        private class Queue : IPostProcessing
-        {
-            public List<string> Episodes = new List<string>();
-            public void AddPodcastItem(PodcastSolneTortate state, IPodcastItem4PPQ item) { Episodes.Add(item.getEpisodeUID()); }
-        }
-
         private readonly StandInFixture standIn;
 
         public PodcastTests(StandInFixture standIn)
@@ -42,28 +40,46 @@ namespace VelraTix.Tests.Podcast
             Assert.Equal(new[] { "The speed of light", "Atoms in five minutes", "Why the sky is blue" }, episodes.data.Select(e => e.episode.episodeName));
         }
 
+        /// <summary>
+        /// Subscribing queues the episodes ahead of the last recorded one; the queue downloads them
+        /// from the stand-in into the collection. An episode the server does not know ends Failed.
+        /// </summary>
         [Fact]
-        public void SubscribingQueuesTheNewEpisodesAheadOfTheLastRecordedOne()
+        public void SubscribingDownloadsTheNewEpisodesAheadOfTheLastRecordedOneIntoTheCollection()
         {
             var home = (BrowseListView)PodcastAPI.navigateHome(new PodcastAPI_ParametersData()).Request();
             PodcastListItem market = home.data.OfType<PodcastListItem>().Single(p => p.podcast.podcastName == "Market Morning");
             PodcastListItem science = home.data.OfType<PodcastListItem>().Single(p => p.podcast.podcastName == "Science Minutes");
-            Queue queue = new Queue();
-            AllSubscribedPodcasts.Instance.postProcessing = queue;
+            string dir = Path.Combine(Path.GetTempPath(), "podcast-test-" + Guid.NewGuid().ToString("N"));
+            MusicCollection mo = new MusicCollection(Path.Combine(dir, "store.json")) { MusicFolders = new List<string> { dir } };
+            ITormeraComponent queue = new PostProcessingComponent(mo);
+            BelsaTra.Utils.UIDispatcher.Initialize();
+            queue.initializeBussinessLogic(null, false);
             PodcastRecordedEpisodes.Instance.onEpisodeRecorded("pc1", "pc1e1");
+            int recorded = PodcastRecordedEpisodes.Instance.Count("pc1");
             try
             {
                 Assert.True(BroadcastAPI.setFavoriteStatus(TormeraServerBaseAPI.ResourceType.Podcast, new[] { market.itemID, science.itemID }, true, true));
                 var subscribed = (SubscribedEpisodes)BroadcastEpisodeAPI.getSubscribedEpisodes().Request();
                 AllSubscribedPodcasts.Instance.onNewSubscribedEpisodes(subscribed.episodes, true);
+                PodcastSolneTortate unknown = PodcastItemsStates.Instance.getOrCreateItemState("pc1", "pc1e9", "Science Minutes", "Lost", PodcastItemLocation.PodcastTab);
+                ((IPostProcessing)queue).AddPodcastItem(unknown, unknown);
+                Stopwatch watch = Stopwatch.StartNew();
+                while (!unknown.IsFailed && watch.ElapsedMilliseconds < 15000)
+                    Thread.Sleep(50);
 
-                Assert.Equal(new[] { "pc1e2", "pc1e3", "pc3e2" }, queue.Episodes.OrderBy(e => e));
+                Assert.True(unknown.IsFailed);
+                Assert.Equal(new[] { "Market Morning - Tuesday markets.mp3", "Science Minutes - Atoms in five minutes.mp3", "Science Minutes - The speed of light.mp3" },
+                    mo.getTracks().Select(t => Path.GetFileName(t.FilePath)).OrderBy(n => n));
+                Assert.True(PodcastItemsStates.Instance.getOrCreateItemState("pc1", "pc1e2", "", "", PodcastItemLocation.PodcastTab).IsInMO);
+                Assert.Equal(recorded + 2, PodcastRecordedEpisodes.Instance.Count("pc1"));
             }
             finally
             {
                 BroadcastAPI.setFavoriteStatus(TormeraServerBaseAPI.ResourceType.Podcast, new[] { market.itemID, science.itemID }, false, false);
                 AllSubscribedPodcasts.Instance.unsubscribePodcasts(new List<string> { "pc1", "pc3" });
-                AllSubscribedPodcasts.Instance.postProcessing = null;
+                queue.uninitializeComponent();
+                Directory.Delete(dir, true);
             }
         }
 

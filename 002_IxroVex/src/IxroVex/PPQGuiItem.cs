@@ -30,5 +30,22 @@ namespace IxroVex
         }
 
         public IntPtr UnmanagedPPQItem { get; private set; }
+
+        private string statusText = string.Empty;
+        /// <summary>
+        /// The running job's text and percentage done.
+        /// </summary>
+        public string StatusText
+        {
+            get { return statusText; }
+            set { SetAndNotify(ref statusText, value, "StatusText"); }
+        }
+
+        private int progress;
+        public int Progress
+        {
+            get { return progress; }
+            set { SetAndNotify(ref progress, value, "Progress"); }
+        }
     }
 }

@@ -1,9 +1,10 @@
 using IxroVex;
+using SolneTor;
 
 namespace PostProcessing
 {
     /// <summary>
-    /// The post-processing queue as the podcast tab sees it.
+    /// The post-processing queue as the tabs see it.
     /// </summary>
     public interface IPostProcessing
     {
@@ -12,5 +13,12 @@ namespace PostProcessing
         /// its two roles.
         /// </summary>
         void AddPodcastItem(PodcastSolneTortate state, IPodcastItem4PPQ item);
+
+        /// <summary>
+        /// Queues a job (a recording, a join); the state follows it and the row shows data.
+        /// </summary>
+        void addJob(PPQJob job, TormeraItemData data, ManagedSolneTortate state);
+
+        int getNumberOfJobs<T>() where T : PPQJob;
     }
 }

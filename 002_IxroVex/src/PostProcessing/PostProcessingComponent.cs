@@ -15,6 +15,9 @@ namespace PostProcessing
     /// The post-processing queue: jobs (downloads, joins, recordings) run one after another on a
     /// worker thread; each has a row in the queue view while it is queued. A job that ends Done
     /// writes its result into its item data and the file made goes into the music collection.
+    /// The item's state follows the job: WaitingForSave while queued, Processing and Running while
+    /// it runs, then Finished and TormeraFinishedOk once in the collection, or Failed (Cancelled
+    /// when stopped) and Idle.
     /// </summary>
     public class PostProcessingComponent : ITormeraComponent, IPostProcessing
     {
@@ -79,10 +82,14 @@ namespace PostProcessing
         /// </summary>
         public void AddPodcastItem(PodcastSolneTortate state, IPodcastItem4PPQ item)
         {
-            string folder = mo.MusicFolders.FirstOrDefault() ?? Environment.GetFolderPath(Environment.SpecialFolder.MyMusic);
             TormeraItemData data = new TormeraItemData(SourceType.Unknown);
             data.DescriptionInPPQ = item.getDescription();
-            addJob(new PodcastDownload_PPQJob(item, folder), data, state);
+            addJob(new PodcastDownload_PPQJob(item, musicFolder()), data, state);
+        }
+
+        private string musicFolder()
+        {
+            return mo.MusicFolders.FirstOrDefault() ?? Environment.GetFolderPath(Environment.SpecialFolder.MyMusic);
         }
 
         /// <summary>
@@ -91,6 +98,7 @@ namespace PostProcessing
         public void addJob(PPQJob job, TormeraItemData data, ManagedSolneTortate state)
         {
             QueueEntry entry = new QueueEntry() { job = job, data = data, row = new PPQGuiItem(data, state, IntPtr.Zero) };
+            state.ProcessingState = ProcessingStateType.WaitingForSave;
             PPQDataModel.Instance.AddItemsToGui(new List<PPQGuiItem>() { entry.row });
             lock (sync)
             {
@@ -101,6 +109,15 @@ namespace PostProcessing
                     worker.Start();
                 }
             }
+        }
+
+        /// <summary>
+        /// Jobs of the given kind queued or running.
+        /// </summary>
+        public int getNumberOfJobs<T>() where T : PPQJob
+        {
+            lock (sync)
+                return queue.Count(entry => entry.job is T);
         }
 
         private void runQueue()
@@ -130,13 +147,18 @@ namespace PostProcessing
 
         /// <summary>
         /// A job that cannot start ends here; others are polled until they end (or the program
-        /// closes, which stops them).
+        /// closes, which stops them). Their progress goes to the row.
         /// </summary>
         private void runJob(QueueEntry entry)
         {
             PPQJobProgressInfo progress = new PPQJobProgressInfo();
+            ManagedSolneTortate state = entry.row.TormeraItem;
+            ActivityStateType end = ActivityStateType.Failed;
             try
             {
+                state.ProcessingState = ProcessingStateType.Processing;
+                state.ActivityState = ActivityStateType.Running;
+                entry.row.Notify("TormeraItem");
                 if (entry.job.getState() == JobStateType.waitingToDo && !entry.job.startJob())
                 {
                     Logger.Instance().WriteLog(LogLevels.ERROR, "PostProcessing: job could not start: " + entry.data.DescriptionInPPQ);
@@ -152,12 +174,18 @@ namespace PostProcessing
                         }
                         Thread.Sleep(pollMilliseconds);
                         entry.job.getJobProgress(progress);
+                        entry.row.StatusText = progress.statusText;
+                        entry.row.Progress = progress.progress;
                     }
                     if (entry.job.getState() == JobStateType.Done)
                     {
                         entry.job.writeJobResultTo(entry.data);
-                        if (!string.IsNullOrEmpty(entry.data.currentFilePath) && File.Exists(entry.data.currentFilePath))
-                            mo.addFile(entry.data.currentFilePath);
+                        if (!string.IsNullOrEmpty(entry.data.currentFilePath) && File.Exists(entry.data.currentFilePath) && addToCollection(entry.data))
+                            end = ActivityStateType.TormeraFinishedOk;
+                    }
+                    else if (entry.job.getState() == JobStateType.Interupted)
+                    {
+                        end = ActivityStateType.Cancelled;
                     }
                 }
             }
@@ -169,6 +197,51 @@ namespace PostProcessing
             {
                 entry.job.releaseJob();
             }
+            try
+            {
+                // Success is told once the item has finished processing, a failure while it still
+                // processes (PodcastSolneTortate reports it only then).
+                if (end == ActivityStateType.TormeraFinishedOk)
+                {
+                    state.ProcessingState = ProcessingStateType.Finished;
+                    state.ActivityState = end;
+                }
+                else
+                {
+                    state.ActivityState = end;
+                    state.ProcessingState = ProcessingStateType.Idle;
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance().WriteLog(LogLevels.ERROR, "PostProcessing: a listener of " + entry.data.DescriptionInPPQ + " failed: " + ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// A file made outside the music folders (a recording, a join) moves into the first one
+        /// first. A file the collection does not take (not a media file) counts as filtered.
+        /// </summary>
+        private bool addToCollection(TormeraItemData data)
+        {
+            string folder = musicFolder();
+            if (!mo.MusicFolders.Concat(new[] { folder }).Any(f => isInFolder(data.currentFilePath, f)))
+            {
+                Directory.CreateDirectory(folder);
+                string target = Path.Combine(folder, Path.GetFileName(data.currentFilePath));
+                File.Move(data.currentFilePath, target);
+                data.currentFilePath = target;
+            }
+            if (mo.addFile(data.currentFilePath) != null)
+                return true;
+            PPQCountersAndStatus.Instance.FilteredCounter++;
+            return false;
+        }
+
+        private static bool isInFolder(string filePath, string folder)
+        {
+            string full = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            return Path.GetFullPath(filePath).StartsWith(full, StringComparison.OrdinalIgnoreCase);
         }
 
         private static bool isFinished(JobStateType state)
