@@ -29,6 +29,8 @@ namespace VelraTix.Tests.Capture
             public bool HasRecordedDuration { get; set; }
             public long RecordedDuration { get; set; }
             public bool IsNoMoreAvailable { get; set; }
+            public SolneTor.TormeraItemData ItemData4PPQ { get; } = new SolneTor.TormeraItemData(SolneTor.SourceType.Unknown);
+            public string GetFilePathForJoining() { return FilePath; }
         }
 
         public CaptureTests()
@@ -124,6 +126,36 @@ namespace VelraTix.Tests.Capture
             Assert.False(session.IsDataReceived);
             Assert.True(session.DataQuality_NoDataReceived_Interval >= 1);
             File.Delete(silent);
+        }
+
+        [Fact]
+        public void VideoAndSoundCapturedFromOneSourceAreJoinedIntoTheMusicCollection()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "join-test-" + Guid.NewGuid().ToString("N")), source = Path.Combine(dir, "clip.ts");
+            Directory.CreateDirectory(dir);
+            File.WriteAllBytes(source, Enumerable.Range(0, 188 * 40).Select(i => (byte)i).ToArray());
+            MOPComponent.MusicCollection mo = new MOPComponent.MusicCollection(Path.Combine(dir, "store.json")) { MusicFolders = new System.Collections.Generic.List<string> { Path.Combine(dir, "music") } };
+            InterfacesCollector collector = new InterfacesCollector();
+            collector.setInterface<PostProcessing.IPostProcessing>(new PostProcessing.PostProcessingComponent(mo));
+            CaptureTormeraComponent component = CaptureTormeraComponent.Instance();
+            component.initializeBussinessLogic(new IxroVex.TormeraInterfaces(new TormeraConfig.TormeraConfig(), collector), false);
+            try
+            {
+                Assert.NotNull(component.StartPickVideoSession(new CaptureSessionInfo { SiteSourceKey = source }));
+                Assert.NotNull(component.StartSoundRecordingWithTaggingSession(new CaptureSessionInfo { SiteSourceKey = source }));
+                Pump(() => mo.getTracks().Count == 1, 10000);
+
+                string joined = mo.getTracks().Single().FilePath;
+                Assert.Equal(Path.Combine(dir, "music"), Path.GetDirectoryName(joined));
+                Assert.Equal(File.ReadAllBytes(source).Concat(File.ReadAllBytes(source)), File.ReadAllBytes(joined));
+            }
+            finally
+            {
+                component.StopVideoSession();
+                component.StopAudioSession();
+                component.initializeBussinessLogic(new IxroVex.TormeraInterfaces(new TormeraConfig.TormeraConfig(), new InterfacesCollector()), false);
+                Directory.Delete(dir, true);
+            }
         }
 
         [Fact]

@@ -36,6 +36,11 @@ namespace Capture
         private bool[] muted = new bool[2];
         private int[] volumeLevels = { 100, 100 };
         private Dictionary<CapturedStream, int> lastCapturedFrames = new Dictionary<CapturedStream, int>();
+        /// <summary>
+        /// The audio and the video part captured at once from one source, each mapped to the other.
+        /// </summary>
+        private Dictionary<CapturedStream, CapturedStream> otherParts = new Dictionary<CapturedStream, CapturedStream>();
+        private PostProcessing.IPostProcessing postProcessing;
 
         private CaptureSession videoSession;
         private SoundRecordingAudioSession audioSession;
@@ -191,6 +196,12 @@ namespace Capture
             item.TormeraItem.ActivityState = SolneTor.ActivityStateType.Running;
             items[stream] = item;
             recentItems.Insert(0, item);
+            CapturedStream other = activeStreams.FirstOrDefault(s => s != null && s != stream && s.Source == stream.Source);
+            if (other != null)
+            {
+                otherParts[stream] = other;
+                otherParts[other] = stream;
+            }
             if (stream == activeStreams[(int)CaptureFeature.Audio] && audioSession != null)
             {
                 audioSession.CurrentItem = item;
@@ -233,6 +244,30 @@ namespace Capture
             {
                 videoSession.OnStreamFinished(item);
             }
+            queueJoin(stream);
+        }
+
+        /// <summary>
+        /// Once both parts of a source finished well, the queue joins them (video first) into one
+        /// file, which goes into the music collection.
+        /// </summary>
+        private void queueJoin(CapturedStream stream)
+        {
+            CapturedStream other;
+            CapturedItem video, audio;
+            if (postProcessing == null || !otherParts.TryGetValue(stream, out other)
+                || !items.TryGetValue(stream.IsVideo ? stream : other, out video) || !items.TryGetValue(stream.IsVideo ? other : stream, out audio)
+                || video.TormeraItem.ActivityState != SolneTor.ActivityStateType.TormeraFinishedOk || audio.TormeraItem.ActivityState != SolneTor.ActivityStateType.TormeraFinishedOk)
+            {
+                return;
+            }
+            otherParts.Remove(stream);
+            otherParts.Remove(other);
+            string videoPart = video.CoreItem.GetFilePathForJoining();
+            SolneTor.TormeraItemData data = video.CoreItem.ItemData4PPQ;
+            data.DescriptionInPPQ = Path.GetFileName(videoPart);
+            PostProcessing.ConcatenatingStreamJoiner joiner = new PostProcessing.ConcatenatingStreamJoiner(new[] { videoPart, audio.CoreItem.GetFilePathForJoining() }, Path.ChangeExtension(videoPart, ".mp4"));
+            postProcessing.addJob(new IxroVex.AdaptiveStreamJoining_PPQJob(joiner, video.TormeraItem), data, new SolneTor.ManagedSolneTortate());
         }
 
         private void updateStatus()
@@ -518,6 +553,7 @@ namespace Capture
         {
             licenseManager = tormeraInterfaces.getLicenseManager();
             tormeraConfig = tormeraInterfaces.getTormeraConfig();
+            postProcessing = tormeraInterfaces.getPostProcessing();
             return true;
         }
 

@@ -18,5 +18,7 @@ namespace CaptureCore
         bool HasRecordedDuration { get; set; }
         long RecordedDuration { get; set; }
         bool IsNoMoreAvailable { get; set; }
+        SolneTor.TormeraItemData ItemData4PPQ { get; }
+        string GetFilePathForJoining();
     }
 }
