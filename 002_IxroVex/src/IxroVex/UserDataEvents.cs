@@ -123,12 +123,11 @@ namespace IxroVex
                 lock (requestsQueue)
                 {
                     // The worker never leaves this loop, so while a session is inactive or the
-                    // queue is empty it polls every 100 ms. Sleeping inside the lock holds
-                    // requestsQueue for that time, which also delays QueueRequest and the session
-                    // calls.
+                    // queue is empty it polls every 100 ms. It waits with requestsQueue released,
+                    // so QueueRequest and the session calls are not starved meanwhile.
                     if (!isSessionActive || requestsQueue.Count == 0)
                     {
-                        Thread.Sleep(100);
+                        Monitor.Wait(requestsQueue, 100);
                         continue;
                     }
 
