@@ -141,8 +141,18 @@ namespace VelraTix.Tests.Capture
             component.initializeBussinessLogic(new IxroVex.TormeraInterfaces(new TormeraConfig.TormeraConfig(), collector), false);
             try
             {
-                Assert.NotNull(component.StartPickVideoSession(new CaptureSessionInfo { SiteSourceKey = source }));
-                Assert.NotNull(component.StartSoundRecordingWithTaggingSession(new CaptureSessionInfo { SiteSourceKey = source }));
+                // A stream an earlier test stopped holds its feature until its end is handled: both
+                // parts start at once when both features are free.
+                CaptureSessionInfo info = new CaptureSessionInfo { SiteSourceKey = source };
+                Pump(() =>
+                {
+                    if (component.StartPickVideoSession(info) == null)
+                        return false;
+                    if (component.StartSoundRecordingWithTaggingSession(info) != null)
+                        return true;
+                    component.StopVideoSession();
+                    return false;
+                }, 5000);
                 Pump(() => mo.getTracks().Count == 1, 10000);
 
                 string joined = mo.getTracks().Single().FilePath;

@@ -196,8 +196,8 @@ namespace Capture
             item.TormeraItem.ActivityState = SolneTor.ActivityStateType.Running;
             items[stream] = item;
             recentItems.Insert(0, item);
-            CapturedStream other = activeStreams.FirstOrDefault(s => s != null && s != stream && s.Source == stream.Source);
-            if (other != null)
+            CapturedStream other = activeStreams[(int)(stream.IsVideo ? CaptureFeature.Audio : CaptureFeature.Video)];
+            if (other != null && other.Source == stream.Source)
             {
                 otherParts[stream] = other;
                 otherParts[other] = stream;
