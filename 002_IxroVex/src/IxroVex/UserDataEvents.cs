@@ -122,16 +122,17 @@ namespace IxroVex
                 EventRequest eventRequest = null;
                 lock (requestsQueue)
                 {
-                    // The worker never leaves this loop, so while a session is inactive or the
-                    // queue is empty it polls every 100 ms. It waits with requestsQueue released,
-                    // so QueueRequest and the session calls are not starved meanwhile.
-                    if (!isSessionActive || requestsQueue.Count == 0)
-                    {
-                        Monitor.Wait(requestsQueue, 100);
-                        continue;
-                    }
+                    if (isSessionActive && requestsQueue.Count != 0)
+                        eventRequest = requestsQueue.Dequeue();
+                }
 
-                    eventRequest = requestsQueue.Dequeue();
+                // The worker never leaves this loop, so while a session is inactive or the
+                // queue is empty it polls every 100 ms, sleeping outside the lock so that
+                // QueueRequest and the session calls are not held meanwhile.
+                if (eventRequest == null)
+                {
+                    Thread.Sleep(100);
+                    continue;
                 }
 
                 PostRequest(eventRequest);
