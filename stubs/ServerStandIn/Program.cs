@@ -128,9 +128,9 @@ namespace ServerStandIn
 
         void Serve(HttpListenerContext ctx)
         {
+            if (Regex.IsMatch(ctx.Request.Url.AbsolutePath, @"^/media/[^/]+\.mp[34]$")) { ServeEpisode(ctx, Path.GetFileNameWithoutExtension(ctx.Request.Url.AbsolutePath)); return; }
             if (ctx.Request.Url.AbsolutePath.StartsWith("/stream/")) { ServeStream(ctx, ctx.Request.Url.AbsolutePath.Substring(8)); return; }
             if (ctx.Request.Url.AbsolutePath.StartsWith("/CaptureBackend/")) { ServeUpdate(ctx, Path.GetFileName(ctx.Request.Url.AbsolutePath)); return; }
-            if (Regex.IsMatch(ctx.Request.Url.AbsolutePath, @"^/media/[^/]+\.mp[34]$")) { ServeEpisode(ctx, Path.GetFileNameWithoutExtension(ctx.Request.Url.AbsolutePath)); return; }
             int status = 200;
             string reply;
             try
