@@ -196,12 +196,6 @@ namespace Capture
             item.TormeraItem.ActivityState = SolneTor.ActivityStateType.Running;
             items[stream] = item;
             recentItems.Insert(0, item);
-            CapturedStream other = activeStreams[(int)(stream.IsVideo ? CaptureFeature.Audio : CaptureFeature.Video)];
-            if (other != null && other.Source == stream.Source)
-            {
-                otherParts[stream] = other;
-                otherParts[other] = stream;
-            }
             if (stream == activeStreams[(int)CaptureFeature.Audio] && audioSession != null)
             {
                 audioSession.CurrentItem = item;
@@ -211,6 +205,14 @@ namespace Capture
                 videoSession.OnStreamCreated(item);
             }
             statusTimer.Start();
+            // A part of the other kind still recording from the same source is captured at once with this one.
+            CapturedStream other = items.Where(pair => pair.Key.IsVideo != stream.IsVideo && pair.Key.Source == stream.Source
+                && pair.Value.TormeraItem.ActivityState == SolneTor.ActivityStateType.Running).Select(pair => pair.Key).FirstOrDefault();
+            if (other != null)
+            {
+                otherParts[stream] = other;
+                otherParts[other] = stream;
+            }
         }
 
         private void onStreamStarted(CapturedStream stream)
