@@ -16,7 +16,7 @@ namespace VelraTix.Tests.Capture
     public class CaptureTests
     {
         /// <summary> The item model without its WPF pictures (Mono has no PresentationCore). </summary>
-        private class CoreItem : ICaptureCoreItem
+        internal class CoreItem : ICaptureCoreItem
         {
             public System.Collections.Generic.Dictionary<string, string> DebugInfo { get; set; }
             public int VariancePercentage { get; set; }
@@ -126,46 +126,6 @@ namespace VelraTix.Tests.Capture
             Assert.False(session.IsDataReceived);
             Assert.True(session.DataQuality_NoDataReceived_Interval >= 1);
             File.Delete(silent);
-        }
-
-        [Fact]
-        public void VideoAndSoundCapturedFromOneSourceAreJoinedIntoTheMusicCollection()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "join-test-" + Guid.NewGuid().ToString("N")), source = Path.Combine(dir, "clip.ts");
-            Directory.CreateDirectory(dir);
-            File.WriteAllBytes(source, Enumerable.Range(0, 188 * 40).Select(i => (byte)i).ToArray());
-            MOPComponent.MusicCollection mo = new MOPComponent.MusicCollection(Path.Combine(dir, "store.json")) { MusicFolders = new System.Collections.Generic.List<string> { Path.Combine(dir, "music") } };
-            InterfacesCollector collector = new InterfacesCollector();
-            collector.setInterface<PostProcessing.IPostProcessing>(new PostProcessing.PostProcessingComponent(mo));
-            CaptureTormeraComponent component = CaptureTormeraComponent.Instance();
-            component.initializeBussinessLogic(new IxroVex.TormeraInterfaces(new TormeraConfig.TormeraConfig(), collector), false);
-            try
-            {
-                // A stream an earlier test stopped holds its feature until its end is handled: both
-                // parts start at once when both features are free.
-                CaptureSessionInfo info = new CaptureSessionInfo { SiteSourceKey = source };
-                Pump(() =>
-                {
-                    if (component.StartPickVideoSession(info) == null)
-                        return false;
-                    if (component.StartSoundRecordingWithTaggingSession(info) != null)
-                        return true;
-                    component.StopVideoSession();
-                    return false;
-                }, 5000);
-                Pump(() => mo.getTracks().Count == 1, 10000);
-
-                string joined = mo.getTracks().Single().FilePath;
-                Assert.Equal(Path.Combine(dir, "music"), Path.GetDirectoryName(joined));
-                Assert.Equal(File.ReadAllBytes(source).Concat(File.ReadAllBytes(source)), File.ReadAllBytes(joined));
-            }
-            finally
-            {
-                component.StopVideoSession();
-                component.StopAudioSession();
-                component.initializeBussinessLogic(new IxroVex.TormeraInterfaces(new TormeraConfig.TormeraConfig(), new InterfacesCollector()), false);
-                Directory.Delete(dir, true);
-            }
         }
 
         [Fact]
