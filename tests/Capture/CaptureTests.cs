@@ -16,7 +16,7 @@ namespace VelraTix.Tests.Capture
     public class CaptureTests
     {
         /// <summary> The item model without its WPF pictures (Mono has no PresentationCore). </summary>
-        private class CoreItem : ICaptureCoreItem
+        internal class CoreItem : ICaptureCoreItem
         {
             public System.Collections.Generic.Dictionary<string, string> DebugInfo { get; set; }
             public int VariancePercentage { get; set; }
@@ -29,6 +29,8 @@ namespace VelraTix.Tests.Capture
             public bool HasRecordedDuration { get; set; }
             public long RecordedDuration { get; set; }
             public bool IsNoMoreAvailable { get; set; }
+            public SolneTor.TormeraItemData ItemData4PPQ { get; } = new SolneTor.TormeraItemData(SolneTor.SourceType.Unknown);
+            public string GetFilePathForJoining() { return FilePath; }
         }
 
         public CaptureTests()
@@ -38,7 +40,7 @@ namespace VelraTix.Tests.Capture
         }
 
         /// <summary> Runs the test thread's dispatcher until the condition holds or the time is up. </summary>
-        private static void Pump(Func<bool> until, int timeoutMs)
+        internal static void Pump(Func<bool> until, int timeoutMs)
         {
             DispatcherFrame frame = new DispatcherFrame();
             DateTime deadline = DateTime.Now.AddMilliseconds(timeoutMs);
