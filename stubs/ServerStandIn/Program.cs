@@ -206,24 +206,14 @@ namespace ServerStandIn
         }
 
         /// <summary>
-        /// A podcast or TV episode's file (the url its EpisodeDownload names): a few seconds of silent
-        /// MP3 frames, of known length.
+        /// A podcast or TV episode's file (the url its EpisodeDownload names), or a catalogue track's audio
+        /// (what the catalogue search plugin plays): a few seconds of silent MP3 frames, of known length.
         /// </summary>
         void ServeEpisode(HttpListenerContext ctx, string uid)
         {
             bool known;
-            lock (sync) known = shows.Any(s => s.episodes.Any(e => e.uid == uid));
-            var res = ctx.Response;
-            try
-            {
-                if (!known) { res.StatusCode = 404; return; }
-                var bytes = SilentFrames(200);
-                res.ContentType = "audio/mpeg";
-                res.ContentLength64 = bytes.Length;
-                res.OutputStream.Write(bytes, 0, bytes.Length);
-            }
-            catch (Exception) { }
-            finally { try { res.Close(); } catch (Exception) { } }
+            lock (sync) known = shows.Any(s => s.episodes.Any(e => e.uid == uid)) || tracks.Any(t => t.uid == uid);
+            Send(ctx, "audio/mpeg", known ? SilentFrames(200) : null);
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BelsaTra.Utils;
 using IxroVex.TormeraServerAPI;
+using jData.media;
 using ManagedInterfaces;
 using MediaEngine;
 
@@ -9,8 +10,9 @@ namespace SearchMusic
 {
     /// <summary>
     /// The search tab's logic over the catalogue plugin stand-in. Results of the music collection
-    /// play from their file; recording, streaming and quality choice of online results need the
-    /// plugin engine, which the stand-in has not: such a recording fails at once.
+    /// play from their file, online results from the server's audio of the catalogue track they were
+    /// found for; recording and quality choice of online results need the plugin engine, which the
+    /// stand-in has not: such a recording fails at once.
     /// </summary>
     public class SearchMusicTabBusinessLogic : SearchMusicBusinessLogic
     {
@@ -65,7 +67,8 @@ namespace SearchMusic
         }
 
         /// <summary>
-        /// Plays a result of the music collection from its file, stopping what played before.
+        /// Plays a result of the music collection from its file, or an online result from the
+        /// server's audio of its group's track, stopping what played before.
         /// </summary>
         public override bool playSearchResult(SearchResultData searchResult)
         {
@@ -74,11 +77,14 @@ namespace SearchMusic
                 decoder.Stop();
                 decoder = null;
             }
-            if (!searchResult.IsMusicCollectionSearchResult || string.IsNullOrEmpty(searchResult.Path))
+            Track track = searchResult.ParentGroup == null ? null : searchResult.ParentGroup.ListItemData as Track;
+            string source = searchResult.IsMusicCollectionSearchResult ? searchResult.Path
+                : track == null ? null : TormeraServerBaseAPI.CreateHttpBuilder().Uri.AbsoluteUri + "media/" + track.trackUID + ".mp3";
+            if (string.IsNullOrEmpty(source))
             {
                 return false;
             }
-            decoder = new MediaDecoder(searchResult.Path);
+            decoder = new MediaDecoder(source);
             decoder.Start();
             return true;
         }
