@@ -371,6 +371,15 @@ namespace MOPComponent
         }
 
         /// <summary>
+        /// Whether the file lies in the folder or one of its subfolders.
+        /// </summary>
+        public static bool isInFolder(string filePath, string folder)
+        {
+            string full = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            return Path.GetFullPath(filePath).StartsWith(full, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// A file TagLib cannot read is still listed, under its file name.
         /// </summary>
         private static MoTrack readTrack(string filePath)

@@ -307,7 +307,7 @@ namespace MOPComponent
             int added = 0;
             foreach (string file in files)
             {
-                bool inside = known.Contains(Path.GetFullPath(file)) || folders.Any(f => Path.GetFullPath(file).StartsWith(Path.GetFullPath(f), StringComparison.OrdinalIgnoreCase));
+                bool inside = known.Contains(Path.GetFullPath(file)) || folders.Any(f => MusicCollection.isInFolder(file, f));
                 if (inside || folders.Count == 0)
                     added += mo.addFile(file) != null ? 1 : 0;
                 else
