@@ -107,11 +107,14 @@ namespace VelraTix.Tests.Organizer
             Assert.Equal(1, organizer.startWishlistTormeraSession("summer"));
             organizer.switchToWishlistSession("Summer", true);
 
-            // A file dropped from outside is copied into the music folder and lands in the last-added playlist,
-            // which is shown for a session that does not exist.
+            // A music file dropped from outside is copied into the music folder (a text file is not); its path there
+            // is what a playlist it is dropped on gets, and it lands in the last-added playlist, which is shown for a
+            // session that does not exist.
             Directory.CreateDirectory(Path.Combine(dir, "downloads"));
             makeTrack(Path.Combine(dir, "downloads"), "c.mp3", "Band", "Song");
-            organizer.DropToMOTab(ETabButtonsSelection.MOBrowse, new[] { Path.Combine(dir, "downloads", "c.mp3") });
+            File.WriteAllText(Path.Combine(dir, "downloads", "readme.txt"), "not music");
+            Assert.Equal(new[] { Path.Combine(dir, "music", "c.mp3") }, organizer.addFiles(new[] { Path.Combine(dir, "downloads", "c.mp3"), Path.Combine(dir, "downloads", "readme.txt") }));
+            Assert.False(File.Exists(Path.Combine(dir, "music", "readme.txt")));
             Assert.False(organizer.hasWishlistSession("Winter"));
             organizer.switchToWishlistSession("Winter", true);
             organizer.switchToWishlistSession("Winter", false);

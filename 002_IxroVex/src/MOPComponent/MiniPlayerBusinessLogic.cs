@@ -233,12 +233,11 @@ namespace MOPComponent
         }
 
         /// <summary>
-        /// Dropped files join the collection and are inserted into the shown playlist.
+        /// Dropped files join the collection and are inserted into the shown playlist by their paths there.
         /// </summary>
         public void onFilesDropOnPlaylist(CurrentPlaylistDataModel dm, string[] filePaths, int targetIdx)
         {
-            organizer.addFiles(filePaths);
-            Mo.addToPlaylist(dm.CurrentPlaylistName, filePaths, targetIdx);
+            Mo.addToPlaylist(dm.CurrentPlaylistName, organizer.addFiles(filePaths), targetIdx);
             refreshPlaylists();
             showPlaylist(dm, dm.CurrentPlaylistName);
         }
@@ -261,8 +260,7 @@ namespace MOPComponent
         {
             if (!isDropOnPlaylistEnabled(dm, targetIdx))
                 return;
-            organizer.addFiles(filePaths);
-            Mo.addToPlaylist(((PlaylistItem)dm.PlaylistsList[targetIdx]).PlaylistName, filePaths, -1);
+            Mo.addToPlaylist(((PlaylistItem)dm.PlaylistsList[targetIdx]).PlaylistName, organizer.addFiles(filePaths), -1);
             refreshPlaylists();
         }
 

@@ -355,7 +355,7 @@ namespace MOPComponent
             }
         }
 
-        private static bool isMediaFile(string filePath)
+        public static bool isMediaFile(string filePath)
         {
             return mediaExtensions.Contains(Path.GetExtension(filePath).ToLowerInvariant());
         }

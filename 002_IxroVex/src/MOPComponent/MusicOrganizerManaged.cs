@@ -133,7 +133,7 @@ namespace MOPComponent
             if (copyToSecondDevice)
                 copy.start(dragFilePaths, true, file => !SecondDeviceIsEjected() && copyFiles(new[] { file }, SecondDeviceFolder).Count == 1);
             else
-                copy.start(dragFilePaths, false, file => addFiles(new[] { file }) == 1);
+                copy.start(dragFilePaths, false, file => addFiles(new[] { file }).Count == 1);
         }
 
         public override bool SecondDeviceIsEjected()
@@ -297,21 +297,19 @@ namespace MOPComponent
         }
 
         /// <summary>
-        /// Dropped files outside the music folders (and not in the collection yet) are copied into
-        /// the first one. Returns how many joined the collection.
+        /// Dropped media files outside the music folders (and not in the collection yet) are copied
+        /// into the first one; other files are left where they are. Returns the collection's paths of
+        /// the files that joined it.
         /// </summary>
-        public int addFiles(IEnumerable<string> files)
+        public List<string> addFiles(IEnumerable<string> files)
         {
             List<string> folders = mo.MusicFolders;
             HashSet<string> known = new HashSet<string>(mo.getTracks().Select(t => Path.GetFullPath(t.FilePath)), StringComparer.OrdinalIgnoreCase);
-            int added = 0;
-            foreach (string file in files)
+            List<string> added = new List<string>();
+            foreach (string file in files.Where(MusicCollection.isMediaFile))
             {
                 bool inside = known.Contains(Path.GetFullPath(file)) || folders.Any(f => MusicCollection.isInFolder(file, f));
-                if (inside || folders.Count == 0)
-                    added += mo.addFile(file) != null ? 1 : 0;
-                else
-                    added += copyFiles(new[] { file }, folders[0]).Count(f => mo.addFile(f) != null);
+                added.AddRange((inside || folders.Count == 0 ? new List<string>() { file } : copyFiles(new[] { file }, folders[0])).Where(f => mo.addFile(f) != null));
             }
             return added;
         }
