@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using IxroVex;
 using MOP;
 using MOPComponent;
 using Xunit;
@@ -68,9 +69,19 @@ namespace VelraTix.Tests.Organizer
             Assert.Equal(new[] { high, low }, best[0].Select(t => t.FilePath));
             Assert.Equal(low, mo.getDuplicates(DuplicatesRecodingDate.RecordingDateOldest)[0][0].FilePath);
 
-            // Removing one copy leaves no duplicates and keeps the other.
-            mo.deleteFile(low);
+            // Removing one copy asks first, naming the playlists that hold it: "no" keeps it; "yes" leaves no
+            // duplicates and keeps the other.
+            mo.addFile(low);
+            MusicOrganizerManaged organizer = new MusicOrganizerManaged(mo);
+            bool yes = false;
+            List<string> named = new List<string>();
+            CytaRoCallbacks.Action_MoAskDeleteFiles = ask => { named.AddRange(ask.Playlists); return yes; };
+            Assert.False(organizer.deleteFiles(new List<string> { low }));
+            Assert.True(File.Exists(low));
+            yes = true;
+            Assert.True(organizer.deleteFiles(new List<string> { low }));
             Assert.False(File.Exists(low));
+            Assert.Equal(new[] { MusicCollection.Last1000PlaylistName, MusicCollection.Last1000PlaylistName }, named);
             Assert.Empty(mo.getDuplicates(DuplicatesRecodingDate.RecordingDateBest));
             Assert.Contains(mo.getTracks(), t => t.FilePath == high);
         }

@@ -174,7 +174,7 @@ namespace MOPComponent
         }
 
         /// <summary>
-        /// Delete removes the selected files from disk and collection; Append adds them to the
+        /// Delete removes the selected files from disk and collection once the user agrees; Append adds them to the
         /// playlist the mini player shows; Export copies them to the second device and Import
         /// copies the selected device files into the collection.
         /// </summary>
@@ -184,8 +184,8 @@ namespace MOPComponent
             switch (buttonType)
             {
                 case MoTabButtons.Delete:
-                    selected.ForEach(Mo.deleteFile);
-                    refresh();
+                    if (organizer.deleteFiles(selected))
+                        refresh();
                     break;
                 case MoTabButtons.AppendToMPPlaylist:
                     organizer.appendToPlaylist(MoTabHolder.MiniPlayerBusinessLogic.getDataModel().MiniplayerPlaylist.CurrentPlaylistName, selected);

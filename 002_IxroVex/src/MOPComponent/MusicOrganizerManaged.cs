@@ -315,6 +315,22 @@ namespace MOPComponent
         }
 
         /// <summary>
+        /// Asks before deleting the files from disk and the collection, naming the playlists that
+        /// hold them; false when the user keeps them.
+        /// </summary>
+        public bool deleteFiles(List<string> files)
+        {
+            MoAskDeleteFilesDialogViewModel ask = new MoAskDeleteFilesDialogViewModel(MoAskDeleteFilesDialogViewModel.EDialogMode.Delete)
+                                                  { MainInstruction = "Delete " + files.Count + " file(s) from disk?", filesCount = files.Count };
+            foreach (MoPlaylist playlist in mo.getPlaylists().Where(p => p.Files.Intersect(files, StringComparer.OrdinalIgnoreCase).Any()))
+                ask.Playlists.Add(playlist.Name);
+            if (files.Count == 0 || !CytaRoCallbacks.Action_MoAskDeleteFiles(ask))
+                return false;
+            files.ForEach(mo.deleteFile);
+            return true;
+        }
+
+        /// <summary>
         /// Appends the files to the playlist (the last-added playlist when none is named) and shows
         /// it in the mini player.
         /// </summary>
