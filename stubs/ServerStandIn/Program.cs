@@ -629,8 +629,8 @@ namespace ServerStandIn
                 "Update", J("Dialog_API.UpdateBlockUpdate", "UpdateButtonState", 0, "UpdateButtonText", "", "UpdateButtonTooltip", ""),
                 "Buynow", J("Dialog_API.UpdateBlockBuynow", "BuynowButtonState", 1, "BuynowButtonText", "Buy now",
                     "BuynowButtonTooltip", feature == null ? "Not licensed" : "Not licensed: " + feature, "BuynowAtStartup", 0, "BuynowAtEnd", 0,
-                    // A refused feature is answered with the BuyNow dialog (General.dialog_type 2 = buynow); its content is the offer's address.
-                    "DialogDescription", feature == null ? null : J("Dialog_API.CDialogDescription", "General", J("Dialog_API.DialogDescriptionGeneral", "dialog_type", 2,
+                    // The start report and a refused feature's answer carry the BuyNow dialog (General.dialog_type 2 = buynow); its content is the offer's address.
+                    "DialogDescription", J("Dialog_API.CDialogDescription", "General", J("Dialog_API.DialogDescriptionGeneral", "dialog_type", 2,
                         "caption", "Buy now", "content", BaseUrl + "buynow", "modal", true), "Buynow", J("Dialog_API.DialogDescriptionBuyNow", "pos", null))),
                 "AdditionalDlg", J("Dialog_API.UpdateBlockAdditional", "AdditionalDlg", 0), "ContextMenu", new JArray()).ToString();
         }
