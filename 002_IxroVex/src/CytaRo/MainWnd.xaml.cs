@@ -354,6 +354,16 @@ namespace CytaRo
                 licenseManager.openBuyNowDialog();
         }
 
+        /// <summary>
+        /// Shown while anonymous: the login dialog, from which an account can also be created.
+        /// </summary>
+        private void SignInButton_Click(object sender, RoutedEventArgs e)
+        {
+            IxroVex.TormeraLogin login = tormeraInterfaces.getTormeraLogin() as IxroVex.TormeraLogin;
+            if (login != null)
+                login.openLogInDialog();
+        }
+
         private void PlayerPlay_Click(object sender, RoutedEventArgs e)
         {
             PlayerControlCommands.Play();
