@@ -21,9 +21,9 @@ namespace VelraTix.Tests.Network
         }
 
         /// <summary>
-        /// The player bar's picker lists AirplayDataModel's device names and calls useAirplayDevice with the one
-        /// chosen (then hands it the playing item); the player's buffers go to AirPlay as GlobalPlayerComponent
-        /// sets it up.
+        /// The player bar's picker lists AirplayDataModel's device names (this computer first) and calls
+        /// useAirplayDevice with the one chosen (then hands it the playing item); the player's buffers go to AirPlay
+        /// as GlobalPlayerComponent sets it up.
         /// </summary>
         [Fact]
         public void ReceiverChosenInThePlayerBarGetsThePlayingItem()
@@ -40,7 +40,7 @@ namespace VelraTix.Tests.Network
                 endPoint.Addresses.Add(IPAddress.Loopback);
                 speaker.AddAddress(endPoint);
                 Assert.PropertyChanged(AirplayDataModel.Instance, "AirplayDeviceNames", () => AirplayDataModel.Instance.addService(speaker));
-                Assert.Contains("kitchen", AirplayDataModel.Instance.AirplayDeviceNames);
+                Assert.Equal(new[] { string.Empty, "kitchen" }, AirplayDataModel.Instance.AirplayDeviceNames);
 
                 PlayableItem item = new PlayableItem { SourceURL = track };
                 Assert.True(player.Start(item));
@@ -52,8 +52,9 @@ namespace VelraTix.Tests.Network
                     Assert.True(received.GetStream().Read(new byte[4096], 0, 4096) > 0);
                 }
 
-                // An empty name drops the receiver: the buffers stay with the player.
-                Assert.True(AirplayBusinessLogic.Instance.useAirplayDevice(""));
+                // This computer, the picker's first entry (the empty name), drops the receiver: the buffers stay with
+                // the player.
+                Assert.True(AirplayBusinessLogic.Instance.useAirplayDevice(AirplayDataModel.Instance.AirplayDeviceNames[0]));
                 Assert.False(AirplayBusinessLogic.Instance.processBuffer(new byte[16]));
             }
             finally

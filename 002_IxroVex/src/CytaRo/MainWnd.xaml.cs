@@ -400,7 +400,8 @@ namespace CytaRo
         }
 
         /// <summary>
-        /// The AirPlay receiver chosen in the player bar gets what plays from now on.
+        /// The AirPlay receiver chosen in the player bar gets what plays from now on; this computer (the
+        /// empty name) only drops the receiver, so the player keeps the sound.
         /// </summary>
         private void AirplayDevice_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {

@@ -131,7 +131,8 @@ namespace IxroVex
 
           // Set through the singleton, not this instance.
           AirplayDataModel.Instance.IsAirplayDetected = (allDevices.Count > 0);
-          AirplayDataModel.Instance.AirplayDeviceNames = allDevices.Keys.ToList();
+          // The empty name first: this computer, which useAirplayDevice takes as no receiver.
+          AirplayDataModel.Instance.AirplayDeviceNames = new[] { string.Empty }.Concat(allDevices.Keys).ToList();
         }
       }
     }
@@ -154,7 +155,7 @@ namespace IxroVex
           }
 
           AirplayDataModel.Instance.IsAirplayDetected = (allDevices.Count > 0);
-          AirplayDataModel.Instance.AirplayDeviceNames = allDevices.Keys.ToList();
+          AirplayDataModel.Instance.AirplayDeviceNames = new[] { string.Empty }.Concat(allDevices.Keys).ToList();
         }
       }
 
