@@ -354,6 +354,16 @@ namespace CytaRo
                 licenseManager.openBuyNowDialog();
         }
 
+        /// <summary>
+        /// Shown while anonymous: the login dialog, from which an account can also be created.
+        /// </summary>
+        private void SignInButton_Click(object sender, RoutedEventArgs e)
+        {
+            IxroVex.TormeraLogin login = tormeraInterfaces.getTormeraLogin() as IxroVex.TormeraLogin;
+            if (login != null)
+                login.openLogInDialog();
+        }
+
         private void PlayerPlay_Click(object sender, RoutedEventArgs e)
         {
             PlayerControlCommands.Play();
@@ -390,7 +400,8 @@ namespace CytaRo
         }
 
         /// <summary>
-        /// The AirPlay receiver chosen in the player bar gets what plays from now on.
+        /// The AirPlay receiver chosen in the player bar gets what plays from now on; this computer (the
+        /// empty name) only drops the receiver, so the player keeps the sound.
         /// </summary>
         private void AirplayDevice_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
