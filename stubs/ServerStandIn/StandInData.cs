@@ -123,9 +123,10 @@ namespace ServerStandIn
                 "currentlyPlaying", playing);
         }
 
-        JObject Label(string type, int id, string text, int count, string nav, params object[] more)
+        /// <summary>A label; its navigation target type names the jData type of the view it leads to.</summary>
+        JObject Label(string type, int id, string text, int count, string nav, string target, params object[] more)
         {
-            var o = J(type, "itemID", id, "text", text, "count", count, "navigationURL", nav, "navigationTargetType", "list", "logo", null,
+            var o = J(type, "itemID", id, "text", text, "count", count, "navigationURL", nav, "navigationTargetType", target, "logo", null,
                 "w", 0, "h", 0, "isPinnable", 1, "isPinned", pinned.Contains(id) ? 1 : 0);
             for (int i = 0; i < more.Length; i += 2) o[(string)more[i]] = JToken.FromObject(more[i + 1]);
             return o;
@@ -373,7 +374,7 @@ namespace ServerStandIn
                 }
             string kind = segs.Count > 1 ? segs[1] : "radio", basePath = "/broadcast/" + kind + "/browse/HomeView/";
             var head = J(null, "basePath", basePath, "resource", res, "revision", revision, "isBackEnabled", History(res).Count > 1, "isHome", key == null,
-                "isPinned", null, "breadcrumbs", new JArray(Label(B + "Label", 999, "Home", 0, "../")), "query", query, "data_dropTargetForTypes", new JArray("station", "podcast", "program"));
+                "isPinned", null, "breadcrumbs", new JArray(Label(B + "Label", 999, "Home", 0, "../", kind == "tv" ? T + "BrowseListView" : kind == "podcast" ? B + "BrowseListView" : R + "HomeListView")), "query", query, "data_dropTargetForTypes", new JArray("station", "podcast", "program"));
             JObject view;
             if (kind == "tv") view = TvView(segs, key, val, qs, query, head);
             else if (kind == "podcast") view = PodcastView(segs, key, val, qs, query, head);
@@ -389,12 +390,12 @@ namespace ServerStandIn
             switch (key)
             {
                 case null:
-                    var home = Genres.Select((g, i) => Label(B + "Genre", 1000 + i, g[1], list.Count(s => s.genre == g[0]), "genre/" + g[0] + "/", "genreUID", g[0]))
-                        .Concat(Countries.Select((c, i) => Label(B + "Country", 1100 + i, c[1], list.Count(s => s.country == c[0]), "country/" + c[0] + "/", "countryCode", c[0])))
-                        .Concat(favLists.Select((f, i) => Label(B + "FavList", 1210 + i, f.Key, f.Value.Count(id => stations.Any(s => s.id == id)), "favorites/", "favListUID", f.Key)))
+                    var home = Genres.Select((g, i) => Label(B + "Genre", 1000 + i, g[1], list.Count(s => s.genre == g[0]), "genre/" + g[0] + "/", R + "BrowseListView", "genreUID", g[0]))
+                        .Concat(Countries.Select((c, i) => Label(B + "Country", 1100 + i, c[1], list.Count(s => s.country == c[0]), "country/" + c[0] + "/", R + "BrowseListView", "countryCode", c[0])))
+                        .Concat(favLists.Select((f, i) => Label(B + "FavList", 1210 + i, f.Key, f.Value.Count(id => stations.Any(s => s.id == id)), "favorites/", R + "FavoriteListView", "favListUID", f.Key)))
                         .Concat(new[] {
-                            Label(B + "Label", 1201, "Recently played", recent.Count, "recent/"), Label(B + "Label", 1202, "Banned", blacklist.Count, "blacklist/") })
-                        .Concat(stations.Where(s => pinned.Contains(s.id)).Select(s => Label(B + "PinnedItem", s.id, s.name, 1, "station/" + s.uid + "/")));
+                            Label(B + "Label", 1201, "Recently played", recent.Count, "recent/", R + "BrowseListView"), Label(B + "Label", 1202, "Banned", blacklist.Count, "blacklist/", R + "BlackListView") })
+                        .Concat(stations.Where(s => pinned.Contains(s.id)).Select(s => Label(B + "PinnedItem", s.id, s.name, 1, "station/" + s.uid + "/", R + "SingleStationView")));
                     return J(R + "HomeListView", "data", A(home), "allStationsCount", stations.Count, "filteredStationsCount", list.Count());
                 case "station":
                     var st = stations.FirstOrDefault(s => s.uid == val) ?? throw new Fail(404, 404, "station unknown");
@@ -415,7 +416,7 @@ namespace ServerStandIn
                 "isDeleteFavListEnabled", false, "suitableForMassripping", items.Count > 1, "massrippingTitle", "Record all",
                 // A list of several stations can be recorded as a whole: the address of that recording is the list's own.
                 "massrippingNavigationURL", items.Count > 1 ? key + "/" + (val == null ? string.Empty : val + "/") : null,
-                "recordingStationsNavigationURL", null, "leftSideItems", A(Genres.Select((g, i) => Label(B + "Genre", 1000 + i, g[1], 0, "genre/" + g[0] + "/", "genreUID", g[0]))));
+                "recordingStationsNavigationURL", null, "leftSideItems", A(Genres.Select((g, i) => Label(B + "Genre", 1000 + i, g[1], 0, "genre/" + g[0] + "/", R + "BrowseListView", "genreUID", g[0]))));
         }
 
         JObject PodcastView(List<string> segs, string key, string val, System.Collections.Specialized.NameValueCollection qs, string query, JObject head)
@@ -456,7 +457,7 @@ namespace ServerStandIn
                 && (key != "SearchView" || Has(s.name, query) || Has(s.description, query)));
             list = qs["orderBy"] == "NAME" ? list.OrderBy(s => s.name) : qs["orderBy"] == "DATE" ? list.OrderByDescending(s => s.episodes.Max(e => e.date)) : list.OrderBy(s => s.id);
             string labelType = mode == "genreName" ? T + "Genre" : mode == "date" ? T + "Date" : T + "Channel";
-            var left = leftKeys.Select((k, i) => Label(labelType, 1300 + i, k, tv.Count(s => keys(s).Contains(k)), null));
+            var left = leftKeys.Select((k, i) => Label(labelType, 1300 + i, k, tv.Count(s => keys(s).Contains(k)), null, T + "BrowseListView"));
             return J(T + "BrowseListView", "data", A(list.Select(ProgramItem)), "leftSideMode", mode, "leftSideItems", A(left),
                 "leftSideSelectedItems", new JArray(sel.Select(k => 1300 + leftKeys.IndexOf(k))));
         }

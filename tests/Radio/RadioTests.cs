@@ -86,10 +86,21 @@ namespace VelraTix.Tests.Radio
             Assert.True(done());
         }
 
+        /// <summary>
+        /// Home's tiles as AutoRipServerListParser keeps them (labels whose navigation target type
+        /// names a jData type); a genre tile gives its stations.
+        /// </summary>
         [Fact]
-        public void GenreGivesItsStations()
+        public void GenreTileOfHomeGivesItsStations()
         {
-            List<RTStreamItem> stations = Browse("genre/g1/");
+            BrowseListView home = View(string.Empty);
+            Func<IEnumerable<jData.ListItem>, List<jData.broadcast.Label>> kept = items => items.OfType<jData.broadcast.Label>()
+                .Where(label => jData.ValidateJsonHelper.IsNavigationTargetTypeValid(label.navigationTargetType)).ToList();
+            List<jData.broadcast.Label> tiles = kept(home.data);
+            Assert.Contains(tiles, tile => tile is jData.broadcast.FavList);
+            Assert.Contains(tiles, tile => tile.navigationURL == "blacklist/");
+
+            List<RTStreamItem> stations = Browse(tiles.OfType<jData.broadcast.Genre>().First(genre => genre.text == "Rock").navigationURL);
 
             Assert.Equal(new[] { "Harbour Rock FM", "Riverside Rock" }, stations.Select(s => s.StreamName));
             Assert.Equal(new[] { 128, 192 }, stations.Select(s => s.Bitrate));
