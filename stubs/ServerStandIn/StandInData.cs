@@ -396,7 +396,7 @@ namespace ServerStandIn
                         .Concat(new[] {
                             Label(B + "Label", 1201, "Recently played", recent.Count, "recent/", R + "BrowseListView"), Label(B + "Label", 1202, "Banned", blacklist.Count, "blacklist/", R + "BlackListView") })
                         .Concat(stations.Where(s => pinned.Contains(s.id)).Select(s => Label(B + "PinnedItem", s.id, s.name, 1, "station/" + s.uid + "/", R + "SingleStationView")));
-                    return J(R + "HomeListView", "data", A(home), "allStationsCount", stations.Count, "filteredStationsCount", list.Count());
+                    return J(R + "HomeListView", "data", A(home), "allStationsCount", stations.Count, "filteredStationsCount", list.Count(), "leftSideItems", GenreButtons());
                 case "station":
                     var st = stations.FirstOrDefault(s => s.uid == val) ?? throw new Fail(404, 404, "station unknown");
                     return J(R + "SingleStationView", "stationDetails", StationItem(st), "isPinned", pinned.Contains(st.id) ? 1 : 0, "allStationsCount", stations.Count, "filteredStationsCount", 1);
@@ -416,8 +416,11 @@ namespace ServerStandIn
                 "isDeleteFavListEnabled", false, "suitableForMassripping", items.Count > 1, "massrippingTitle", "Record all",
                 // A list of several stations can be recorded as a whole: the address of that recording is the list's own.
                 "massrippingNavigationURL", items.Count > 1 ? key + "/" + (val == null ? string.Empty : val + "/") : null,
-                "recordingStationsNavigationURL", null, "leftSideItems", A(Genres.Select((g, i) => Label(B + "Genre", 1000 + i, g[1], 0, "genre/" + g[0] + "/", R + "BrowseListView", "genreUID", g[0]))));
+                "recordingStationsNavigationURL", null, "leftSideItems", GenreButtons());
         }
+
+        /// <summary>The genres on the left side of every radio view, Home included.</summary>
+        JArray GenreButtons() { return A(Genres.Select((g, i) => Label(B + "Genre", 1000 + i, g[1], 0, "genre/" + g[0] + "/", R + "BrowseListView", "genreUID", g[0]))); }
 
         JObject PodcastView(List<string> segs, string key, string val, System.Collections.Specialized.NameValueCollection qs, string query, JObject head)
         {

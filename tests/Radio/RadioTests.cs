@@ -87,8 +87,8 @@ namespace VelraTix.Tests.Radio
         }
 
         /// <summary>
-        /// Home's tiles as AutoRipServerListParser keeps them (labels whose navigation target type
-        /// names a jData type); a genre tile gives its stations.
+        /// Home's tiles and left side as AutoRipServerListParser keeps them (labels whose navigation
+        /// target type names a jData type); a genre tile is followed as RadioView follows a chosen label.
         /// </summary>
         [Fact]
         public void GenreTileOfHomeGivesItsStations()
@@ -97,6 +97,7 @@ namespace VelraTix.Tests.Radio
             Func<IEnumerable<jData.ListItem>, List<jData.broadcast.Label>> kept = items => items.OfType<jData.broadcast.Label>()
                 .Where(label => jData.ValidateJsonHelper.IsNavigationTargetTypeValid(label.navigationTargetType)).ToList();
             List<jData.broadcast.Label> tiles = kept(home.data);
+            Assert.Equal(new[] { "Rock", "Pop", "Jazz", "News" }, kept(home.leftSideItems).Select(label => label.text));
             Assert.Contains(tiles, tile => tile is jData.broadcast.FavList);
             Assert.Contains(tiles, tile => tile.navigationURL == "blacklist/");
 

@@ -71,11 +71,21 @@ namespace CytaRo.Views
 				navigate(radioOf(sender), item.ViewPath ?? basePath, item.NavigationUrl);
 		}
 
+		/// <summary>
+		/// A label chosen in the list (on Home a genre, a country, a favourite list, the Banned list)
+		/// opens its view as NavigateTo_Click does; the stations chosen are what the buttons act on.
+		/// </summary>
 		private void Stations_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			RTBusinessLogic radio = radioOf(sender);
 			if (radio == null)
 				return;
+			RTListLabelItem label = e.AddedItems.Count == 1 ? e.AddedItems[0] as RTListLabelItem : null;
+			if (label != null && label.NavigationUrl != null)
+			{
+				navigate(radio, label.ViewPath ?? basePath, label.NavigationUrl);
+				return;
+			}
 			radio.DataModel.RipDataContext.SetSelectedItems(((ListBox)sender).Items, e.RemovedItems, e.AddedItems);
 			radio.ListSelectionChanged();
 		}
