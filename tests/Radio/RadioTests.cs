@@ -204,10 +204,11 @@ namespace VelraTix.Tests.Radio
         /// <summary>
         /// While this client fulfils a wishlist, the server names the stations playing a wished track
         /// (RTBusinessLogic hands the event to RipperManager.StartListenEventHandler, which records the
-        /// stream from the data it carries) and says when that ends.
+        /// stream from the data it carries) and says when that ends (StopListenEventHandler stops the
+        /// recording). Stopping the fulfilment while two stations record answers at once.
         /// </summary>
         [Fact]
-        public void WishedTrackOnAStationIsAnnouncedAndItsStreamRecorded()
+        public void WishedTrackOnTwoStationsIsRecordedUntilTheFulfilmentStops()
         {
             standIn.StartEvents();
             Assert.True(TormeraEventsFacade.Instance.Login(session.jid, session.session_id));
@@ -223,19 +224,30 @@ namespace VelraTix.Tests.Radio
             Assert.True(WishlistAPI.startFulfilling(null, wishlist, "anon-uuid"));
             WaitUntil(() => started("st1") != null && started("st2") != null);
 
-            var station = new RTStreamItem();
-            station.initFromExtendedStreamBase(started("st1").stream);
-            var events = new Events();
-            var recorder = new StreamRecorder(station, events.Folder, new BroadcastAPINotificationThread(), new FailedServerManager(), events);
-            recorder.Start_NEW_WishHunting(station.extendedStreamData);
-            WaitUntil(() => Interlocked.Read(ref events.Bytes) > 8000);
-            recorder.Stop((int)RipperManager.eKillItemCode.stop_event_from_server);
-            WaitUntil(() => events.File != null);
-            Assert.True(new FileInfo(events.File.filePath).Length >= 8000);
-            Directory.Delete(events.Folder, true);
+            var notifications = new BroadcastAPINotificationThread();
+            var events = new[] { new Events(), new Events() };
+            var recorders = new[] { "st1", "st2" }.Select((uid, i) =>
+            {
+                var station = new RTStreamItem();
+                station.initFromExtendedStreamBase(started(uid).stream);
+                var recorder = new StreamRecorder(station, events[i].Folder, notifications, new FailedServerManager(), events[i]);
+                recorder.Start_NEW_WishHunting(station.extendedStreamData);
+                return recorder;
+            }).ToList();
+            WaitUntil(() => events.All(e => Interlocked.Read(ref e.Bytes) > 8000));
 
+            Stopwatch watch = Stopwatch.StartNew();
             Assert.True(WishlistAPI.stopFulfilling(false, wishlist, "anon-uuid"));
+            Assert.True(watch.ElapsedMilliseconds < 5000);
             WaitUntil(() => { lock (received) return received.OfType<StopListen>().Count(e => e.streamUID == "st1" || e.streamUID == "st2") == 2; });
+            recorders.ForEach(recorder => recorder.Stop((int)RipperManager.eKillItemCode.stop_event_from_server));
+            WaitUntil(() => events.All(e => e.StopCode == (int)RipperManager.eKillItemCode.stop_event_from_server && e.File != null));
+            foreach (Events e in events)
+            {
+                Assert.True(new FileInfo(e.File.filePath).Length >= 8000);
+                Directory.Delete(e.Folder, true);
+            }
+            notifications.Stop();
             TormeraEventsFacade.Instance.RemoveMessageListener("broadcaststream", null, listener);
             WishlistAPI.deleteWishlist(wishlist);
         }

@@ -205,6 +205,10 @@ namespace IxroVex.AutoRipContext
             try
             {
                 var request = (HttpWebRequest)WebRequest.Create(url);
+                // A stream holds its connection while it records: each station's stream gets a
+                // connection group of its own, so it takes none of the connections per host the
+                // server's API calls need (a mirror may be on the API's host).
+                request.ConnectionGroupName = StreamUID;
                 var response = request.GetResponse();
                 _mirrorUrl = url;
                 _notifications.NotifyBroadcastStreamConnectionSucceeded(StreamUID, url, response.Headers.ToString(),
