@@ -240,6 +240,7 @@ namespace IxroVex.AutoRipContext
         
         private BroadcastAPINotificationThread.Worker workerObject;
         private Thread workerThread;
+        private readonly object workerStartLock = new object();
 
         private List<string> stoppedStreams; 
 
@@ -269,15 +270,18 @@ namespace IxroVex.AutoRipContext
         }
 
         /// <summary>
-        /// The worker thread is started lazily on the first event. This check is not locked, so two
-        /// concurrent first calls could each start a thread.
+        /// The worker thread is started lazily on the first event, once: recorders connecting
+        /// together call this at the same time.
         /// </summary>
         protected void Notify(IxroVex.TormeraServerAPI.BroadcastStreamAPI o, string streamUid, Int32 requestNumber, BroadcastAPINotificationThread.eRequestType req)
         {
-            if (workerThread == null)
+            lock (workerStartLock)
             {
-                workerThread = new Thread(workerObject.DoWork);
-                workerThread.Start();
+                if (workerThread == null)
+                {
+                    workerThread = new Thread(workerObject.DoWork);
+                    workerThread.Start();
+                }
             }
             workerObject.QueueRequest(o, streamUid, requestNumber, req);
         }
