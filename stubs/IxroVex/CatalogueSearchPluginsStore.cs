@@ -1,3 +1,5 @@
+// Stands in for the search plugins manager (an outside engine no package registry serves): one
+// plugin, "Catalogue", searching the server's music catalogue through CatalogueBackgroundSearcher.
 using System.Collections.Generic;
 
 namespace SearchMusic

@@ -1,3 +1,6 @@
+// Stands in for the stream ripping engine behind IRippingWrapper (an outside engine no package
+// registry serves): a plain recorder that reads a station's stream from its mirrors and writes it
+// to one file; no track cutting by fingerprint and no sound output.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,3 +1,5 @@
+// Stands in for the plugin search engine behind IBackgroundSearcher (an outside engine no package
+// registry serves): each plugin asked for looks the text up in the server's music catalogue.
 using System.Collections.Generic;
 using System.Linq;
 using IxroVex.TormeraServerAPI;

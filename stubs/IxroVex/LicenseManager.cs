@@ -1,3 +1,6 @@
+// Stands in for the licence system (licence store and activation) behind ILicenseManager, which
+// no package registry serves: it holds no licence and always refuses one, so every feature is at
+// level 0, no subscription is found and Buy Now stays offered as the dialog server says.
 using System;
 using System.Collections.Generic;
 using ManagedInterfaces;
