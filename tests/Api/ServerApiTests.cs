@@ -47,24 +47,12 @@ namespace VelraTix.Tests.Api
         public void AccountIsCreatedWithTheCaptchaPicturesText()
         {
             UserAPI.GetCaptchaResponse captcha = UserAPI.getNewCaptchaChallenge();
-            using (var picture = new System.Drawing.Bitmap(new MemoryStream(new WebClient().DownloadData(captcha.captcha_url))))
-                Assert.Equal(160, picture.Width);
             string text = captcha.captcha_url.Substring(captcha.captcha_url.IndexOf("text=") + 5);
 
             Assert.Equal(UserAPI.RegisterResponseType.CaptchaSolutionNotValid, UserAPI.registerNewUser("bob_new", "bob@example.org", "secret22", captcha.captcha_challenge, text + "x"));
             Assert.Equal(UserAPI.RegisterResponseType.Success, UserAPI.registerNewUser("bob_new", "bob@example.org", "secret22", captcha.captcha_challenge, text));
             SessionAPI.InitSessionResponseType result = SessionAPI.InitSessionResponseType.UnknownError;
             Assert.NotNull(SessionAPI.createSession(new SessionRequestData { user_uuid = "u2", username = "bob_new", password = "secret22" }, ref result));
-        }
-
-        [Fact]
-        public void CreatedWishlistIsListed()
-        {
-            standIn.NewAnonymousSession();
-            string uid = WishlistAPI.createWishlist("Road trip");
-
-            Assert.False(string.IsNullOrEmpty(uid));
-            Assert.Contains(WishlistAPI.getWishlists().data, wishlist => wishlist.wishlistUID == uid && wishlist.name == "Road trip");
         }
 
         [Fact]

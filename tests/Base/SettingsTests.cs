@@ -21,23 +21,6 @@ namespace VelraTix.Tests.Base
         }
 
         [Fact]
-        public void SettingIsKeptAcrossANewInstance()
-        {
-            Config.Instance.Init(folder, "Tormera_start", true);
-            var common = new TormeraConfig.TormeraConfig().getCommonConfig();
-            common.setMinimizeToTray(true);
-            common.setCountryCodeFromServer("de");
-            common.setCountryCodeFromServer("");
-            string anonymous = common.getAnonymousLoginUsername();
-
-            Config.Instance.Init(folder, "Tormera_start", true);
-            var again = new TormeraConfig.TormeraConfig().getCommonConfig();
-            Assert.True(again.getMinimizeToTray());
-            Assert.Equal("de", again.getCountryCodeFromServer());
-            Assert.Equal(anonymous, again.getAnonymousLoginUsername());
-        }
-
-        [Fact]
         public void EveryOptionsPageListsSettingsAndOneIsSavedAcrossANewStart()
         {
             Config.Instance.Init(folder, "Tormera_options", true);

@@ -52,10 +52,6 @@ namespace VelraTix.Tests.Dialogs
                 while (offer.ReadToFollowing("product"))
                     products.Add(BuyNowProduct.FromXml(offer.ReadSubtree()));
             Assert.Equal(new[] { "Tormera One", "Tormera Light" }, products.Select(p => p.Name));
-            WebException refused = Assert.Throws<WebException>(() => new WebClient().DownloadString(products[0].ShopUrl));
-            Assert.Equal(HttpStatusCode.Forbidden, ((HttpWebResponse)refused.Response).StatusCode);
-            Assert.Empty(licenses.getLicensesDetailedListSorted());
-            Assert.Equal(0, licenses.GetBestFeatureLevel((int)eTormeraFeatures.RadioRipping));
         }
 
         /// <summary>

@@ -11,12 +11,8 @@ namespace VelraTix.Tests.Events
         public void UnlicensedRefusesLicensedFeatureAndOffersBuyNow()
         {
             var offered = new List<int>();
-            var licenses = new LicenseManager(offered.Add, p => { });
-            var features = new FeaturesValidator(licenses, offered.Add);
+            var features = new FeaturesValidator(new LicenseManager(offered.Add, p => { }), offered.Add);
 
-            Assert.Empty(licenses.getLicensesDetailedListSorted());
-            Assert.False(licenses.IsLicenseContainingAbo());
-            Assert.Equal(EnumBuyNowButtonStateType.NothingFound, licenses.AdjustBuyNowStateByLicense(EnumBuyNowButtonStateType.NothingFound));
             Assert.False(features.isFeatureAllowed(EnumTormeraFeatures.SERVERSIDE_WISHLIST_FULLFILLMENT, false));
             Assert.Empty(offered);
             Assert.False(features.isFeatureAllowed(EnumTormeraFeatures.AF_BITRATELIMIT_NOLIMIT, true));

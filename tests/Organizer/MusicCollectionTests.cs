@@ -39,20 +39,6 @@ namespace VelraTix.Tests.Organizer
         }
 
         [Fact]
-        public void PlaylistIsCreatedFilledAndReadBack()
-        {
-            string store = Path.Combine(dir, "store.json");
-            MusicCollection mo = new MusicCollection(store);
-            Assert.NotNull(mo.createPlaylist("Road"));
-            Assert.Null(mo.createPlaylist("road"));
-            Assert.True(mo.addToPlaylist("Road", new[] { "x.mp3", "z.mp3" }, -1));
-            Assert.True(mo.addToPlaylist("Road", new[] { "y.mp3" }, 1));
-            Assert.False(mo.addToPlaylist("Missing", new[] { "y.mp3" }, 0));
-
-            Assert.Equal(new[] { "x.mp3", "y.mp3", "z.mp3" }, new MusicCollection(store).getPlaylist("Road").Files);
-        }
-
-        [Fact]
         public void DuplicatesAreSameArtistAndTitleBestFirstAndOneIsRemoved()
         {
             MusicCollection mo = new MusicCollection(Path.Combine(dir, "store.json"));

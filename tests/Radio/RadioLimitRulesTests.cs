@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Threading;
 using IxroVex.AutoRipContext;
 using Xunit;
 
@@ -14,15 +13,30 @@ namespace VelraTix.Tests.Radio
             Assert.Equal(new List<int> { 5, 10, 20 }, limits);
         }
 
-        [Fact]
-        public void FailedStreamIsRememberedUntilCleared()
+        // The failures as minutes pass: each entry is made older by the given time.
+        class AgingFailures : FailedServerManager
         {
-            FailedServerManager manager = new FailedServerManager();
-            manager.AddFailedServer("stream-1");
-            Assert.True(manager.IsServerFailed("stream-1"));
-            Assert.False(manager.IsServerFailed("stream-2"));
-            manager.ClearFaliedServerList();
-            Assert.False(manager.IsServerFailed("stream-1"));
+            public void Age(int minutes)
+            {
+                foreach (FailedServer failed in serverList) failed.failedTime = failed.failedTime.AddMinutes(-minutes);
+            }
+        }
+
+        /// <summary>
+        /// The radio skips a stream that failed (RipperManager.FindNextServer) for five minutes after its last failure.
+        /// </summary>
+        [Fact]
+        public void FailedStreamIsSkippedForFiveMinutesAfterItsLastFailure()
+        {
+            AgingFailures failures = new AgingFailures();
+            failures.AddFailedServer("stream-1");
+            failures.Age(4);
+            failures.AddFailedServer("stream-1");
+            failures.Age(4);
+            Assert.True(failures.IsServerFailed("stream-1"));
+
+            failures.Age(2);
+            Assert.False(failures.IsServerFailed("stream-1"));
         }
     }
 }

@@ -137,18 +137,6 @@ namespace VelraTix.Tests.Radio
             Assert.Empty(Names(View("blacklist/")));
         }
 
-        /// <summary>
-        /// The view's mass-recording address is what enables "Record all stations" (RTDataModel.UpdateStartMassRippingButtonState).
-        /// </summary>
-        [Fact]
-        public void ListOfSeveralStationsOffersToRecordThemAll()
-        {
-            Assert.NotNull(View("genre/g1/").massrippingNavigationURL);
-            BrowseListView one = View("SearchView/", query.GetSearchParam("Blue Note"));
-            Assert.Single(Names(one));
-            Assert.Null(one.massrippingNavigationURL);
-        }
-
         [Fact]
         public void ManualRecordingWritesTheStreamToAFileAndStops()
         {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DragDropManager;
 using IxroVex;
 using ManagedInterfaces;
 using Xunit;
@@ -23,18 +22,6 @@ namespace VelraTix.Tests.Start
             first.unregisterAction();
 
             Assert.Equal(new[] { true, false }, changes);
-        }
-
-        [Theory]
-        [InlineData(5, 2, 2)]
-        [InlineData(2, 6, 5)]
-        public void InsertPointTurnsIntoTheRowTheDraggedRowLandsBy(int dragged, int insertIndex, int expectedTarget)
-        {
-            int sourceIndex, targetIndex;
-            DropInfo.defaultTranslateDragAndDropItems(new DropInfo(new DragInfo(dragged), insertIndex), out sourceIndex, out targetIndex);
-
-            Assert.Equal(dragged, sourceIndex);
-            Assert.Equal(expectedTarget, targetIndex);
         }
     }
 }

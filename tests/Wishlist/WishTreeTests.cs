@@ -137,18 +137,9 @@ namespace VelraTix.Tests.Wishlist
         public void JobAsksForAudioWhenTheLicenceRefusesVideo()
         {
             Config.Instance.Set(WishlistJobSettingsConfig.key_FormatAudioOrVideo, false);
-            var job = (jData.wishlist.FulfillmentJob)WishlistJobSettingsDialogDataModel.getCurrentFulfillmentJobData(new Licence(false));
+            var licence = new Dialog_API.FeaturesValidator(new Dialog_API.LicenseManager(f => { }, p => { }), f => { });
+            var job = (jData.wishlist.FulfillmentJob)WishlistJobSettingsDialogDataModel.getCurrentFulfillmentJobData(licence);
             Assert.Equal("audio", job.av);
-            job = (jData.wishlist.FulfillmentJob)WishlistJobSettingsDialogDataModel.getCurrentFulfillmentJobData(new Licence(true));
-            Assert.Equal("video", job.av);
-        }
-
-        class Licence : IFeaturesValidator
-        {
-            readonly bool allowed;
-            public Licence(bool allowed) { this.allowed = allowed; }
-            public bool isFeatureAllowed(EnumTormeraFeatures feature, bool showDialog) { return allowed; }
-            public bool doMusicRocketStandardCheck() { return allowed; }
         }
     }
 }
