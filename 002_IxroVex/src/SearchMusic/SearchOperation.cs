@@ -33,6 +33,10 @@ namespace SearchMusic
         /// Every item shown, by its item id, with the id of the item it follows.
         /// </summary>
         private readonly Dictionary<int, CacheGroupItem> itemsById = new Dictionary<int, CacheGroupItem>();
+        /// <summary>
+        /// Results that came before their group (events may overtake the reply); added with it.
+        /// </summary>
+        private readonly List<ListItem> resultsWithoutGroup = new List<ListItem>();
         private int totalResultsCount;
         private volatile bool isCanceled;
         private volatile bool isDestroyed;
@@ -149,6 +153,7 @@ namespace SearchMusic
                 else if (searchEvent is RefreshList)
                 {
                     itemsById.Clear();
+                    resultsWithoutGroup.Clear();
                     totalResultsCount = 0;
                     dataModel.clearSearchDataModel(false);
                 }
@@ -161,8 +166,8 @@ namespace SearchMusic
 
         /// <summary>
         /// Adds groups and results; a result goes into its group (by groupID) and is shown below
-        /// it, all of them or, with BestOnly, the first with a "show all" row. The first group added
-        /// fires the top-hits callback.
+        /// it, all of them or, with BestOnly, the first with a "show all" row; a result whose group
+        /// has not come yet waits for it. The first group added fires the top-hits callback.
         /// </summary>
         private void addItems(List<ListItem> items, int? predecessorId)
         {
@@ -190,7 +195,7 @@ namespace SearchMusic
                 CacheGroupItem groupItem;
                 if (!itemsById.TryGetValue(item.groupID, out groupItem) || groupItem.GetGroup() == null)
                 {
-                    Logger.Instance().WriteLog(LogLevels.debug, logId + " search result without its group dropped: " + item.itemID);
+                    resultsWithoutGroup.Add(item);
                     continue;
                 }
                 group = groupItem.GetGroup();
@@ -211,6 +216,12 @@ namespace SearchMusic
                 {
                     dataModel.TracksAndSearchResults.Insert(endOfGroup(group), new ShowAllResultsOfGroupItem(group.ListItemData, showAllResultsOfGroup));
                 }
+            }
+            List<ListItem> groupCame = resultsWithoutGroup.Where(item => itemsById.ContainsKey(item.groupID)).ToList();
+            resultsWithoutGroup.RemoveAll(groupCame.Contains);
+            if (groupCame.Count > 0)
+            {
+                addItems(groupCame, null);
             }
             updateCounts();
             if (groupAdded && onTopHitsAdded != null)
