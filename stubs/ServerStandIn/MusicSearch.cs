@@ -1,9 +1,9 @@
 // Stand-in for the product's web server (music search part): a search that asks for it (search.dosearch with
 // search.searchSources) has the searching client's plugins look for each track it found, one DoSearch event per
 // track through the events stand-in; the results the client uploads for that track (same artist and title) become
-// the search's result rows (TrackSearchResult in the track's group), pushed to the client as InsertItems of the
-// search resource, and a ResourceTerminated ends the search once every plugin is done. A new search of the same
-// resource cancels the plugin searches of the one before (CancelSearch).
+// the search's result rows (TrackSearchResult in the track's group, its navigationURL the address the plugin found it
+// at), pushed to the client as InsertItems of the search resource, and a ResourceTerminated ends the search once every
+// plugin is done. A new search of the same resource cancels the plugin searches of the one before (CancelSearch).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,7 +59,7 @@ namespace ServerStandIn
                 var rows = (body["results"] as JArray ?? new JArray()).OfType<JObject>()
                     .Where(r => Has((string)r["titleName"] ?? string.Empty, s.track.title) && Has((string)r["artistName"] ?? string.Empty, ArtistOf(s.track).name))
                     .Select(r => J(M + "TrackSearchResult", "itemID", nextItemId++, "groupID", s.group, "title", r["titleName"], "av", (bool?)r["isVideo"] == true ? "video" : "audio",
-                        "duration", int.TryParse((string)r["duration"], out duration) ? duration : (int?)null)).ToList();
+                        "duration", int.TryParse((string)r["duration"], out duration) ? duration : (int?)null, "navigationURL", r["resolvingInformation"]?["url"])).ToList();
                 if (rows.Count > 0) PostToSession(s.session, J("jData.events.List.InsertItems", "functionality", "media", "resource", s.resource, "data", A(rows), "predecessorItemID", null));
             }
             else if (kind == "status" && (body["status"] as JObject ?? new JObject()).Properties().All(p => (string)p.Value != "started" && (string)p.Value != "canceling"))

@@ -55,7 +55,8 @@ namespace VelraTix.Tests.Search
         /// <summary>
         /// A search (here of a compilation, which an unlicensed user may search) gives the compilation's tracks as
         /// groups at once; the server has the client's catalogue plugin look for each (DoSearch), and what the plugin
-        /// finds comes back as the rows of the search resource, one in each group, then the resource ends.
+        /// finds comes back as the rows of the search resource, one in each group with the address the plugin found it at
+        /// (what Play plays), then the resource ends.
         /// </summary>
         [Fact]
         public void SearchShowsARowPerTrackThatTheCataloguePluginFinds()
@@ -81,8 +82,8 @@ namespace VelraTix.Tests.Search
             Assert.Equal(new[] { "Tide Line", "Broken Radio", "Northbound" }, groups.Select(track => track.title));
             Assert.True(ended);
             lock (rows)
-                Assert.Equal(groups.Select(track => track.itemID + " " + track.title + " " + track.duration).OrderBy(row => row),
-                    rows.Select(row => row.groupID + " " + row.title + " " + row.duration).OrderBy(row => row));
+                Assert.Equal(groups.Select(track => track.itemID + " " + track.title + " " + track.duration + " http://" + TormeraServerBaseAPI.ServerAddress + "/media/" + track.trackUID + ".mp3").OrderBy(row => row),
+                    rows.Select(row => row.groupID + " " + row.title + " " + row.duration + " " + row.navigationURL).OrderBy(row => row));
         }
     }
 }

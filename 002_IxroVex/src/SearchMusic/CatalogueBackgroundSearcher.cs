@@ -7,7 +7,8 @@ namespace SearchMusic
 {
     /// <summary>
     /// Stand-in for the plugin search engine (outside): each plugin asked for looks the search text
-    /// up in the server's catalogue (tracks whose title or artist match), 10 results per page.
+    /// up in the server's catalogue (tracks whose title or artist match), 10 results per page; a
+    /// result is found at the server's audio of its track.
     /// </summary>
     public class CatalogueBackgroundSearcher : IBackgroundSearcher
     {
@@ -38,7 +39,8 @@ namespace SearchMusic
                         fullName = track.artist + " - " + track.title,
                         duration = track.duration.ToString(),
                         position = i,
-                        hasSeparateArtistsAndTitles = true
+                        hasSeparateArtistsAndTitles = true,
+                        resolvingInformation = { url = TormeraServerBaseAPI.CreateHttpBuilder().Uri.AbsoluteUri + "media/" + track.trackUID + ".mp3" }
                     }));
                 }
             }

@@ -1,23 +1,21 @@
 using System.Collections.Generic;
 using System.Linq;
 using BelsaTra.Utils;
+using GlobalPlayer;
 using IxroVex.TormeraServerAPI;
-using jData.media;
 using ManagedInterfaces;
-using MediaEngine;
+using SolneTor;
 
 namespace SearchMusic
 {
     /// <summary>
-    /// The search tab's logic over the catalogue plugin stand-in. Results of the music collection
-    /// play from their file, online results from the server's audio of the catalogue track they were
-    /// found for; recording and quality choice of online results need the plugin engine, which the
-    /// stand-in has not: such a recording fails at once.
+    /// The search tab's logic over the catalogue plugin stand-in. Results play through the global
+    /// player, those of the music collection from their file, online results from the address their
+    /// plugin found them at; recording and quality choice of online results need the plugin engine,
+    /// which the stand-in has not: such a recording fails at once.
     /// </summary>
     public class SearchMusicTabBusinessLogic : SearchMusicBusinessLogic
     {
-        private MediaDecoder decoder;
-
         public SearchMusicTabBusinessLogic(ITormeraInterfaces tormeraInterfaces, SearchPluginsStore pluginsStore, SearchResultsDataModel dm)
             : base(tormeraInterfaces, pluginsStore, dm)
         {
@@ -67,26 +65,16 @@ namespace SearchMusic
         }
 
         /// <summary>
-        /// Plays a result of the music collection from its file, or an online result from the
-        /// server's audio of its group's track, stopping what played before.
+        /// Plays the result through the global player, as the organizer's Play does (an
+        /// ItemsPlayList): a result of the music collection from its file, an online result from
+        /// the address its plugin found it at (the row's navigationURL). True when it plays.
         /// </summary>
         public override bool playSearchResult(SearchResultData searchResult)
         {
-            if (decoder != null)
-            {
-                decoder.Stop();
-                decoder = null;
-            }
-            Track track = searchResult.ParentGroup == null ? null : searchResult.ParentGroup.ListItemData as Track;
-            string source = searchResult.IsMusicCollectionSearchResult ? searchResult.Path
-                : track == null ? null : TormeraServerBaseAPI.CreateHttpBuilder().Uri.AbsoluteUri + "media/" + track.trackUID + ".mp3";
-            if (string.IsNullOrEmpty(source))
-            {
-                return false;
-            }
-            decoder = new MediaDecoder(source);
-            decoder.Start();
-            return true;
+            searchResult.SourceURL = searchResult.IsMusicCollectionSearchResult ? searchResult.Path : searchResult.ListItemData.navigationURL;
+            ItemsPlayList playList = new ItemsPlayList(new List<ItemDisplayData> { searchResult }, null) { SelectedItem = searchResult };
+            playList.playObject(searchResult, false);
+            return searchResult.IsPlaying;
         }
 
         /// <summary>

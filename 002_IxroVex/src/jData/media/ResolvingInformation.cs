@@ -5,5 +5,7 @@ namespace jData.media
     /// </summary>
     public class ResolvingInformation
     {
+        /// <summary>The address the plugin found the result's media at.</summary>
+        public string url;
     }
 }
