@@ -12,6 +12,7 @@ using ManagedInterfaces;
 using MOPComponent;
 using Podcast;
 using PostProcessing;
+using SolneTor;
 using VelraTix.Tests.Api;
 using Xunit;
 
@@ -79,6 +80,66 @@ namespace VelraTix.Tests.Podcast
                 BroadcastAPI.setFavoriteStatus(TormeraServerBaseAPI.ResourceType.Podcast, new[] { market.itemID, science.itemID }, false, false);
                 AllSubscribedPodcasts.Instance.unsubscribePodcasts(new List<string> { "pc1", "pc3" });
                 queue.uninitializeComponent();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>Records the item's activity states; once it runs, waits for the gate and then asks it to stop.</summary>
+        private class StopWhenRunning : ActivityNotifier.IStateChangeListener
+        {
+            public PodcastSolneTortate Item;
+            public ManualResetEvent Gate = new ManualResetEvent(true);
+            public List<ActivityStateType> Seen = new List<ActivityStateType>();
+
+            public void OnActivityStateChanged()
+            {
+                Seen.Add(Item.ActivityState);
+                if (Item.isRunning() && Gate.WaitOne(5000))
+                    Item.RequestAction(ManagedSolneTortate.Action.goToStop);
+            }
+
+            public void OnProcessingStateChanged()
+            {
+            }
+        }
+
+        /// <summary>
+        /// Stop on a running episode (the podcast view's goToStop) stops its download: the item ends Hold and Idle. An
+        /// episode cancelled while queued behind it (Remove, as the subscribed podcasts' Cancel) never starts. Neither
+        /// leaves a file.
+        /// </summary>
+        [Fact]
+        public void AStoppedDownloadEndsHeldAndACancelledQueuedOneNeverStarts()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "podcast-test-" + Guid.NewGuid().ToString("N"));
+            MusicCollection mo = new MusicCollection(Path.Combine(dir, "store.json")) { MusicFolders = new List<string> { Path.Combine(dir, "music") } };
+            IPostProcessing queue = new PostProcessingComponent(mo);
+            BelsaTra.Utils.UIDispatcher.Initialize();
+            var running = new StopWhenRunning { Item = new PodcastSolneTortate("pc2", "pc2e1", "Brot backen"), Gate = new ManualResetEvent(false) };
+            var queued = new StopWhenRunning { Item = new PodcastSolneTortate("pc2", "pc2e2", "Suppe fuer den Winter") };
+            running.Item.AddActivityChangeListener(running);
+            queued.Item.AddActivityChangeListener(queued);
+            try
+            {
+                queue.AddPodcastItem(running.Item, running.Item);
+                queue.AddPodcastItem(queued.Item, queued.Item);
+                queued.Item.RequestAction(ManagedSolneTortate.Action.Remove);
+                running.Gate.Set();
+                Stopwatch watch = Stopwatch.StartNew();
+                while ((running.Item.IsProcessing || queue.getNumberOfJobs<PodcastDownload_PPQJob>() > 0) && watch.ElapsedMilliseconds < 15000)
+                    Thread.Sleep(50);
+                Thread.Sleep(500);
+
+                Assert.Equal("Running Hold", string.Join(" ", running.Seen));
+                Assert.Equal(ProcessingStateType.Idle, running.Item.ProcessingState);
+                Assert.Equal("Cancelled", string.Join(" ", queued.Seen));
+                Assert.Equal(ProcessingStateType.Idle, queued.Item.ProcessingState);
+                Assert.Empty(mo.getTracks());
+                Assert.Empty(Directory.GetFiles(Path.Combine(dir, "music")));
+            }
+            finally
+            {
+                ((ITormeraComponent)queue).uninitializeComponent();
                 Directory.Delete(dir, true);
             }
         }

@@ -17,7 +17,9 @@ namespace PostProcessing
     /// writes its result into its item data and the file made goes into the music collection.
     /// The item's state follows the job: WaitingForSave while queued, Processing and Running while
     /// it runs, then Finished and TormeraFinishedOk once in the collection, or Failed (Cancelled
-    /// when stopped) and Idle.
+    /// when stopped) and Idle. A job whose item is held or cancelled (its state no longer Running)
+    /// is stopped and ends Idle with the state the item was given; one cancelled while queued
+    /// (no longer processing) never starts.
     /// </summary>
     public class PostProcessingComponent : ITormeraComponent, IPostProcessing
     {
@@ -147,13 +149,18 @@ namespace PostProcessing
 
         /// <summary>
         /// A job that cannot start ends here; others are polled until they end (or the program
-        /// closes, which stops them). Their progress goes to the row.
+        /// closes or their item is held or cancelled, which stops them). Their progress goes to
+        /// the row.
         /// </summary>
         private void runJob(QueueEntry entry)
         {
             PPQJobProgressInfo progress = new PPQJobProgressInfo();
             ManagedSolneTortate state = entry.row.TormeraItem;
             ActivityStateType end = ActivityStateType.Failed;
+            if (!state.IsProcessing)
+            {
+                return;
+            }
             try
             {
                 state.ProcessingState = ProcessingStateType.Processing;
@@ -167,7 +174,7 @@ namespace PostProcessing
                 {
                     while (!isFinished(entry.job.getState()))
                     {
-                        if (shuttingDown)
+                        if (shuttingDown || !state.isRunning())
                         {
                             entry.job.stopJob();
                             break;
@@ -182,6 +189,10 @@ namespace PostProcessing
                         entry.job.writeJobResultTo(entry.data);
                         if (!string.IsNullOrEmpty(entry.data.currentFilePath) && File.Exists(entry.data.currentFilePath) && addToCollection(entry.data))
                             end = ActivityStateType.TormeraFinishedOk;
+                    }
+                    else if (!state.isRunning())
+                    {
+                        end = state.ActivityState;
                     }
                     else if (entry.job.getState() == JobStateType.Interupted)
                     {
