@@ -1,3 +1,4 @@
+// Stands in for the Bonjour library's request marker (not served by a package registry).
 namespace Network
 {
     /// <summary>

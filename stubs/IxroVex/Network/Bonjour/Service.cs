@@ -1,3 +1,5 @@
+// Stands in for the Bonjour library's found service (not served by a package registry): built from the
+// records Makaretu.Dns receives.
 using System;
 using System.Collections.Generic;
 using System.Linq;

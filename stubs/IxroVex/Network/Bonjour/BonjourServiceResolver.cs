@@ -1,3 +1,5 @@
+// Stands in for the missing part of the mDNS/DNS-SD (Bonjour) library whose subset the program carries in
+// Network/ (not served by a package registry): browsing a service type, handed on to Makaretu.Dns's MulticastService.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+// Stands in for the Bonjour library's DNS end point (not served by a package registry).
 using System.Collections.Generic;
 using System.Net;
 

@@ -1,3 +1,4 @@
+// Stands in for the Bonjour library's DNS domain name (not served by a package registry).
 using System.Collections.Generic;
 
 namespace Network.Dns
