@@ -232,14 +232,14 @@ namespace Capture
         {
             if (eventVideoDetectionStarted != null)
             {
-                BelsaTra.Utils.UIDispatcher.BeginInvoke(() => { eventVideoDetectionStarted(); });
+                BelsaTra.Utils.UIDispatcher.BeginInvoke(() => { eventVideoDetectionStarted?.Invoke(); });
             }
         }
         public void VideoDetectionEnded()
         {
             if (eventVideoDetectionEnded != null)
             {
-                BelsaTra.Utils.UIDispatcher.BeginInvoke(() => { eventVideoDetectionEnded(); });
+                BelsaTra.Utils.UIDispatcher.BeginInvoke(() => { eventVideoDetectionEnded?.Invoke(); });
             }
         }
 
