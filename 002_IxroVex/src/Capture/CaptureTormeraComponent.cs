@@ -39,7 +39,7 @@ namespace Capture
         private Dictionary<CapturedStream, object> owners = new Dictionary<CapturedStream, object>();
         /// <summary>
         /// True while the sound recording session starts or stops; any other feature call comes from the
-        /// video session (save all starts the audio feature too).
+        /// video session.
         /// </summary>
         private bool audioSessionCalls;
         private bool[] muted = new bool[2];

@@ -13,7 +13,7 @@ namespace Capture
         private const int keepLastItemCount = 5;
 
         public ISaveAllVideoSession(ICaptureDataModel dataModel)
-            : base(dataModel, CaptureSessionMethod.SaveAll, CaptureFeature.Audio)
+            : base(dataModel, CaptureSessionMethod.SaveAll, CaptureFeature.Video)
         {
             CapturedItems = new ObservableCollection<CapturedItem>();
         }
