@@ -382,10 +382,10 @@ namespace IxroVex.AutoRipContext
                             {
                                 ret.RadioNavType = eRadioViewNavigationType.banned;
                             }
-                            ret.Data = JsonListToRTList(lv.data, false, false, ret.Resource, ret.BasePath);
+                            ret.Data = lv.data != null ? JsonListToRTList(lv.data, false, false, ret.Resource, ret.BasePath) : null;
                             // Same old-context translation as for simple list views, so both paths
                             // give label items an OldContext.
-                            foreach (RTListItem itm_base in ret.Data)
+                            foreach (RTListItem itm_base in (ret.Data ?? new List<object>()).OfType<RTListItem>())
                             {
                                 if (itm_base is RTListLabelItem)
                                 {
