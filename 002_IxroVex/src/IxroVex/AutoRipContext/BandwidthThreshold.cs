@@ -131,7 +131,7 @@ namespace IxroVex.AutoRipContext
             if (runningItems > 0)
                 return TimeSpan.FromMilliseconds(_iTimeUnit + ((_iTimeUnitRel / runningItems) * 1000));
             else
-                return TimeSpan.FromMilliseconds((_iTimeUnit + _iTimeUnitRel) * 1000);
+                return TimeSpan.FromMilliseconds(_iTimeUnit + (_iTimeUnitRel * 1000));
         }
     }
 }
