@@ -93,6 +93,10 @@ namespace IxroVex.AutoRipContext
     /// </summary>
     protected void SaveToConfig(ManagedInterfaces.IRadioLeftSideRestrictionConfig cfg)
     {
+      if (cfg == null)
+      {
+        return;
+      }
       cfg.setColumnView((int)_layoutView);
       cfg.setRestrictionType(_leftSideRestrictionType.ToString());
     }
@@ -223,7 +227,7 @@ namespace IxroVex.AutoRipContext
       // was none, so the left side has something to show.
       if (LayoutView == eColumnLayoutView.layout_2_column)
       {
-        _leftSideRestrictionType = (eLeftSideNavigationType)Enum.Parse(typeof(eLeftSideNavigationType), _config.getRestrictionType(), true);
+        _leftSideRestrictionType = _config == null ? _leftSideRestrictionType : (eLeftSideNavigationType)Enum.Parse(typeof(eLeftSideNavigationType), _config.getRestrictionType(), true);
         if (LayoutView == eColumnLayoutView.layout_2_column)
         {
           if (_leftSideRestrictionType == eLeftSideNavigationType.none)
