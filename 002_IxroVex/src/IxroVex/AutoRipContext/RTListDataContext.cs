@@ -1122,7 +1122,7 @@ namespace IxroVex.AutoRipContext
                 if (itm is RTListServerItem)
                 {
                     RTListServerItem sitm = itm as RTListServerItem;
-                    int same = SelectedItemsForCurrentList.OfType<RTListServerItem>().ToList().FindIndex(x => x.StreamItem.StreamUID == sitm.StreamItem.StreamUID);
+                    int same = SelectedItemsForCurrentList.FindIndex(x => x is RTListServerItem && (x as RTListServerItem).StreamItem.StreamUID == sitm.StreamItem.StreamUID);
                     if (same >= 0 && sitm.IsValidStream)
                         SelectedItemsForCurrentList[same] = sitm;
                 }
