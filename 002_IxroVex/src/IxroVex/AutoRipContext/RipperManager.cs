@@ -415,7 +415,7 @@ namespace IxroVex.AutoRipContext
         private bool Check_WishHunting_UserLimits(RTStreamItem itm)
         {
             if ((this.WishhuntingRunningServers < _wishHuntingRip_serverLimit)
-                && (this.RunningBandwidth + itm.Bitrate <= _wishHuntingRip_bandwidthLimit))
+                && (this.WishHuntingRunningBandwidth + itm.Bitrate <= _wishHuntingRip_bandwidthLimit))
             {
                 return true;
             }
@@ -958,15 +958,19 @@ namespace IxroVex.AutoRipContext
 
                         bool mustCheckWMA = MustStopWMA(item);
 
-                        while (this.RunningServers > 0)
+                        while (this.IsRoomFull == true)
                         {
                             string uid = rpm.GetWorstRunningItem(_rippingItems, RipPriorityManager.MAXPRIO_LEVEL, mustCheckWMA);
 
                             var itm = FindRunningItem(uid);
 
-                            if (itm != null)
+                            if (itm != null && itm != ritem)
                             {
                                 KillItem(itm.StreamItem.StreamUID, eKillItemCode.start_new_server);
+                            }
+                            else
+                            {
+                                break;
                             }
                         }
                     }
@@ -1098,7 +1102,7 @@ namespace IxroVex.AutoRipContext
             StopBandwidthManagementTimer();
             Fill_Automatic_Room();
 
-            if (this.RunningServers > 0 && _bandwidthSpanTimer.IsEnabled == false)
+            if (this.RunningServers > 0)
             {
                 _radioDataModel.RippingButtonState = EnumRippingButtonState.EnumRippingButtonState_Active;
             }
@@ -1271,7 +1275,7 @@ namespace IxroVex.AutoRipContext
                 _bussinesLogic.OnPlayStopped(itm.StreamItem.StreamUID);
 
 
-                IRippingWrapper wrapper = null;
+                IRippingWrapper wrapper = _runningThreads.FirstOrDefault(witm => witm.StreamUID == itm.StreamItem.StreamUID);
                 if (itm.IsDownloading == false)
                 {
                     _rippingItems.Remove(itm);
