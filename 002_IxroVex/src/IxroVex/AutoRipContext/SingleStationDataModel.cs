@@ -312,7 +312,7 @@ namespace IxroVex.AutoRipContext
             }
             else
             {
-                FrequentArtistsList.Clear();
+                FrequentArtistsList = new List<RTListItem>();
             }
         }
 
