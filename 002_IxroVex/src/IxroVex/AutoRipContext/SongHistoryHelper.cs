@@ -39,7 +39,10 @@ namespace IxroVex.AutoRipContext
             // getLocalList adds an empty list for an unknown UID; a null StreamUID gives null and
             // Add throws.
             List<HistoryTrack> lst = getLocalList(historyItem.StreamUID, false);
-            lst.Add(historyItem);
+            lock (mapAllItems)
+            {
+                lst.Add(historyItem);
+            }
             if (actionUpdateList != null)
             {
                 actionUpdateList(historyItem);
@@ -98,6 +101,13 @@ namespace IxroVex.AutoRipContext
             List<object> returnSortedList = new List<object>();
 
             List<HistoryTrack> lst = getLocalList(streamUID);
+            if (lst != null)
+            {
+                lock (mapAllItems)
+                {
+                    lst = new List<HistoryTrack>(lst);
+                }
+            }
 
             if (serverHistoryList != null && lst != null)
             {
@@ -295,6 +305,13 @@ namespace IxroVex.AutoRipContext
         {
             BelsaTra.Utils.Logger.Instance().WriteLog(BelsaTra.Utils.LogLevels.INFO, "ReceiveHistorytrackFromPQQ:" + fileData.songId);
             List<HistoryTrack> lst = getLocalList(fileData.streamUId, false);
+            if (lst != null)
+            {
+                lock (mapAllItems)
+                {
+                    lst = new List<HistoryTrack>(lst);
+                }
+            }
 
             //get match with guiList
 
