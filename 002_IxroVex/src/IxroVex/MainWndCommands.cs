@@ -183,7 +183,11 @@ namespace IxroVex
 
             //if we minimize the main window while we are minimizing it in tray, we need to hide it from the taskbar
             if(minimizeBehavior == MinimizeBehavior.MinimizeBehavior_MinimizeInTray && mainWnd.WindowState == WindowState.Minimized)
+            {
+                if (!tormeraKernel.IsTormeraNotifierRunning())
+                    tormeraTrayIcon.Show();
                 mainWnd.ShowInTaskbar = false;
+            }
         }
 
         /// <summary>
@@ -244,14 +248,14 @@ namespace IxroVex
         //created as a secure event raising
         public event EventHandler StopAllCommandAvailableChanged
         {
-            // The first handler is stored as a delegate to its Invoke, so the field is never
+            // The first handler is assigned directly, so the field is never
             // locked while null.
             add
             {
                 if (StopAllCommandAvailableChangedEvent != null)
                     lock (StopAllCommandAvailableChangedEvent) { this.StopAllCommandAvailableChangedEvent += value; }
                 else
-                    StopAllCommandAvailableChangedEvent = value.Invoke;
+                    StopAllCommandAvailableChangedEvent = value;
             }
 
             // Removing while nothing is subscribed does nothing.
