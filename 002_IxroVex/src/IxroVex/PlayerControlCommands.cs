@@ -16,7 +16,7 @@ namespace IxroVex
 
     /// <summary>
     /// The flag drops repeated commands while one is being handled, including re-entrant calls from
-    /// the same thread. It is not reset if the call throws, which blocks all later commands.
+    /// the same thread. It is reset even if the call throws.
     /// </summary>
     public static void Play()
     {
@@ -25,9 +25,14 @@ namespace IxroVex
 
       commandHandlingInProgress = true;
 
-      BusinessLogic.Play();
-
-      commandHandlingInProgress = false;
+      try
+      {
+        BusinessLogic.Play();
+      }
+      finally
+      {
+        commandHandlingInProgress = false;
+      }
     }
 
     /// <summary>
@@ -45,9 +50,14 @@ namespace IxroVex
 
       commandHandlingInProgress = true;
 
-      BusinessLogic.Stop();
-
-      commandHandlingInProgress = false;
+      try
+      {
+        BusinessLogic.Stop();
+      }
+      finally
+      {
+        commandHandlingInProgress = false;
+      }
     }
 
     public static bool CanExecuteStop()
@@ -62,9 +72,14 @@ namespace IxroVex
 
       commandHandlingInProgress = true;
 
-      BusinessLogic.Pause();
-
-      commandHandlingInProgress = false;
+      try
+      {
+        BusinessLogic.Pause();
+      }
+      finally
+      {
+        commandHandlingInProgress = false;
+      }
     }
 
     public static bool CanExecutePause()
@@ -79,9 +94,14 @@ namespace IxroVex
 
       commandHandlingInProgress = true;
 
-      BusinessLogic.Next();
-
-      commandHandlingInProgress = false;
+      try
+      {
+        BusinessLogic.Next();
+      }
+      finally
+      {
+        commandHandlingInProgress = false;
+      }
     }
 
     public static void Previous()
@@ -91,9 +111,14 @@ namespace IxroVex
 
       commandHandlingInProgress = true;
 
-      BusinessLogic.Previous();
-
-      commandHandlingInProgress = false;
+      try
+      {
+        BusinessLogic.Previous();
+      }
+      finally
+      {
+        commandHandlingInProgress = false;
+      }
     }
 
     /// <summary>
