@@ -19,8 +19,8 @@ namespace IxroVex
 
         /// <summary>
         /// Looks up the state by episode UID inside the podcast's list and creates it with a
-        /// "podcast---episode" description if it is missing. The location is added after the lock
-        /// is released.
+        /// "podcast---episode" description if it is missing. The location is added while the lock
+        /// is held.
         /// </summary>
         public PodcastSolneTortate getOrCreateItemState(string podcastUID, string episodeUID, string podcastName, string episodeName, PodcastItemLocation location)
         {
@@ -52,16 +52,15 @@ namespace IxroVex
                     itemState = new PodcastSolneTortate(podcastUID, episodeUID, description);
                     podcastStates.Add(itemState);
                 }
+                itemState.addLocation(location);
             }
-            itemState.addLocation(location);
             return itemState;
         }
 
         /// <summary>
         /// Removes the location from every state. States left without any location are kept if they
         /// are still processing; otherwise their listeners are dropped and they leave the
-        /// collection. States that still have locations are also dropped from the collection, since
-        /// only processing ones are copied into the new map.
+        /// collection. States that still have locations are kept in the collection.
         /// </summary>
         public void cleanupIdleItemStates(PodcastItemLocation location)
         {
@@ -83,6 +82,10 @@ namespace IxroVex
                             {
                                 state.RemoveAllListeners();
                             }
+                        }
+                        else
+                        {
+                            processingStates.Add(state);
                         }
                     }
                     if (processingStates.Count > 0)
