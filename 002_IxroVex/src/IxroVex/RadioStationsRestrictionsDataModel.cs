@@ -224,7 +224,7 @@ namespace IxroVex
                         || MinWMABrowsingBitrate > RadioStationsRestrictionsDataModel.DefaultWMABitrate
                         || MinWMAMassRippingBitrate > RadioStationsRestrictionsDataModel.DefaultWMABitrate
                         || SongDetectionRate_Browsing > RadioStationsRestrictionsDataModel.DefaultDisplaySongDetectionRate
-                        || SongDetectionRate_Ripping > eSongDetectionRate.unrestricted)
+                        || SongDetectionRate_Ripping > RadioStationsRestrictionsDataModel.DefaultMassRippingSongDetectionRate)
                     {
                         return true;
                     }
