@@ -59,7 +59,7 @@ namespace IxroVex.TormeraServerAPI
 
             if (!newItem.IsFavored)
             {
-                setFavoredStatus(BroadcastDisplayAPI.RESOURCE_MUSICORGANIZER, true, false);
+                setFavoredStatus(BroadcastDisplayAPI.RESOURCE_MUSICORGANIZER, true, null);
             }
         }
 
