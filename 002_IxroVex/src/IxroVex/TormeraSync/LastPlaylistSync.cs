@@ -14,12 +14,12 @@ namespace IxroVex.TormeraSync
 	internal class LastPlaylistEntryCollection : SyncCollection<LastPlaylistEntry>
 	{
 		/// <summary>
-		/// Entries are compared by CreationTime through the payload comparer, and fullData is
+		/// Entries count as equal when creation time, path and deleted mark all match; fullData is
 		/// passed as false.
 		/// </summary>
 		public LastPlaylistEntryCollection(ITormeraLogin tormeraLogin, string path, string uuid, TormeraSync.AuthenticationFailedDelegate authenticationFailedCallback, CertificationValidationFailedDelegate certificationFailedCallback) :
 			base(eCollection.lastplaylistentries, new LastPlaylistEntryMetadata(), tormeraLogin, path, uuid, authenticationFailedCallback, certificationFailedCallback, /*fullData*/ false, 
-			new PayloadComparer<LastPlaylistEntry>((entry1, entry2) => entry1.CreationTime < entry2.CreationTime))
+			new PayloadComparer<LastPlaylistEntry>((entry1, entry2) => entry1.CreationTime == entry2.CreationTime && entry1.Path == entry2.Path && entry1.Deleted == entry2.Deleted))
 		{
 		}
 	}
