@@ -267,6 +267,7 @@ namespace IxroVex
 
                     UriBuilder builder = new UriBuilder(ServerName) { Path = string.Format("ude/{0}", HttpUtility.UrlEncode(ApiVersion)) };
                     BaseUrl = VirtualPathUtility.AppendTrailingSlash(builder.Uri.AbsoluteUri);
+                    SessionId = string.Empty;
 
                     // Must be set before QueueRequest, which drops requests while no session is
                     // active.
