@@ -75,9 +75,9 @@ namespace IxroVex
                 DataModel.IsArtistAlbumsListVisible = false;
                 if (DataModel.CurrentSearchProposal is CompilationProposal)
                 {
-                    // The whole data model is passed as the worker argument, so the result handler
-                    // can compare its proposal with the current one.
-                    getAlbumTracksAsync(DataModel);
+                    // The requested proposal is passed as the worker argument, so the result handler
+                    // can compare it with the current one.
+                    getAlbumTracksAsync(DataModel.CurrentSearchProposal);
                 }
             }
         }
@@ -120,10 +120,10 @@ namespace IxroVex
 
                 trs = ArtistBrowserAPI.getTracksOfArtistAlbum(searchData.ArtistUID, searchData.AlbumUID, tOrder);
             }
-            else if(e.Argument is SearchMusicDataModelBase)
+            else if(e.Argument is CompilationProposal)
             {
-                SearchMusicDataModelBase model = e.Argument as SearchMusicDataModelBase;
-                CompilationProposal cProposal = model.CurrentSearchProposal as CompilationProposal;
+                var model = DataModel;
+                CompilationProposal cProposal = e.Argument as CompilationProposal;
 
                 if (cProposal != null)
                 {
@@ -164,8 +164,7 @@ namespace IxroVex
             {
                 WishAlbumTrackType trackType = WishAlbumTrackType.NormalAlbum;
 
-                if (e.Argument is SearchMusicDataModelBase &&
-                    (e.Argument as SearchMusicDataModelBase).CurrentSearchProposal is CompilationProposal)
+                if (e.Argument is CompilationProposal)
                 {
                     trackType = WishAlbumTrackType.Compilation;
                 }
@@ -205,7 +204,7 @@ namespace IxroVex
         }
 
         /// <summary>
-        /// Runs on the UI thread. A model request applies only if its proposal is still current; an
+        /// Runs on the UI thread. A compilation request applies only if its proposal is still current; an
         /// album request only if the same album object is still selected. Any other source is
         /// dropped.
         /// </summary>
@@ -213,10 +212,9 @@ namespace IxroVex
         {
             bool applyResult = false;
 
-            if (requestSource is SearchMusicDataModelBase)
+            if (requestSource is CompilationProposal)
             {
-                SearchMusicDataModelBase model = requestSource as SearchMusicDataModelBase;
-                applyResult = (DataModel.CurrentSearchProposal == model.CurrentSearchProposal);
+                applyResult = (DataModel.CurrentSearchProposal == (requestSource as CompilationProposal));
             }
             else if(requestSource is SearchAlbumData)
             {
