@@ -384,9 +384,9 @@ namespace IxroVex
             ManagedConfig.CMusicFinderConfig.Instance.WebWishHunting = this.EnableWebWishHunting;
             ManagedConfig.CMusicFinderConfig.Instance.WebWishHuntingAudio = this.EnableWebAudio;
             ManagedConfig.CMusicFinderConfig.Instance.WebWishHuntingAudioFromVideo = this.EnableWebAudioFromMusicVideo;
-            EncodingProfiles.EncodingProfilesHolder.EncodingProfilesDataModel.AudioFormatEnabled = this.EnableWebAudio || this.EnableWebAudioFromMusicVideo;
+            EncodingProfiles.EncodingProfilesHolder.EncodingProfilesDataModel.AudioFormatEnabled = this.EnableRadioWishHunting || (this.EnableWebWishHunting && (this.EnableWebAudio || this.EnableWebAudioFromMusicVideo));
             ManagedConfig.CMusicFinderConfig.Instance.WebWishHuntingMusicVideo = this.EnableWebMusicVideo;
-            EncodingProfiles.EncodingProfilesHolder.EncodingProfilesDataModel.VideoFormatEnabled = this.EnableWebMusicVideo;
+            EncodingProfiles.EncodingProfilesHolder.EncodingProfilesDataModel.VideoFormatEnabled = this.EnableWebWishHunting && this.EnableWebMusicVideo;
             ManagedConfig.CMusicFinderConfig.Instance.RemoveFulFilledWishes = this.RemoveFullfiledTracks;
 
             ManagedConfig.CMusicFinderConfig.Instance.SimpleWishSettingsRT = this.IsSimpleWishSettingsRT;
