@@ -127,7 +127,7 @@ namespace MOP
             get { return origArtist; }
             // Setting the original also resets the edited value, so the modified flag becomes
             // false.
-            set { SetAndNotify(ref origArtist, value, "OrigArtist"); Artist = value; }
+            set { SetAndNotify(ref origArtist, value, "OrigArtist"); Artist = value; IsArtistModified = (origArtist != artist); }
         }
         public virtual string Artist
         {
@@ -156,7 +156,7 @@ namespace MOP
         public string OrigPureTitle
         {
             get { return origPureTitle; }
-            set { SetAndNotify(ref origPureTitle, value, "OrigPureTitle"); PureTitle = value; }
+            set { SetAndNotify(ref origPureTitle, value, "OrigPureTitle"); PureTitle = value; IsPureTitleModified = (origPureTitle != pureTitle); }
         }
         public string PureTitle
         {
@@ -181,7 +181,7 @@ namespace MOP
         public string OrigTitleSuffix
         {
             get { return origTitleSuffix; }
-            set { SetAndNotify(ref origTitleSuffix, value, "OrigTitleSuffix"); TitleSuffix = value; }
+            set { SetAndNotify(ref origTitleSuffix, value, "OrigTitleSuffix"); TitleSuffix = value; IsTitleSuffixModified = (origTitleSuffix != titleSuffix); }
         }
         public string TitleSuffix
         {
@@ -209,7 +209,7 @@ namespace MOP
         public string OrigTrackNumber
         {
             get { return origTrackNumber; }
-            set { SetAndNotify(ref origTrackNumber, value, "OrigTrackNumber"); TrackNumber = value; }
+            set { SetAndNotify(ref origTrackNumber, value, "OrigTrackNumber"); TrackNumber = value; IsTrackNumberModified = (origTrackNumber != trackNumber); }
         }
         public string TrackNumber
         {
@@ -234,7 +234,7 @@ namespace MOP
         public string OrigAlbum
         {
             get { return origAlbum; }
-            set { SetAndNotify(ref origAlbum, value, "OrigAlbum"); Album = value; }
+            set { SetAndNotify(ref origAlbum, value, "OrigAlbum"); Album = value; IsAlbumModified = (origAlbum != album); }
         }
         public string Album
         {
