@@ -140,6 +140,7 @@ namespace MOP
             {
                 SetAndNotify(ref this.origArtist, value, "OrigArtist");
                 this.Artist = value;
+                this.IsArtistModified = this.origArtist != this.artist;
             }
         }
 
@@ -206,6 +207,7 @@ namespace MOP
             {
                 SetAndNotify(ref this.origAlbumArtist, value, "OrigAlbumArtist");
                 this.AlbumArtist = value;
+                this.IsAlbumArtistModified = this.origAlbumArtist != this.albumArtist;
             }
         }
 
@@ -263,6 +265,7 @@ namespace MOP
             {
                 SetAndNotify(ref this.origPureTitle, value, "OrigPureTitle");
                 this.PureTitle = value;
+                this.IsPureTitleModified = this.origPureTitle != this.pureTitle;
             }
         }
 
@@ -308,6 +311,7 @@ namespace MOP
             {
                 SetAndNotify(ref this.origTitleSuffix, value, "OrigTitleSuffix");
                 this.TitleSuffix = value;
+                this.IsTitleSuffixModified = this.OrigTitleSuffix != this.titleSuffix;
             }
         }
 
@@ -369,6 +373,7 @@ namespace MOP
             {
                 SetAndNotify(ref this.origTrackNumber, value, "OrigTrackNumber");
                 TrackNumber = value;
+                this.IsTrackNumberModified = this.origTrackNumber != this.trackNumber;
             }
         }
 
@@ -426,6 +431,7 @@ namespace MOP
             {
                 SetAndNotify(ref this.origAlbum, value, "OrigAlbum");
                 Album = value;
+                this.IsAlbumModified = this.origAlbum != this.album;
             }
         }
 
@@ -483,6 +489,7 @@ namespace MOP
             {
                 SetAndNotify(ref this.origYear, value, "OrigYear");
                 Year = value;
+                this.IsYearModified = this.origYear != this.year;
             }
         }
 
@@ -540,6 +547,7 @@ namespace MOP
             {
                 SetAndNotify(ref this.origFileName, value, "OrigFileName");
                 FileName = value;
+                this.IsFileNameModified = this.origFileName != this.fileName;
             }
         }
 
@@ -613,6 +621,7 @@ namespace MOP
             {
                 SetAndNotify(ref this.origGenre, value, "OrigGenre");
                 Genre = value;
+                this.IsGenreModified = this.origGenre != this.genre;
             }
         }
 
