@@ -84,6 +84,7 @@ namespace MOP
             // Starting as true makes a leading separator count as a duplicate, so it is removed.
             // On an empty list the flag stays false and the trailing check below never indexes.
             bool previousItemIsSeparator = this.Count > 0;
+            MenuItemViewModel lastKeptSeparator = null;
             
             foreach ( MenuItemViewModel item in this.Items )
             {
@@ -96,6 +97,7 @@ namespace MOP
                     else
                     {
                         previousItemIsSeparator = true;
+                        lastKeptSeparator = item;
                     }
                 }
                 else
@@ -104,12 +106,13 @@ namespace MOP
                 }
             }
 
-            // A separator that ends the list is removed too. If the last separator is already
-            // queued as a duplicate it is queued twice, which is harmless because the second
-            // Remove finds nothing.
+            // A separator that ends the list is removed too. The kept separator that starts the
+            // trailing run is queued, as the rest of the run is already queued as duplicates. If
+            // every item is a separator the last one is queued twice, which is harmless because
+            // the second Remove finds nothing.
             if ( previousItemIsSeparator )
             {
-                itemsToRemove.Add( this.Items[this.Count - 1] );
+                itemsToRemove.Add( lastKeptSeparator ?? this.Items[this.Count - 1] );
             }
 
             foreach ( MenuItemViewModel item in itemsToRemove )
