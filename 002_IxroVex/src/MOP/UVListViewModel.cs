@@ -169,7 +169,7 @@ namespace MOP
             : base()
         {
             // Type is still the default here, so the switch below sees only the default enum
-            // value; later Type changes update IsEditInDialogEnabled but not hasVideoContent.
+            // value; later Type changes update IsEditInDialogEnabled and hasVideoContent.
             HasMultiImages = false;
             IsEditable = true;          // snapshot 768
 
@@ -367,12 +367,27 @@ namespace MOP
             }
         }
 
+        private static bool TypeHasVideoContent(ItemTypes itemType)
+        {
+            switch (itemType)
+            {
+                case ItemTypes.VideoMusicFile:
+                case ItemTypes.VideoSearchResult:
+                case ItemTypes.VideoDownloading:
+                case ItemTypes.SourceCaptureVideo:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
         // update flags required by the DataExchanger
         public ItemTypes Type{ get { return type; } set
         {
             SetAndNotify(ref type, value);
             // Keeps IsEditInDialogEnabled in step with each Type change.
             IsEditInDialogEnabled = TypeAllowsEditInDialog( type);
+            hasVideoContent = TypeHasVideoContent(type);
         }}
 
         public ItemActions Action{ get { return action; } set { SetAndNotify(ref action, value); }}
@@ -776,6 +791,7 @@ namespace MOP
         {
             // currently case-insensitive 'find as you type'
             UVItemViewModel itm = startItem;
+            UVItemViewModel stopItem = startItem;
             // Walks forward from startItem and returns the first item whose SearchText starts with
             // str, ignoring case. Null comes back when the walk ends, stalls or gets back to
             // startItem; startItem is never returned. An empty str matches the next item.
@@ -792,8 +808,10 @@ namespace MOP
                     return null;
 
                 // return to the beginning - nothing has been found
-                if (nxtItm == startItem)
+                if (nxtItm == stopItem)
                     return null;
+                if (stopItem == null)
+                    stopItem = nxtItm;
 
                 // next item
                 itm = nxtItm;
