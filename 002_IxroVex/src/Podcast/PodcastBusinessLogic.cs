@@ -79,8 +79,8 @@ namespace Podcast
         }
         /// <summary>
         /// Each navigation replaces the running worker with a fresh one. The old worker is only
-        /// asked to cancel, so its DoWork may still finish. onNavigateDone skips results whose
-        /// Cancelled flag is set, which keeps a superseded request from overwriting the view.
+        /// asked to cancel, so its DoWork may still finish. onNavigateDone skips the results of a
+        /// superseded worker, which keeps a superseded request from overwriting the view.
         /// </summary>
         private void startNewWorkerAsync(DoWorkEventHandler eventHandler)
         {
@@ -191,7 +191,10 @@ namespace Podcast
                     true, true))
             {
                 refreshCurrentView();
-                startNewWorkerAsync(BroadcastEpisodeAPI.getSubscribedEpisodes().Request);
+                BackgroundWorker episodesWorker = new BackgroundWorker();
+                episodesWorker.DoWork += BroadcastEpisodeAPI.getSubscribedEpisodes().Request;
+                episodesWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(onNavigateDone);
+                episodesWorker.RunWorkerAsync();
             }
         }
         private void resetSubscribedStatus(IEnumerable<PodcastItem> podcastsList)
@@ -254,8 +257,9 @@ namespace Podcast
         /// <param name="e"></param>
         private void onNavigateDone(object sender, RunWorkerCompletedEventArgs e)
         {
-            // A cancelled run carries no usable Result, so nothing is dispatched for it.
-            if (e.Cancelled)
+            // A cancelled or superseded run is not dispatched; subscribed episodes only feed the
+            // recorder, so they are taken from any worker.
+            if (e.Cancelled || (sender != asyncNavigationWorkerThread && !(e.Result is BroadcastEpisodeAPI)))
             {
                 return;
             }
@@ -296,7 +300,8 @@ namespace Podcast
                     // A single podcast view shows only the podcast header. Its episodes come from
                     // a second request whose answer arrives as an EpisodeListView. This follow-up
                     // replaces the current worker like any other navigation.
-                    RequestPodcastEpisodeList(dataModel.PodcastDetailView_Podcast.PodcastUID);
+                    if (singlePodcast != null)
+                        RequestPodcastEpisodeList(singlePodcast.podcastUID);
                 }
                 else if (request.Response is EpisodeListView)
                 {
@@ -641,11 +646,13 @@ namespace Podcast
             setFavorState(dataModel.SelectedGUIItems.OfType<PodcastItem>().Where(item=>item.IsFavorite == !setFav), setFav);
         }
         /// <summary>
-        /// This expects a podcast detail view to be shown. PodcastDetailView_Podcast is used
-        /// without a null check, unlike in toggleSubscribeDetailView.
+        /// This expects a podcast detail view to be shown; without its podcast it does nothing, as
+        /// toggleSubscribeDetailView.
         /// </summary>
         public void switchDetailViewFavoriteState()
         {
+            if (dataModel.PodcastDetailView_Podcast == null)
+                return;
             List<PodcastItem> podcasts = new List<PodcastItem>();
             podcasts.Add(dataModel.PodcastDetailView_Podcast);
             setFavorState(podcasts, !dataModel.PodcastDetailView_Podcast.IsFavorite);
@@ -757,10 +764,12 @@ namespace Podcast
 
         /// <summary>
         /// Only the first row with this podcast UID is updated. The loop relies on a podcast
-        /// appearing once in the current list, and it reads CurrentListData without a null check.
+        /// appearing once in the current list, and it does nothing while no list is loaded.
         /// </summary>
         private void onPodcastEpisodesRecordedCountChanged(string podcastUID, int count)
         {
+            if (dataModel.CurrentListData == null)
+                return;
             foreach (PodcastItem i in dataModel.CurrentListData.OfType<PodcastItem>())
             {
                 if (i.PodcastUID == podcastUID)
