@@ -225,7 +225,7 @@ namespace SearchMusic
 
         private void RunWorkerCompleted_LoadExtraInfoAndPreview(object sender, RunWorkerCompletedEventArgs e)
         {
-            ExtraInfoBuilder extraInfoBuilder = e.Result as ExtraInfoBuilder;
+            ExtraInfoBuilder extraInfoBuilder = (e.Error == null) ? e.Result as ExtraInfoBuilder : null;
             if (extraInfoBuilder != null)
             {
                 extraInfoBuilder.StoreExtraInfoIntoSearchResult();
