@@ -1351,6 +1351,7 @@ namespace SearchMusic
 		{
 			// Cleared even when resultList is null, so a failed load empties the chart preview.
 			TopCharts.Clear();
+			TopCharts_SimpleView.Clear();
 			if (resultList != null)
 			{
 				foreach (Compilation o in resultList.data)
