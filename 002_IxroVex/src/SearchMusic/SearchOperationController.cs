@@ -75,9 +75,9 @@ namespace SearchMusic
 
                     //Small timer which will wait until new-key-strokes arrive
                     refreshTimer = new System.Windows.Threading.DispatcherTimer();
-                    // TimeSpan ticks are 100 ns, so 10 ticks per unit gives microseconds; a
-                    // timeout of 500 waits 0.5 ms, not 500 ms.
-                    refreshTimer.Interval = new TimeSpan((long)10 * refreshTimeout);
+                    // The refresh timeout is given in milliseconds; a timeout of 500 waits
+                    // 500 ms.
+                    refreshTimer.Interval = TimeSpan.FromMilliseconds(refreshTimeout);
                     refreshTimer.Tick += new EventHandler(delegate(object sender, EventArgs args)
                                                                 {
                                                                     PerformSearchOrRefresh(false);
