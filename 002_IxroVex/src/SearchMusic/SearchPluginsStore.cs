@@ -258,10 +258,10 @@ namespace SearchMusic
             {
                 if (!nameAndVersionsFromServer.Contains(name))
                 {
-                    // Name comes from server here, the plugin does not exist at all -> simply remove, so no need to check nameandversion
-                    SearchPluginInfo plugin = pluginsByNameOnly[name];
+                    // Name comes from server here, the plugin does not exist at all -> simply remove every version stored under that name
                     pluginsByNameOnly.Remove(name);
-                    pluginsByNameVersion.Remove(plugin.NameAndVersion);
+                    foreach (string key in pluginsByNameVersion.Where(p => p.Value.Name == name).Select(p => p.Key).ToList())
+                        pluginsByNameVersion.Remove(key);
                     updated = true;
                 }
             }
