@@ -144,7 +144,7 @@ namespace SearchMusic
 						img.Freeze();
 					}
 				}
-				catch ( InvalidOperationException ex )
+				catch ( Exception ex )
 				{
 					Logger.Instance().WriteLog( LogLevels.warning, "[ExtraInfoBuilder] Failed to build downloaded thumbnail: " + ex.Message );
 					img = null;
