@@ -234,7 +234,7 @@ namespace SolneTor
                         ItemDisplayContentChangedEvent += value;
                     }
                 }
-                else ItemDisplayContentChangedEvent = new EventHandler(value.Invoke);
+                else ItemDisplayContentChangedEvent = value;
             }
 
             remove
