@@ -41,8 +41,8 @@ namespace TVPrograms
 
         #region control logic of _worker
         /// <summary>
-        /// Only the newest request's result matters. The old worker is only asked to cancel, so its
-        /// completion can still call updateData, and results may arrive out of order.
+        /// Only the newest request's result matters. The old worker is asked to cancel, and its
+        /// completion is ignored, so a late result cannot overwrite a newer one.
         /// </summary>
         public void startNewWorkerAsync(DoWorkEventHandler eventHandler)
         {
@@ -66,6 +66,10 @@ namespace TVPrograms
         {
             UIDispatcher.BeginInvoke(new Action(() =>
             {
+                if (sender != _worker)
+                {
+                    return;
+                }
                 updateData(e.Result);
             }));
         }
@@ -161,7 +165,10 @@ namespace TVPrograms
                     UpdateSingleProgramView(responseData);
                     // A program-details response is followed by a second request for that
                     // program's episodes, and its episode list replaces the empty list set above.
-                    RequestTVProgramEpisodeList(responseData.data.program.programUID);
+                    if (responseData.data != null && responseData.data.program != null)
+                    {
+                        RequestTVProgramEpisodeList(responseData.data.program.programUID);
+                    }
                 }
                 else if (tvRequest.Response is EpisodeListView)
                 {
