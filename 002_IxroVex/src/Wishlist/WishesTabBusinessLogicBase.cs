@@ -434,7 +434,7 @@ namespace Wishlist
             }
             else if (wishlistsEvent is RefreshList)
             {
-                refreshWishlists();
+                UIDispatcher.BeginInvoke(() => refreshWishlists());
             }
         }
 
@@ -574,7 +574,7 @@ namespace Wishlist
             }
             else if (tormeraEvent is RefreshList)
             {
-                switchToWishlist(DataModel.CurrentWishlistItem, true);
+                UIDispatcher.BeginInvoke(() => switchToWishlist(DataModel.CurrentWishlistItem, true));
             }
         }
 
