@@ -497,7 +497,7 @@ namespace GlobalPlayer
         }
 
         /// <summary>
-        /// Custom accessors; the first subscriber creates the delegate and later ones are combined
+        /// Custom accessors; the first subscriber is stored as the delegate and later ones are combined
         /// under a lock on the current delegate.
         /// </summary>
         private event EventHandler AdjustVideoWindowEvent;
@@ -514,7 +514,7 @@ namespace GlobalPlayer
                 }
                 else
                 {
-                    AdjustVideoWindowEvent = new EventHandler(value);
+                    AdjustVideoWindowEvent = value;
                 }
             }
             remove
@@ -551,7 +551,7 @@ namespace GlobalPlayer
                 }
                 else
                 {
-                    PopToFrontEvent = new EventHandler(value);
+                    PopToFrontEvent = value;
                 }
             }
             remove

@@ -109,7 +109,7 @@ namespace GlobalPlayer
 
         private event EventHandler PlayerCommandStateChangeEvent;
         /// <summary>
-        /// The first subscriber creates the delegate, and later ones are combined under a lock on
+        /// The first subscriber is stored as the delegate, and later ones are combined under a lock on
         /// the current delegate.
         /// </summary>
         public event EventHandler PlayerCommandStateChanged
@@ -125,7 +125,7 @@ namespace GlobalPlayer
                 }
                 else
                 {
-                    PlayerCommandStateChangeEvent = new EventHandler(value);
+                    PlayerCommandStateChangeEvent = value;
                 }
             }
             remove
