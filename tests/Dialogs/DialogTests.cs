@@ -93,6 +93,42 @@ namespace VelraTix.Tests.Dialogs
             }
         }
 
+        /// <summary>
+        /// The usage session started again after a stop (the next start of the program's services) gets a new id,
+        /// and its events go under that id.
+        /// </summary>
+        [Fact]
+        public void UsageSessionStartedAgainGetsANewIdForItsEvents()
+        {
+            string first = StartUsageSession(null);
+            UserDataEvents.StopSession();
+            try
+            {
+                Assert.NotEqual(first, StartUsageSession(first));
+                UserDataEvents.AccountLogin("alice");
+                var watch = Stopwatch.StartNew();
+                while (!LoggedIn() && watch.ElapsedMilliseconds < 5000)
+                    Thread.Sleep(20);
+                Assert.True(LoggedIn());
+            }
+            finally
+            {
+                UserDataEvents.StopSession();
+            }
+        }
+
+        /// <summary>
+        /// Starts the usage session and waits until it has an id other than the one given.
+        /// </summary>
+        string StartUsageSession(string before)
+        {
+            Task.Run(() => UserDataEvents.StartSession(standIn.Server.BaseUrl, "1.0", Guid.NewGuid().ToString(), "anon-uuid", 0, 0, "de")).Wait();
+            var watch = Stopwatch.StartNew();
+            while ((string.IsNullOrEmpty(UserDataEvents.SessionId) || UserDataEvents.SessionId == before) && watch.ElapsedMilliseconds < 10000)
+                Thread.Sleep(50);
+            return UserDataEvents.SessionId;
+        }
+
         bool LoggedIn()
         {
             lock (standIn.Server.UsageEvents)

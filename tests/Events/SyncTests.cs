@@ -83,6 +83,37 @@ namespace VelraTix.Tests.Events
             WishlistComponentTests.Pump(() => fresh.getPlaylist("Road") != null);
         }
 
+        class Changes : IxroVex.TormeraSync.GenericSync.ISyncCollectionListener
+        {
+            public int Count;
+            public void ItemListModified(ISyncCollection modifiedSyncCollection) { Count++; }
+        }
+
+        /// <summary>
+        /// The last playlist on two devices of one account: an entry comes down once (a record already held changes
+        /// nothing when it comes again), and its removal on the first device reaches the second.
+        /// </summary>
+        [Fact]
+        public void LastPlaylistEntryComesDownOnceAndItsRemovalFollows()
+        {
+            LastPlaylistEntryCollection device = new LastPlaylistEntryCollection(null, Path.Combine(dir, "device"), "device", null, null);
+            LastPlaylistEntryCollection other = new LastPlaylistEntryCollection(null, Path.Combine(dir, "other"), "other", null, null);
+            device.OnLoginStateChange(account, false);
+            other.OnLoginStateChange(account, false);
+            LastPlaylistEntry entry = new LastPlaylistEntry { CreationTime = new DateTime(2026, 12, 14, 10, 0, 0), Path = Path.Combine(dir, "song.mp3") };
+            device.Add(entry);
+            Func<bool> held = () => { other.Synchronize(); return other.ItemsFromList(string.Empty).Any(e => e.Path == entry.Path); };
+            WishlistComponentTests.Pump(held);
+
+            Changes changes = new Changes();
+            other.AddListener(changes);
+            other.Synchronize();
+            Assert.Equal(0, changes.Count);
+
+            device.Remove(entry);
+            WishlistComponentTests.Pump(() => !held());
+        }
+
         [Fact]
         public void PinnedCategoryComesDownIntoAFreshProfile()
         {

@@ -108,6 +108,22 @@ namespace VelraTix.Tests.Podcast
         /// episode cancelled while queued behind it (Remove, as the subscribed podcasts' Cancel) never starts. Neither
         /// leaves a file.
         /// </summary>
+        /// <summary>
+        /// An episode shown in the podcast tab and on a radio station's page has one state; the tab's cleanup
+        /// keeps it while the station's page still shows it.
+        /// </summary>
+        [Fact]
+        public void EpisodeStateShownInTwoViewsOutlivesOneViewsCleanup()
+        {
+            string episode = Guid.NewGuid().ToString();
+            PodcastSolneTortate state = PodcastItemsStates.Instance.getOrCreateItemState("pc1", episode, "Science Minutes", "Atoms", PodcastItemLocation.PodcastTab);
+            Assert.Same(state, PodcastItemsStates.Instance.getOrCreateItemState("pc1", episode, "Science Minutes", "Atoms", PodcastItemLocation.RadioSingleStation));
+
+            PodcastItemsStates.Instance.cleanupIdleItemStates(PodcastItemLocation.PodcastTab);
+
+            Assert.Same(state, PodcastItemsStates.Instance.getOrCreateItemState("pc1", episode, "Science Minutes", "Atoms", PodcastItemLocation.RadioSingleStation));
+        }
+
         [Fact]
         public void AStoppedDownloadEndsHeldAndACancelledQueuedOneNeverStarts()
         {

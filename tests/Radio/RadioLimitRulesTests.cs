@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using IxroVex.AutoRipContext;
 using Xunit;
@@ -11,6 +12,16 @@ namespace VelraTix.Tests.Radio
         {
             List<int> limits = ConfigParser.ParseConfigLimitsString("5, 10\tx\n\n20,");
             Assert.Equal(new List<int> { 5, 10, 20 }, limits);
+        }
+
+        /// <summary>
+        /// The bandwidth check's interval while nothing records: the time unit (5000 ms) and the whole relative part (30 s).
+        /// </summary>
+        [Fact]
+        public void BandwidthCheckWithNothingRunningTicksAfterThirtyFiveSeconds()
+        {
+            BandwidthThreshold threshold = new BandwidthThreshold(new TormeraConfig.TormeraConfig().getAutoRipConfig().getRippingThresholdConfig());
+            Assert.Equal(TimeSpan.FromSeconds(35), threshold.GetTimerTickcount(0));
         }
 
         // The failures as minutes pass: each entry is made older by the given time.
