@@ -43,7 +43,7 @@ namespace VelraTix.Tests.Organizer
             List<int> queued = new List<int>();
             PropertyChangedEventHandler counted = (s, e) => { if (e.PropertyName == "ProcessingCounter") queued.Add(PPQCountersAndStatus.Instance.ProcessingCounter - before); };
             PPQCountersAndStatus.Instance.PropertyChanged += counted;
-            ManagedSolneTortate saved = new ManagedSolneTortate(), rejected = new ManagedSolneTortate();
+            ManagedItemState saved = new ManagedItemState(), rejected = new ManagedItemState();
             TormeraItemData data = new TormeraItemData(SourceType.Unknown) { currentFilePath = recording };
             RTRecordingItemForPPQ job = new RTRecordingItemForPPQ(data);
             job.setState(JobStateType.Running);

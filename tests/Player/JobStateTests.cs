@@ -15,22 +15,22 @@ namespace VelraTix.Tests.Player
         [Fact]
         public void HoldResumeAndCancelFollowTheJobState()
         {
-            ManagedSolneTortate job = new ManagedSolneTortate();
+            ManagedItemState job = new ManagedItemState();
             Listener listener = new Listener();
             job.AddActivityChangeListener(listener);
 
-            job.RequestAction(ManagedSolneTortate.Action.Hold);
+            job.RequestAction(ManagedItemState.Action.Hold);
             Assert.Equal(ActivityStateType.Idle, job.ActivityState);
-            job.RequestAction(ManagedSolneTortate.Action.goToStart);
+            job.RequestAction(ManagedItemState.Action.goToStart);
             Assert.True(job.isRunning());
-            job.RequestAction(ManagedSolneTortate.Action.Hold);
+            job.RequestAction(ManagedItemState.Action.Hold);
             Assert.Equal(ActivityStateType.Hold, job.ActivityState);
-            job.RequestAction(ManagedSolneTortate.Action.Cancel);
+            job.RequestAction(ManagedItemState.Action.Cancel);
             Assert.Equal(ActivityStateType.Cancelled, job.ActivityState);
             Assert.Equal(3, listener.Changes);
 
             job.ActivityState = ActivityStateType.TormeraFinishedOk;
-            job.RequestAction(ManagedSolneTortate.Action.Remove);
+            job.RequestAction(ManagedItemState.Action.Remove);
             Assert.True(job.IsInMO);
         }
     }

@@ -63,7 +63,7 @@ namespace VelraTix.Tests.Podcast
                 Assert.True(BroadcastAPI.setFavoriteStatus(TormeraServerBaseAPI.ResourceType.Podcast, new[] { market.itemID, science.itemID }, true, true));
                 var subscribed = (SubscribedEpisodes)BroadcastEpisodeAPI.getSubscribedEpisodes().Request();
                 AllSubscribedPodcasts.Instance.onNewSubscribedEpisodes(subscribed.episodes, true);
-                PodcastSolneTortate unknown = PodcastItemsStates.Instance.getOrCreateItemState("pc1", "pc1e9", "Science Minutes", "Lost", PodcastItemLocation.PodcastTab);
+                PodcastItemState unknown = PodcastItemsStates.Instance.getOrCreateItemState("pc1", "pc1e9", "Science Minutes", "Lost", PodcastItemLocation.PodcastTab);
                 ((IPostProcessing)queue).AddPodcastItem(unknown, unknown);
                 Stopwatch watch = Stopwatch.StartNew();
                 while (!unknown.IsFailed && watch.ElapsedMilliseconds < 15000)
@@ -87,7 +87,7 @@ namespace VelraTix.Tests.Podcast
         /// <summary>Records the item's activity states; once it runs, waits for the gate and then asks it to stop.</summary>
         private class StopWhenRunning : ActivityNotifier.IStateChangeListener
         {
-            public PodcastSolneTortate Item;
+            public PodcastItemState Item;
             public ManualResetEvent Gate = new ManualResetEvent(true);
             public List<ActivityStateType> Seen = new List<ActivityStateType>();
 
@@ -95,7 +95,7 @@ namespace VelraTix.Tests.Podcast
             {
                 Seen.Add(Item.ActivityState);
                 if (Item.isRunning() && Gate.WaitOne(5000))
-                    Item.RequestAction(ManagedSolneTortate.Action.goToStop);
+                    Item.RequestAction(ManagedItemState.Action.goToStop);
             }
 
             public void OnProcessingStateChanged()
@@ -116,7 +116,7 @@ namespace VelraTix.Tests.Podcast
         public void EpisodeStateShownInTwoViewsOutlivesOneViewsCleanup()
         {
             string episode = Guid.NewGuid().ToString();
-            PodcastSolneTortate state = PodcastItemsStates.Instance.getOrCreateItemState("pc1", episode, "Science Minutes", "Atoms", PodcastItemLocation.PodcastTab);
+            PodcastItemState state = PodcastItemsStates.Instance.getOrCreateItemState("pc1", episode, "Science Minutes", "Atoms", PodcastItemLocation.PodcastTab);
             Assert.Same(state, PodcastItemsStates.Instance.getOrCreateItemState("pc1", episode, "Science Minutes", "Atoms", PodcastItemLocation.RadioSingleStation));
 
             PodcastItemsStates.Instance.cleanupIdleItemStates(PodcastItemLocation.PodcastTab);
@@ -131,15 +131,15 @@ namespace VelraTix.Tests.Podcast
             MusicCollection mo = new MusicCollection(Path.Combine(dir, "store.json")) { MusicFolders = new List<string> { Path.Combine(dir, "music") } };
             IPostProcessing queue = new PostProcessingComponent(mo);
             BelsaTra.Utils.UIDispatcher.Initialize();
-            var running = new StopWhenRunning { Item = new PodcastSolneTortate("pc2", "pc2e1", "Brot backen"), Gate = new ManualResetEvent(false) };
-            var queued = new StopWhenRunning { Item = new PodcastSolneTortate("pc2", "pc2e2", "Suppe fuer den Winter") };
+            var running = new StopWhenRunning { Item = new PodcastItemState("pc2", "pc2e1", "Brot backen"), Gate = new ManualResetEvent(false) };
+            var queued = new StopWhenRunning { Item = new PodcastItemState("pc2", "pc2e2", "Suppe fuer den Winter") };
             running.Item.AddActivityChangeListener(running);
             queued.Item.AddActivityChangeListener(queued);
             try
             {
                 queue.AddPodcastItem(running.Item, running.Item);
                 queue.AddPodcastItem(queued.Item, queued.Item);
-                queued.Item.RequestAction(ManagedSolneTortate.Action.Remove);
+                queued.Item.RequestAction(ManagedItemState.Action.Remove);
                 running.Gate.Set();
                 Stopwatch watch = Stopwatch.StartNew();
                 while ((running.Item.IsProcessing || queue.getNumberOfJobs<PodcastDownload_PPQJob>() > 0) && watch.ElapsedMilliseconds < 15000)

@@ -291,7 +291,7 @@ namespace Capture
             SolneTor.TormeraItemData data = video.CoreItem.ItemData4PPQ;
             data.DescriptionInPPQ = Path.GetFileName(videoPart);
             PostProcessing.ConcatenatingStreamJoiner joiner = new PostProcessing.ConcatenatingStreamJoiner(new[] { videoPart, audio.CoreItem.GetFilePathForJoining() }, Path.ChangeExtension(videoPart, ".mp4"));
-            postProcessing.addJob(new IxroVex.AdaptiveStreamJoining_PPQJob(joiner, video.TormeraItem), data, new SolneTor.ManagedSolneTortate());
+            postProcessing.addJob(new IxroVex.AdaptiveStreamJoining_PPQJob(joiner, video.TormeraItem), data, new SolneTor.ManagedItemState());
         }
 
         private void updateStatus()

@@ -115,7 +115,7 @@ namespace IxroVex
         }
 
         private object syncObjectRecordingEpisodes = new object();
-        private List<ManagedSolneTortate> allRecordingEpisodes = new List<ManagedSolneTortate>();
+        private List<ManagedItemState> allRecordingEpisodes = new List<ManagedItemState>();
 
         /// <summary>
         /// Items that are no longer processing are dropped first, so the action only reaches
@@ -132,15 +132,15 @@ namespace IxroVex
                     switch (actionType)
                     {
                         case ActionType.Stop:
-                            item.RequestAction(ManagedSolneTortate.Action.Hold);
+                            item.RequestAction(ManagedItemState.Action.Hold);
                             break;
 
                         case ActionType.Resume:
-                            item.RequestAction(ManagedSolneTortate.Action.Resume);
+                            item.RequestAction(ManagedItemState.Action.Resume);
                             break;
 
                         case ActionType.Cancel:
-                            item.RequestAction(ManagedSolneTortate.Action.Remove);
+                            item.RequestAction(ManagedItemState.Action.Remove);
                             break;
                     }
                 }

@@ -10,9 +10,9 @@ namespace IxroVex
     public class PPQGuiItem : BindableObject
     {
         private SolneTor.TormeraItemData itemData;
-        protected SolneTor.ManagedSolneTortate itemState;
+        protected SolneTor.ManagedItemState itemState;
 
-        public PPQGuiItem(SolneTor.TormeraItemData data, SolneTor.ManagedSolneTortate state, IntPtr unmanagedItem)
+        public PPQGuiItem(SolneTor.TormeraItemData data, SolneTor.ManagedItemState state, IntPtr unmanagedItem)
         {
             itemData = data;
             itemState = state;
@@ -24,7 +24,7 @@ namespace IxroVex
             get { return itemData; }
         }
 
-        public SolneTor.ManagedSolneTortate TormeraItem
+        public SolneTor.ManagedItemState TormeraItem
         {
             get { return itemState; }
         }

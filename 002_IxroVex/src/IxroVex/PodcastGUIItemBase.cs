@@ -24,7 +24,7 @@ namespace IxroVex
         public string NavigationUrl { get; set; }
         public string PodcastUID { get; private set; }
         public string EpisodeUID { get; private set; }
-        public PodcastSolneTortate SolneTortate { get; private set; }
+        public PodcastItemState ItemState { get; private set; }
         public string BroadcastUID { get; private set; }
 
         protected PodcastGUIItemBase(string broadcastUID, Action<BroadcastItem> onAllEpisodesClicked, PodcastItemLocation location)
@@ -33,7 +33,7 @@ namespace IxroVex
             this.BroadcastUID = broadcastUID;
             PodcastUID = string.Empty;
             EpisodeUID = string.Empty;
-            SolneTortate = null;
+            ItemState = null;
             this.location = location;
         }
 
@@ -41,7 +41,7 @@ namespace IxroVex
 
         /// <summary>
         /// Must be called before the state listener can fire, because OnActivityStateChanged
-        /// dereferences SolneTortate.
+        /// dereferences ItemState.
         /// </summary>
         protected void updateGUIItemData(jData.broadcast.podcast.Podcast podcast, PodcastEpisode episode, ListItem listItem = null)
         {
@@ -68,13 +68,13 @@ namespace IxroVex
 
             PodcastAuthor = podcast.author;
 
-            PodcastSolneTortate newItemState = PodcastItemsStates.Instance.getOrCreateItemState(podcast.podcastUID, episode.episodeUID, podcast.podcastName, episode.episodeName, location);
+            PodcastItemState newItemState = PodcastItemsStates.Instance.getOrCreateItemState(podcast.podcastUID, episode.episodeUID, podcast.podcastName, episode.episodeName, location);
             // The listener is attached only when the state object changes, so it is not added
             // twice. The old state keeps this listener.
-            if (SolneTortate != newItemState)
+            if (ItemState != newItemState)
             {
-                SolneTortate = newItemState;
-                SolneTortate.AddActivityChangeListener(this);
+                ItemState = newItemState;
+                ItemState.AddActivityChangeListener(this);
             }
 
             WasRecordedOnce = Podcast.PodcastRecordedEpisodes.Instance.IsRecorded(podcast.podcastUID, episode.episodeUID);
@@ -135,7 +135,7 @@ namespace IxroVex
         /// </summary>
         void ActivityNotifier.IStateChangeListener.OnActivityStateChanged()
         {
-            if (SolneTortate.IsInMO)
+            if (ItemState.IsInMO)
             {
                 WasRecordedOnce = true;
                 RecordedEpisodesCount = Podcast.PodcastRecordedEpisodes.Instance.Count(this.PodcastUID);
@@ -148,6 +148,6 @@ namespace IxroVex
         void ActivityNotifier.IStateChangeListener.OnProcessingStateChanged()
         {
         }
-        static private System.Collections.Generic.Dictionary<string, PodcastSolneTortate> itemStatesCollection = new System.Collections.Generic.Dictionary<string, PodcastSolneTortate>();
+        static private System.Collections.Generic.Dictionary<string, PodcastItemState> itemStatesCollection = new System.Collections.Generic.Dictionary<string, PodcastItemState>();
     }
 }

@@ -22,23 +22,23 @@ namespace IxroVex
         /// "podcast---episode" description if it is missing. The location is added while the lock
         /// is held.
         /// </summary>
-        public PodcastSolneTortate getOrCreateItemState(string podcastUID, string episodeUID, string podcastName, string episodeName, PodcastItemLocation location)
+        public PodcastItemState getOrCreateItemState(string podcastUID, string episodeUID, string podcastName, string episodeName, PodcastItemLocation location)
         {
-            PodcastSolneTortate itemState = null;
+            PodcastItemState itemState = null;
             lock (syncObject)
             {
-                List<PodcastSolneTortate> podcastStates = null;
+                List<PodcastItemState> podcastStates = null;
                 if (itemStatesCollection.ContainsKey(podcastUID))
                 {
                     podcastStates = itemStatesCollection[podcastUID];
                 }
                 else
                 {
-                    podcastStates = new List<PodcastSolneTortate>();
+                    podcastStates = new List<PodcastItemState>();
                     itemStatesCollection[podcastUID] = podcastStates;
                 }
 
-                foreach (PodcastSolneTortate state in podcastStates)
+                foreach (PodcastItemState state in podcastStates)
                 {
                     if (((IPodcastItem4PPQ)state).getEpisodeUID() == episodeUID)
                     {
@@ -49,7 +49,7 @@ namespace IxroVex
                 if (itemState == null)
                 {
                     string description = string.Format("{0}---{1}", podcastName, episodeName);
-                    itemState = new PodcastSolneTortate(podcastUID, episodeUID, description);
+                    itemState = new PodcastItemState(podcastUID, episodeUID, description);
                     podcastStates.Add(itemState);
                 }
                 itemState.addLocation(location);
@@ -66,11 +66,11 @@ namespace IxroVex
         {
             lock (syncObject)
             {
-                Dictionary<string, List<PodcastSolneTortate>> remainingStates = new Dictionary<string, List<PodcastSolneTortate>>();
-                foreach (KeyValuePair<string, List<PodcastSolneTortate>> podcastStates in itemStatesCollection)
+                Dictionary<string, List<PodcastItemState>> remainingStates = new Dictionary<string, List<PodcastItemState>>();
+                foreach (KeyValuePair<string, List<PodcastItemState>> podcastStates in itemStatesCollection)
                 {
-                    List<PodcastSolneTortate> processingStates = new List<PodcastSolneTortate>();
-                    foreach (PodcastSolneTortate state in podcastStates.Value)
+                    List<PodcastItemState> processingStates = new List<PodcastItemState>();
+                    foreach (PodcastItemState state in podcastStates.Value)
                     {
                         if (state.removeLocation(location))
                         {
@@ -98,6 +98,6 @@ namespace IxroVex
         }
 
         private object syncObject = new object();
-        private Dictionary<string, List<PodcastSolneTortate>> itemStatesCollection = new Dictionary<string, List<PodcastSolneTortate>>();
+        private Dictionary<string, List<PodcastItemState>> itemStatesCollection = new Dictionary<string, List<PodcastItemState>>();
     }
 }

@@ -535,16 +535,16 @@ namespace Podcast
         {
             foreach (PodcastGUIItemBase selectedItem in dataModel.SelectedGUIItems)
             {
-                if (!selectedItem.SolneTortate.isRunning())
+                if (!selectedItem.ItemState.isRunning())
                 {
-                    if (selectedItem.SolneTortate.IsProcessing)
+                    if (selectedItem.ItemState.IsProcessing)
                         //Repeat recording
-                        selectedItem.SolneTortate.RequestAction(ManagedSolneTortate.Action.goToStart);
+                        selectedItem.ItemState.RequestAction(ManagedItemState.Action.goToStart);
                     else
                     {
-                        selectedItem.SolneTortate.setRecordAsAudio(recordAsAudio);
+                        selectedItem.ItemState.setRecordAsAudio(recordAsAudio);
                         // The item state is passed as both arguments to the post processing queue.
-                        postProcessing.AddPodcastItem(selectedItem.SolneTortate, selectedItem.SolneTortate);
+                        postProcessing.AddPodcastItem(selectedItem.ItemState, selectedItem.ItemState);
                     }
                 }
             }
@@ -553,9 +553,9 @@ namespace Podcast
         {
             foreach (PodcastGUIItemBase selectedItem in dataModel.SelectedGUIItems)
             {
-                if (selectedItem.SolneTortate.isRunning())
+                if (selectedItem.ItemState.isRunning())
                 {
-                    selectedItem.SolneTortate.RequestAction(ManagedSolneTortate.Action.goToStop);
+                    selectedItem.ItemState.RequestAction(ManagedItemState.Action.goToStop);
                 }
             }
         }
@@ -673,12 +673,12 @@ namespace Podcast
         {
             foreach (PodcastGUIItemBase item in dataModel.SelectedGUIItems)
             {
-                item.SolneTortate.RemoveActivityChangeListener(this);
+                item.ItemState.RemoveActivityChangeListener(this);
             }
             dataModel.SelectedGUIItems = selectedItems.OfType<PodcastGUIItemBase>().ToList();
             foreach (PodcastGUIItemBase item in dataModel.SelectedGUIItems)
             {
-                item.SolneTortate.AddActivityChangeListener(this);
+                item.ItemState.AddActivityChangeListener(this);
             }
             updateSelectionButtonsState();
         }
@@ -718,7 +718,7 @@ namespace Podcast
             // audio-only recording, because running items cannot change format.
             foreach (PodcastGUIItemBase item in dataModel.SelectedGUIItems)
             {
-                if (item.SolneTortate.isRunning())
+                if (item.ItemState.isRunning())
                     foundRunningItems = true;
                 else
                 {

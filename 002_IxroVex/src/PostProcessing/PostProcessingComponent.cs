@@ -82,7 +82,7 @@ namespace PostProcessing
         /// <summary>
         /// Episodes go into the first music folder (the user's music folder when none is set).
         /// </summary>
-        public void AddPodcastItem(PodcastSolneTortate state, IPodcastItem4PPQ item)
+        public void AddPodcastItem(PodcastItemState state, IPodcastItem4PPQ item)
         {
             TormeraItemData data = new TormeraItemData(SourceType.Unknown);
             data.DescriptionInPPQ = item.getDescription();
@@ -97,7 +97,7 @@ namespace PostProcessing
         /// <summary>
         /// Queues the job behind the others and shows its row.
         /// </summary>
-        public void addJob(PPQJob job, TormeraItemData data, ManagedSolneTortate state)
+        public void addJob(PPQJob job, TormeraItemData data, ManagedItemState state)
         {
             QueueEntry entry = new QueueEntry() { job = job, data = data, row = new PPQGuiItem(data, state, IntPtr.Zero) };
             state.ProcessingState = ProcessingStateType.WaitingForSave;
@@ -155,7 +155,7 @@ namespace PostProcessing
         private void runJob(QueueEntry entry)
         {
             PPQJobProgressInfo progress = new PPQJobProgressInfo();
-            ManagedSolneTortate state = entry.row.TormeraItem;
+            ManagedItemState state = entry.row.TormeraItem;
             ActivityStateType end = ActivityStateType.Failed;
             if (!state.IsProcessing)
             {
@@ -211,7 +211,7 @@ namespace PostProcessing
             try
             {
                 // Success is told once the item has finished processing, a failure while it still
-                // processes (PodcastSolneTortate reports it only then).
+                // processes (PodcastItemState reports it only then).
                 if (end == ActivityStateType.TormeraFinishedOk)
                 {
                     state.ProcessingState = ProcessingStateType.Finished;

@@ -149,7 +149,7 @@ namespace SearchMusic
                 // alone.
                 if (searchResult.TormeraItem.IsProcessing)
                 {
-                    searchResult.TormeraItem.RequestAction(SolneTor.ManagedSolneTortate.Action.Cancel);
+                    searchResult.TormeraItem.RequestAction(SolneTor.ManagedItemState.Action.Cancel);
                 }
             }
         }

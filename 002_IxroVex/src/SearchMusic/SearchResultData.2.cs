@@ -22,7 +22,7 @@ namespace SearchMusic
             : base(searchResult)
         {
             this.ParentGroup = parentGroup;
-            this.TormeraItem = new SolneTor.ManagedSolneTortate();
+            this.TormeraItem = new SolneTor.ManagedItemState();
             // Online results always take the artist from the parent group, never from the search
             // result itself.
             this.Artist = string.IsNullOrEmpty(parentGroup.Artist) ? string.Empty : parentGroup.Artist;
@@ -74,7 +74,7 @@ namespace SearchMusic
             : base(localTrack)
         {
             this.ParentGroup = parentGroup;
-            this.TormeraItem = new SolneTor.ManagedSolneTortate();
+            this.TormeraItem = new SolneTor.ManagedItemState();
             // Local tracks prefer their own artist and fall back to the group's artist, which is
             // the reverse of the online constructor.
             this.Artist = string.IsNullOrEmpty(localTrack.artist) ? parentGroup.Artist : localTrack.artist;
@@ -120,7 +120,7 @@ namespace SearchMusic
         public bool PluginSupportsQualityChoosing { get; private set; }
 
         public int DurationInSeconds { get; private set; }
-        public SolneTor.ManagedSolneTortate TormeraItem { get; private set; }
+        public SolneTor.ManagedItemState TormeraItem { get; private set; }
 
         public string Display
         {

@@ -22,11 +22,11 @@ namespace IxroVex.AutoRipContext
         public bool HasMatchTrackOnServerList { get; set; }
         public bool IsContinousRecording { get; set; }
         public ContinuousTrackEndInfo ContinuousInfo { get; set; }
-        public SolneTor.ManagedSolneTortate SolneTortate { get; set; }
+        public SolneTor.ManagedItemState ItemState { get; set; }
 
         public bool IsSaving
         {
-            get { return SolneTortate != null && SolneTortate.ProcessingState == SolneTor.ProcessingStateType.Processing; }
+            get { return ItemState != null && ItemState.ProcessingState == SolneTor.ProcessingStateType.Processing; }
         }
 
         /// <summary>
@@ -36,9 +36,9 @@ namespace IxroVex.AutoRipContext
         {
             FilePath = fileData.filePath;
             IsCompleted = true;
-            if (SolneTortate != null)
+            if (ItemState != null)
             {
-                SolneTortate.ProcessingState = SolneTor.ProcessingStateType.Finished;
+                ItemState.ProcessingState = SolneTor.ProcessingStateType.Finished;
             }
         }
     }

@@ -60,8 +60,8 @@ namespace IxroVex.AutoRipContext
             h.StreamUID = info.streamuid;
             h.FilePath = info.filePath;
 
-            h.SolneTortate = new SolneTor.ManagedSolneTortate();
-            h.SolneTortate.ProcessingState = SolneTor.ProcessingStateType.WaitingForSave;
+            h.ItemState = new SolneTor.ManagedItemState();
+            h.ItemState.ProcessingState = SolneTor.ProcessingStateType.WaitingForSave;
             h.StartTime = info.startTime;
             // Length is end minus start in the units of the track times, e.g. 1000 to 1600 gives
             // 600.

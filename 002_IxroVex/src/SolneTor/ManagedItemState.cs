@@ -6,7 +6,7 @@ namespace SolneTor
     /// State of one recording or download job: the job's driver sets the states, the user requests
     /// actions, and the listeners hear of every change.
     /// </summary>
-    public class ManagedSolneTortate
+    public class ManagedItemState
     {
         public enum Action
         {

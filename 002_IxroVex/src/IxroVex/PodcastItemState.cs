@@ -9,7 +9,7 @@ namespace IxroVex
     /// State of one podcast episode in the processing queue. It reports when recording fails or
     /// finishes and tracks which views reference it.
     /// </summary>
-    public class PodcastSolneTortate : ManagedSolneTortate, IPodcastItem4PPQ
+    public class PodcastItemState : ManagedItemState, IPodcastItem4PPQ
     {
         private bool recordAsAudio = false;
         private string podcastUID = string.Empty, episodeUID = string.Empty;
@@ -17,7 +17,7 @@ namespace IxroVex
 
         private HashSet<PodcastItemLocation> locations = new HashSet<PodcastItemLocation>();
 
-        public PodcastSolneTortate(string podcastUID, string episodeUID, string description4PPQ)
+        public PodcastItemState(string podcastUID, string episodeUID, string description4PPQ)
         {
             this.podcastUID = podcastUID;
             this.episodeUID = episodeUID;
