@@ -164,12 +164,20 @@ namespace VelraTix.Tests.Capture
                 overallCapturedVideoFrameRate_byCapturer = 25, currentCapturedVideoFrameRate_byCapturer = 25
             };
 
+            VideoRecordingFeedback feedback = (VideoRecordingFeedback)item.CoreItem.VideoRecordingFeedback;
             item.UpdateVideoCaptureStatus(status(64, 0));
             Assert.Equal(VideoRecordingFeedbackState.OK, item.CoreItem.VideoRecordingFeedback.State);
+            Assert.False(feedback.VideoBuffer_HasIssues || feedback.Encoder_HasIssues);
             item.UpdateVideoCaptureStatus(status(10, 0));
             Assert.Equal(VideoRecordingFeedbackState.WARNING, item.CoreItem.VideoRecordingFeedback.State);
             item.UpdateVideoCaptureStatus(status(60, 300));
             Assert.Equal(VideoRecordingFeedbackState.HEALED, item.CoreItem.VideoRecordingFeedback.State);
+
+            // Buffer and encoder fail together: both sides are flagged.
+            VideoCaptureStatus both = status(10, 300);
+            both.overallCapturedVideoFrameRate_byCapturer = both.currentCapturedVideoFrameRate_byCapturer = 10;
+            item.UpdateVideoCaptureStatus(both);
+            Assert.True(feedback.VideoBuffer_HasIssues && feedback.Encoder_HasIssues);
         }
     }
 }

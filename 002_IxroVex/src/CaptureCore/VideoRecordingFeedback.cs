@@ -189,10 +189,10 @@ namespace CaptureCore
                 State = VideoRecordingFeedbackState.ERROR;
             }
 
-            // Exactly one of the two flags is true after each update. When both sources give the
-            // same state, the buffer side is the one flagged.
-            VideoBuffer_HasIssues = State == bufferState;
-            Encoder_HasIssues = !VideoBuffer_HasIssues;
+            // A side is flagged when it is not OK and gives the worse state, so both are flagged when
+            // both give it, and neither while both are OK.
+            VideoBuffer_HasIssues = bufferState != VideoRecordingFeedbackState.OK && State == bufferState;
+            Encoder_HasIssues = encoderState != VideoRecordingFeedbackState.OK && State == encoderState;
         }
 
         /// <summary>

@@ -16,8 +16,7 @@ namespace SearchMusic
             Title = itm.track.title;
 
             trackUId = itm.track.trackUID;
-            // Both ids are taken from the same trackUID field.
-            artistUId = itm.track.trackUID;
+            artistUId = itm.track.artistUID;
 
             TrackNumber = itm.track.trackNr;
             // The caller's number is used only when the track carries none, and only if it is 0 or
